@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
+using SharedClasses;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace FaceArt.Tests
+{
+    /// <summary>
+    /// Starts the whole app as the launcher does (AndroidHost.StartOnThread) with its own storage folder, runs code
+    /// on its game thread, taps as a finger does, and stops it. Each start is a fresh app process as far as the
+    /// app's own statics go (Android starts one per launch), but the test process keeps one: Fresh() resets them.
+    /// </summary>
+    public sealed class App : IDisposable
+    {
+        public string Storage { get; }
+
+        public App(string photo = null, string storage = null, params string[] args)
+        {
+            Storage = storage ?? Directory.CreateTempSubdirectory("faceart-").FullName;
+            Fresh();
+            AndroidHost.StoragePath = Storage;
+            AndroidHost.PhotoPath = photo;
+            AndroidHost.StartOnThread(args);
+        }
+
+        public Game1 Game => (Game1)AndroidHost.Game;
+
+        /// <summary>Runs f on the game thread at the start of the next frame and returns its result.</summary>
+        public T Run<T>(Func<T> f)
+        {
+            T result = default;
+            Exception error = null;
+            var done = new ManualResetEventSlim();
+            AndroidHost.Post(() =>
+            {
+                try { result = f(); } catch (Exception e) { error = e; } finally { done.Set(); }
+            });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(30)), "the game thread did not run the action");
+            if (error != null)
+                throw new InvalidOperationException("failed on the game thread", error);
+            return result;
+        }
+
+        public void Run(Action a) => Run(() => { a(); return 0; });
+
+        /// <summary>Waits, frame by frame, until the condition (read on the game thread) holds.</summary>
+        public void WaitFor(Func<bool> condition, string what, double seconds = 20)
+        {
+            var until = DateTime.UtcNow.AddSeconds(seconds);
+            while (!Run(condition))
+            {
+                Assert.True(DateTime.UtcNow < until, "timed out waiting for: " + what);
+                Thread.Sleep(20);
+            }
+        }
+
+        public T Component<T>() where T : class => Run(() => Game.Components.OfType<T>().LastOrDefault());
+
+        public void WaitForComponent<T>() where T : class =>
+            WaitFor(() => Game.Components.OfType<T>().Any(c => !(bool)(c.GetType().GetProperty("IsDisposing")?.GetValue(c) ?? false)), typeof(T).Name);
+
+        /// <summary>A finger's press and release at a point in window pixels.</summary>
+        public void Tap(Vector2 at)
+        {
+            TouchPanelFork.InjectTouchForTest(1, TouchLocationState.Pressed, at);
+            TouchPanelFork.InjectTouchForTest(1, TouchLocationState.Released, at);
+            Run(() => 0); Run(() => 0); Run(() => 0);
+        }
+
+        /// <summary>Taps the middle of a control that has Rectf (window pixels), once its opening animation is over.</summary>
+        public void Tap(object control)
+        {
+            Thread.Sleep(1500);
+            var rect = Run(() => (SharedClasses.Rectanglef)control.GetType().GetProperty("Rectf").GetValue(control));
+            Tap(new Vector2(rect.X + rect.Width / 2, rect.Y + rect.Height / 2));
+        }
+
+        public static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+
+        public void Dispose() => AndroidHost.Stop();
+
+        /// <summary>
+        /// What a new process gives the app: no handlers of the previous game on static events, no effects, fonts
+        /// or textures of its device, no open picture and no session list in memory.
+        /// </summary>
+        static void Fresh()
+        {
+            var own = new[] { "SharedClasses", "XnaUI", "FaceArt", "FaceArt.Shared" };
+            foreach (Type type in typeof(Game1).Assembly.GetTypes().Where(t => own.Contains(t.Namespace) && !t.IsGenericTypeDefinition))
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (!field.IsLiteral && !field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType)
+                        || typeof(GraphicsResource).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(SpriteFont)))
+                        field.SetValue(null, null);
+            Game1.IsImageOppenned = false;
+            Game1.IsImageModified = false;
+            LoaddedEffects.LastSesionBackupFiles.Clear();
+            LoaddedEffects.LastSesionIndex = 0;
+            LoaddedEffects.IsPlatformLoadImageStarted = false;
+        }
+    }
+}
+
+namespace FaceArt.Tests
+{
+    /// <summary>One app for a whole test class.</summary>
+    public sealed class AppFixture : IDisposable
+    {
+        readonly App app = new App();
+
+        public static implicit operator App(AppFixture fixture) => fixture.app;
+
+        public void Dispose() => app.Dispose();
+    }
+}
