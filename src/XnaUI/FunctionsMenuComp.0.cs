@@ -80,6 +80,19 @@ namespace XnaUI
 
         #endregion
 
+        #region Tool fields (each tool issue adds its tools' fields in its own region)
+        #region FunctionsMenuComp.2.cs
+        #endregion
+        #region FunctionsMenuComp.3.cs
+        #endregion
+        #region FunctionsMenuComp.4.cs
+        #endregion
+        #region FunctionsMenuComp.5.cs
+        #endregion
+        #region FunctionsMenuComp.6.cs
+        #endregion
+        #endregion
+
         #region Init methods
 
         /// <summary>
@@ -459,8 +472,18 @@ namespace XnaUI
 
             switch (funcString)
             {
-                // Each tool issue adds its functions' cases here when its FunctionsMenuComp.N.cs
-                // comes into the build, e.g. case "Stretch": StartStretchComp(); break;
+                // Each tool issue adds its functions' cases in its region when its
+                // FunctionsMenuComp.N.cs comes into the build, e.g. case "Stretch": StartStretchComp(); break;
+                #region FunctionsMenuComp.2.cs
+                #endregion
+                #region FunctionsMenuComp.3.cs
+                #endregion
+                #region FunctionsMenuComp.4.cs
+                #endregion
+                #region FunctionsMenuComp.5.cs
+                #endregion
+                #region FunctionsMenuComp.6.cs
+                #endregion
                 default:
                     // No tool for this function is in the build yet, so the menu stays open.
                     break;
