@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using SharedClasses;
+using XnaUI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -82,6 +83,48 @@ namespace FaceArt.Tests
             Thread.Sleep(1500);
             var rect = Run(() => (SharedClasses.Rectanglef)control.GetType().GetProperty("Rectf").GetValue(control));
             Tap(new Vector2(rect.X + rect.Width / 2, rect.Y + rect.Height / 2));
+        }
+
+        /// <summary>Main menu → Photo library → the gallery answers with the app's photo → the main screen.</summary>
+        public MainComp OpenPhotoFromLibrary()
+        {
+            WaitForComponent<MainMenuComp>();
+            Tap(Field<UIButtonView>(Component<MainMenuComp>(), "BtnLibrary"));
+            WaitForComponent<MainComp>();
+            return Component<MainComp>();
+        }
+
+        /// <summary>Main screen → the functions menu.</summary>
+        public FunctionsMenuComp OpenFunctionsMenu()
+        {
+            Tap(Field<UIButtonView>(Component<MainComp>(), "BtnFuncsMenu"));
+            WaitForComponent<FunctionsMenuComp>();
+            return Component<FunctionsMenuComp>();
+        }
+
+        /// <summary>The texture's pixels, read on the game thread.</summary>
+        public Color[] Pixels(Texture2D texture) => Run(() =>
+        {
+            var data = new Color[texture.Width * texture.Height];
+            texture.GetData(data);
+            return data;
+        });
+
+        /// <summary>Writes a PNG photo of the given size and colours to a temporary file and returns its path.</summary>
+        public static string Photo(int width, int height, Func<int, int, Color> colorAt)
+        {
+            var bytes = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = colorAt(x, y);
+                    int i = (y * width + x) * 4;
+                    bytes[i] = c.R; bytes[i + 1] = c.G; bytes[i + 2] = c.B; bytes[i + 3] = c.A;
+                }
+            string path = Path.Combine(Directory.CreateTempSubdirectory("faceart-photo-").FullName, "photo.png");
+            using (var stream = File.Create(path))
+                new StbImageWriteSharp.ImageWriter().WritePng(bytes, width, height, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, stream);
+            return path;
         }
 
         public static T Field<T>(object owner, string name) =>

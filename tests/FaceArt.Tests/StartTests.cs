@@ -25,5 +25,17 @@ namespace FaceArt.Tests
             app.WaitFor(() => app.Game.Components.OfType<MainMenuComp>().Any(m => m != menu), "the main menu again");
             Assert.False(LoaddedEffects.IsPlatformLoadImageStarted);
         }
+    
+        [Fact]
+        public void PhotoLibrary_OpensThePhotoOnTheMainScreen()
+        {
+            string photo = App.Photo(400, 300, (x, y) => new Color(x % 256, y % 256, 100));
+            using var app = new App(photo);
+            app.OpenPhotoFromLibrary();
+
+            Assert.Equal(new Point(400, 300), app.Run(() => new Point(app.Game.Text2DSource.Width, app.Game.Text2DSource.Height)));
+            Color[] pixels = app.Pixels(app.Game.Text2DSource);
+            Assert.Equal(new Color(10, 3, 100), pixels[3 * 400 + 10]);
+        }
     }
 }
