@@ -130,7 +130,15 @@ namespace FaceArt.Tests
         public static T Field<T>(object owner, string name) =>
             (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
 
-        public void Dispose() => AndroidHost.Stop();
+        public void Dispose()
+        {
+            Retired.Add(AndroidHost.Game);
+            AndroidHost.Stop();
+        }
+
+        /// <summary>Graphics objects of earlier games' devices, kept from the finalizer, whose GL calls on a
+        /// device that is gone would crash the driver under the running game.</summary>
+        static readonly System.Collections.Generic.List<object> Retired = new System.Collections.Generic.List<object>();
 
         /// <summary>
         /// What a new process gives the app: no handlers of the previous game on static events, no effects, fonts
@@ -143,7 +151,10 @@ namespace FaceArt.Tests
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!field.IsLiteral && !field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType)
                         || typeof(GraphicsResource).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(SpriteFont)))
+                    {
+                        Retired.Add(field.GetValue(null));
                         field.SetValue(null, null);
+                    }
             Game1.IsImageOppenned = false;
             Game1.IsImageModified = false;
             LoaddedEffects.LastSesionBackupFiles.Clear();

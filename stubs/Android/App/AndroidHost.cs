@@ -191,6 +191,8 @@ namespace Android.App
 
         #region Start and stop
         private static Thread appThread;
+        private static readonly BlockingCollection<Action> launches = new BlockingCollection<Action>();
+        private static ManualResetEventSlim appEnded;
         private static Exception appError;
         private static ManualResetEventSlim started;
         private static bool isFirstFrameRun;
@@ -254,14 +256,31 @@ namespace Android.App
         /// </summary>
         public static Activity StartOnThread(string[] args)
         {
-            if (appThread != null)
+            if (appEnded != null)
             {
                 throw new InvalidOperationException("The app is already started; Stop it first.");
             }
             ManualResetEventSlim signal = new ManualResetEventSlim();
+            ManualResetEventSlim ended = new ManualResetEventSlim();
             started = signal;
+            appEnded = ended;
             appError = null;
-            appThread = new Thread(() =>
+            if (appThread == null)
+            {
+                // One thread for every start, as a phone's process keeps its main thread: the graphics driver keeps
+                // per-thread state for the contexts made on it, which a new thread for each start would leave behind.
+                appThread = new Thread(() =>
+                {
+                    foreach (Action launch in launches.GetConsumingEnumerable())
+                    {
+                        launch();
+                    }
+                });
+                appThread.Name = "Android UI thread";
+                appThread.IsBackground = true;
+                appThread.Start();
+            }
+            launches.Add(() =>
             {
                 try
                 {
@@ -274,11 +293,9 @@ namespace Android.App
                 finally
                 {
                     signal.Set();
+                    ended.Set();
                 }
             });
-            appThread.Name = "Android UI thread";
-            appThread.IsBackground = true;
-            appThread.Start();
 
             if (!signal.Wait(TimeSpan.FromMinutes(1)))
             {
@@ -286,8 +303,8 @@ namespace Android.App
             }
             if (!isFirstFrameRun)
             {
-                appThread.Join();
-                appThread = null;
+                ended.Wait();
+                appEnded = null;
                 throw new InvalidOperationException("The app ended before its first frame.", appError);
             }
             return Activity;
@@ -299,8 +316,8 @@ namespace Android.App
         /// </summary>
         public static void Stop()
         {
-            Thread thread = appThread;
-            if (thread == null)
+            ManualResetEventSlim ended = appEnded;
+            if (ended == null)
             {
                 return;
             }
@@ -311,8 +328,8 @@ namespace Android.App
                     Game.Exit();
                 }
             });
-            thread.Join();
-            appThread = null;
+            ended.Wait();
+            appEnded = null;
             started = null;
             Exception error = appError;
             appError = null;
