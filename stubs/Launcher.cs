@@ -59,17 +59,33 @@ namespace Android.App
             }
             if (args.Length == 2 && args[0] == "--send")
             {
-                if (!File.Exists(args[1]))
-                {
-                    throw new FileNotFoundException("No such photo: " + args[1], args[1]);
-                }
-                Android.Net.Uri uri = ContentResolver.AddMediaFile(args[1]);
-                Intent send = new Intent(Intent.ActionSend).SetType(ContentResolver.MimeTypeOf(args[1]));
-                send.PutExtra(Intent.ExtraStream, uri);
-                send.ClipData = ClipData.NewRawUri("", uri);
-                return send;
+                return SendIntent(args[1]);
             }
             throw new ArgumentException("Usage: FaceArt [--send <photo>]");
+        }
+
+        private static Intent SendIntent(string photo)
+        {
+            if (!File.Exists(photo))
+            {
+                throw new FileNotFoundException("No such photo: " + photo, photo);
+            }
+            Android.Net.Uri uri = ContentResolver.AddMediaFile(photo);
+            Intent send = new Intent(Intent.ActionSend).SetType(ContentResolver.MimeTypeOf(photo));
+            send.PutExtra(Intent.ExtraStream, uri);
+            send.ClipData = ClipData.NewRawUri("", uri);
+            return send;
+        }
+
+        /// <summary>
+        /// "Open with" while the app runs (tests call it; no second process reaches a running one here): the main
+        /// activity is singleTask, so Android hands it the ACTION_SEND intent through OnNewIntent on its UI thread.
+        /// </summary>
+        public static void SendToRunningApp(string photo)
+        {
+            Intent send = SendIntent(photo);
+            Activity activity = AndroidHost.Activity;
+            AndroidHost.Post(() => activity.DispatchNewIntent(send));
         }
     }
 }

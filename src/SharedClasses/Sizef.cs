@@ -23,5 +23,13 @@ namespace SharedClasses
             Width = width * scale;
             Height = height * scale;
         }
+
+        /// <summary>
+        /// "WIDTHxHEIGHT", as the feedback mail shows the screen.
+        /// </summary>
+        public override string ToString()
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}x{1}", Width, Height);
+        }
     }
 }

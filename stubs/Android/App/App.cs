@@ -117,6 +117,11 @@ namespace Android.App
         {
             OnActivityResult(requestCode, resultCode, data);
         }
+
+        internal void DispatchNewIntent(Intent intent)
+        {
+            OnNewIntent(intent);
+        }
         #endregion
 
         #region Calls to the system
