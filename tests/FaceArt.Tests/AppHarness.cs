@@ -149,12 +149,21 @@ namespace FaceArt.Tests
             var own = new[] { "SharedClasses", "XnaUI", "FaceArt", "FaceArt.Shared" };
             foreach (Type type in typeof(Game1).Assembly.GetTypes().Where(t => own.Contains(t.Namespace) && !t.IsGenericTypeDefinition))
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                    if (!field.IsLiteral && !field.IsInitOnly && (typeof(Delegate).IsAssignableFrom(field.FieldType)
-                        || typeof(GraphicsResource).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(SpriteFont)))
+                {
+                    if (field.IsLiteral || field.IsInitOnly)
+                        continue;
+                    object value = field.GetValue(null);
+                    Retired.Add(value);
+                    // A blend state is bound to the first device it is used on: the new game gets an unbound copy.
+                    if (value is BlendState state)
                     {
-                        Retired.Add(field.GetValue(null));
-                        field.SetValue(null, null);
+                        if (!(bool)typeof(BlendState).GetField("_defaultStateObject", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(state))
+                            field.SetValue(null, typeof(BlendState).GetMethod("Clone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(state, null));
                     }
+                    else if (typeof(Delegate).IsAssignableFrom(field.FieldType) || typeof(GraphicsResource).IsAssignableFrom(field.FieldType)
+                        || field.FieldType == typeof(SpriteFont))
+                        field.SetValue(null, null);
+                }
             Game1.IsImageOppenned = false;
             Game1.IsImageModified = false;
             LoaddedEffects.LastSesionBackupFiles.Clear();
