@@ -78,18 +78,91 @@ namespace XnaUI
         /// <summary>The functions that have a second tutorial (a "_2" macro).</summary>
         static readonly string[] LstTwoDemos = new string[] { "Clone", "BodyCurves" };
 
+        /// <summary>The tutorial playing over the tool that the last Start method opened.</summary>
+        TouchMacroComp macro;
+
+        /// <summary>Whether the tool the last Start method opened plays a tutorial on a demo picture.</summary>
+        bool IsDemo;
+
         #endregion
 
         #region Tool fields (each tool issue adds its tools' fields in its own region)
         #region FunctionsMenuComp.2.cs
+        StretchComp stretchComp;
+        FluidComp fluidComp;
+        CropComp cropComp;
+        PerspectiveComp perspectiveComp;
+        RotateComp rotateComp;
+        PolarCoordComp polarCoordComp;
+        KaleidoscopeComp kaleidoscopeComp;
+        StraightenComp straightenComp;
+        SquareFitComp squareFitComp;
         #endregion
         #region FunctionsMenuComp.3.cs
+        PixellateComp pixellateComp;
+        SmoothComp smoothComp;
+        WhitenComp whitenComp;
+        DetailComp detailComp;
+        MakeUpComp makeUpComp;
+        CloneComp cloneComp;
+        BodyComp bodyComp;
+        BodyCurvesComp bodyCurvesComp;
+        TattooComp tattooComp;
         #endregion
         #region FunctionsMenuComp.4.cs
+        DodgeBurnComp dodgeBurnComp;
+        DefocusComp defocusComp;
+        ReShapeComp reShapeComp;
+        ColorSplashComp colorSplashComp;
+        RedEyeComp redEyeComp;
+        ChannelMixerComp channelMixerComp;
+        SharpenCompModMix sharpenComp;
+        HdrComp hdrComp;
+        HighlightsShadowsComp highlightsShadowsComp;
+        VibranceComp vibranceComp;
         #endregion
         #region FunctionsMenuComp.5.cs
+        LightingComp lightingComp;
+        LookUpsComp lookUpsComp;
+        LevelsComp levelsComp;
+        ReColorComp reColorComp;
+        BrightnessContrastComp brightnessContrastComp;
+        SignatureComp signatureComp;
+        PaintBrushComp paintBrushComp;
+        ParticleComp particleComp;
+        /// <summary>The particle functions: StartParticleComp's ratios (smallest, largest and first particle size as
+        /// divisors of the picture's shorter side, and the speed as a divisor of its width) and their LiveBrushes.</summary>
+        static readonly Dictionary<string, (float[] Ratios, string[] Particles)> ParticleFuncs = new Dictionary<string, (float[], string[])>
+        {
+            ["Weather"] = (new float[] { 60, 8, 30, 300 }, new[] { "Snow", "Rain" }),
+            ["SeaGull"] = (new float[] { 30, 4, 12, 600 }, new[] { "SeaGull", "Bird" }),
+            ["Petals"] = (new float[] { 50, 6, 20, 400 }, new[] { "Petal", "Leaf" }),
+            ["Bokeh"] = (new float[] { 40, 4, 12, 500 }, new[] { "BokehCircle", "BokehHexagon" }),
+            ["Confeti"] = (new float[] { 80, 10, 35, 200 }, new[] { "Confeti", "Streamer" }),
+            ["Dandelion"] = (new float[] { 50, 6, 20, 400 }, new[] { "Dandelion", "Seed" }),
+            ["Flares"] = (new float[] { 40, 4, 15, 400 }, new[] { "Flare", "Sparkle" }),
+            ["Money"] = (new float[] { 30, 4, 12, 300 }, new[] { "Coin", "Banknote" }),
+            ["Shapes"] = (new float[] { 40, 5, 15, 300 }, new[] { "Heart", "Star" }),
+            ["Bubble"] = (new float[] { 40, 5, 15, 500 }, new[] { "Bubble", "SoapBubble" }),
+        };
+        /// <summary>The paint functions' brushes: each brush's name and the pictures of its stamps.</summary>
+        static readonly Dictionary<string, string[]> PaintBrushes = new Dictionary<string, string[]> { { "Round", new[] { "Content/Brushes/Paint/Round.png" } } };
+        static readonly Dictionary<string, string[]> FunnyBrushes = new Dictionary<string, string[]>
+        {
+            { "Hearts", new[] { "Content/Brushes/FunnyBrushes/Heart1.png", "Content/Brushes/FunnyBrushes/Heart2.png" } },
+            { "Stars", new[] { "Content/Brushes/FunnyBrushes/Star1.png", "Content/Brushes/FunnyBrushes/Star2.png" } }
+        };
+        static readonly Dictionary<string, string[]> GlowBrushes = new Dictionary<string, string[]> { { "Glow", new[] { "Content/Brushes/GlowLine/Glow.png" } } };
         #endregion
         #region FunctionsMenuComp.6.cs
+        /// <summary>The blender tool, made by StartBlenderComp (.5.cs); its OK and Cancel handlers are in .6.cs.</summary>
+        BlenderComp blendComp;
+        TextureBlendComp textureBlendComp;
+        VignetteComp vignetteComp;
+        MaskComp maskComp;
+        FramesComp framesComp;
+        BordersComp bordersComp;
+        DoddleComicComp doddleComicComp;
         #endregion
         #endregion
 
@@ -447,13 +520,118 @@ namespace XnaUI
         #region Functions
 
         /// <summary>
-        /// Plays the chosen function's tutorial (demo 1 or 2). The tutorial player, TouchMacroComp,
-        /// comes into the build with issue 6's tutorial part, which writes this body (the demo
-        /// picture as helpImage, the macro name with "_2" for the second demo, GetDemoRect and
-        /// AddTouchMacroComp); until then it does nothing.
+        /// Plays the chosen function's tutorial (demo 1 or 2): its tool opens on the demo picture
+        /// (Content/HelpImages/Demo-Name.jpg), which the tool disposes, with the macro Name, or
+        /// Name_2 for the second demo. A function whose tool is not in the build keeps the menu.
         /// </summary>
         void PlayDemo(int demoIndex)
         {
+            string funcString = LstFuncs[SelectedGroup].Value[SelectedFunc[SelectedGroup]];
+            string macroName = demoIndex == 2 ? funcString + "_2" : funcString;
+            Texture2D helpImage;
+            XnaHelper.LoadTexture(out helpImage, @"Content/HelpImages/Demo-" + funcString.Replace(" ", "") + ".jpg", true, false, false, false, true, false);
+
+            switch (funcString)
+            {
+                // Each group's cases come with its FunctionsMenuComp.N.cs, as in StartComponent, with
+                // the demo picture and the macro name.
+                #region FunctionsMenuComp.2.cs
+                case "Stretch": StartStretchComp(helpImage, macroName); break;
+                case "Fluid": StartFluidComp(helpImage, macroName); break;
+                case "Crop": StartCropComp(helpImage, macroName); break;
+                case "Perspective": StartPerspectiveComp(helpImage, macroName); break;
+                case "Rotate": StartRotateComp(helpImage, macroName); break;
+                case "PolarCoord": StartPolarCoordComp(helpImage, macroName); break;
+                case "Kaleidoscope": StartKaleidoscopeComp(helpImage, macroName); break;
+                case "Straighten": StartStraightenComp(helpImage, macroName); break;
+                case "SquareFit": StartSquareFitComp(helpImage, macroName); break;
+                #endregion
+                #region FunctionsMenuComp.3.cs
+                case "Mozaic": StartMozaicComp(helpImage, macroName); break;
+                case "Smooth": StartSmoothComponent(helpImage, macroName); break;
+                case "Whiten": StartWhitenComponent(helpImage, macroName); break;
+                case "Detail": StartDetailComponent(helpImage, macroName); break;
+                case "MakeUp": StartMakeUpComp(helpImage, macroName); break;
+                case "Clone": StartCloneComp(helpImage, macroName); break;
+                case "Body": StartBodyComp(helpImage, macroName); break;
+                case "BodyCurves": StartBodyCurvesComp(helpImage, macroName); break;
+                case "Tattoo": StartTattooComp(helpImage, macroName); break;
+                #endregion
+                #region FunctionsMenuComp.4.cs
+                case "DodgeBurn": StartDodgeBurnComp(helpImage, macroName); break;
+                case "Defocus": StartDefocusComp(helpImage, macroName); break;
+                case "ReShape": StartReShapeComp(helpImage, macroName); break;
+                case "ColorSplash": StartColorSplashComponent(helpImage, macroName); break;
+                case "RedEye": StartRedEyeComp(helpImage, macroName); break;
+                case "ChannelMixer": StarChannelMixerComp(helpImage, macroName); break;
+                case "Sharpen": StartSharpenComp(helpImage, macroName); break;
+                case "Hdr": StartHDRComp(helpImage, macroName); break;
+                case "HighLightShadows": StartHighLightShadowsComp(helpImage, macroName); break;
+                case "Vibrance": StartVibranceComponent(helpImage, macroName); break;
+                #endregion
+                #region FunctionsMenuComp.5.cs
+                case "Lighting": StarLightingComp(helpImage, macroName); break;
+                case "Filters": StartLookUpsComp(helpImage, macroName); break;
+                case "Levels": StartLevelsComp(helpImage, macroName); break;
+                case "Hue": StartHueComp(helpImage, macroName); break;
+                case "BrightnessContrast": StartBrightnessContrastComp(helpImage, macroName); break;
+                case "Signature": StartSignatureComp(helpImage, macroName); break;
+                case "Paint": StartPaintBrushComp(PaintBrushes, true, true, true, true, true, true, true, helpImage, macroName); break;
+                case "FunnyBrushes": StartPaintBrushComp(FunnyBrushes, true, false, false, false, true, true, true, helpImage, macroName); break;
+                case "GlowLine": StartPaintBrushComp(GlowBrushes, true, false, true, true, true, true, true, helpImage, macroName); break;
+                case "Blender": StartBlenderComp(helpImage, macroName); break;
+                case "Weather": case "SeaGull": case "Petals": case "Bokeh": case "Confeti":
+                case "Dandelion": case "Flares": case "Money": case "Shapes": case "Bubble":
+                    var particleFunc = ParticleFuncs[funcString];
+                    StartParticleComp(particleFunc.Ratios[0], particleFunc.Ratios[1], particleFunc.Ratios[2], particleFunc.Ratios[3], particleFunc.Particles, helpImage, macroName);
+                    break;
+                #endregion
+                #region FunctionsMenuComp.6.cs
+                case "LensFlare": StartLensFlareComp(helpImage, macroName); break;
+                case "Gradient": StartGradientComp(helpImage, macroName); break;
+                case "Grunge": StartGrungeComp(helpImage, macroName); break;
+                case "LightLeaks": StartLightLeaksComp(helpImage, macroName); break;
+                case "Vignette": StarVignetteComp(helpImage, macroName); break;
+                case "Mask": StartMaskComp(helpImage, macroName); break;
+                case "Frames": StarFramesComp(helpImage, macroName); break;
+                case "Doddle": StartDoddleComp(helpImage, macroName); break;
+                case "Borders": StarBordersComp(helpImage, macroName); break;
+                #endregion
+                default:
+                    helpImage.Dispose();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The demo area: the screen the tutorials were recorded on (PlatformSpec.HelpMacroSize)
+        /// fitted at nine tenths into the middle of the tools' area, so the blurred screen shows
+        /// around it; and its scale, which the tool's controls take (AddDemoScale) until the
+        /// tutorial unloads.
+        /// </summary>
+        Tuple<Rectanglef, float> GetDemoRect()
+        {
+            Rectanglef compRect = PlatformSpec.CompRect;
+            Sizef macroSize = PlatformSpec.HelpMacroSize;
+            float scale = Math.Min(compRect.Width / macroSize.Width, compRect.Height / macroSize.Height) * 0.9f;
+            float width = macroSize.Width * scale;
+            float height = macroSize.Height * scale;
+
+            PlatformSpec.AddDemoScale = scale;
+            PlatformSpec.IsAddDemoScale = true;
+            return Tuple.Create(new Rectanglef(compRect.X + (compRect.Width - width) / 2, compRect.Y + (compRect.Height - height) / 2, width, height), scale);
+        }
+
+        /// <summary>
+        /// Plays the macro over the tool just opened in rect (the demo area, unscaled); clean resets
+        /// the tool when the tutorial ends, and cancelButton, the tool's Cancel, stops it.
+        /// </summary>
+        void AddTouchMacroComp(Action clean, string macroName, Rectanglef rect, float scale, UIButtonView cancelButton)
+        {
+            macro = new TouchMacroComp(Game, rect, macroName, clean, cancelButton) { AddScale = scale };
+            macro.DrawOrder = 150;
+            Game.Components.Add(macro);
+            macro.Initialize();
         }
 
         /// <summary>
@@ -475,14 +653,66 @@ namespace XnaUI
                 // Each tool issue adds its functions' cases in its region when its
                 // FunctionsMenuComp.N.cs comes into the build, e.g. case "Stretch": StartStretchComp(); break;
                 #region FunctionsMenuComp.2.cs
+                case "Stretch": StartStretchComp(); break;
+                case "Fluid": StartFluidComp(); break;
+                case "Crop": StartCropComp(); break;
+                case "Perspective": StartPerspectiveComp(); break;
+                case "Rotate": StartRotateComp(); break;
+                case "PolarCoord": StartPolarCoordComp(); break;
+                case "Kaleidoscope": StartKaleidoscopeComp(); break;
+                case "Straighten": StartStraightenComp(); break;
+                case "SquareFit": StartSquareFitComp(); break;
                 #endregion
                 #region FunctionsMenuComp.3.cs
+                case "Mozaic": StartMozaicComp(); break;
+                case "Smooth": StartSmoothComponent(); break;
+                case "Whiten": StartWhitenComponent(); break;
+                case "Detail": StartDetailComponent(); break;
+                case "MakeUp": StartMakeUpComp(); break;
+                case "Clone": StartCloneComp(); break;
+                case "Body": StartBodyComp(); break;
+                case "BodyCurves": StartBodyCurvesComp(); break;
+                case "Tattoo": StartTattooComp(); break;
                 #endregion
                 #region FunctionsMenuComp.4.cs
+                case "DodgeBurn": StartDodgeBurnComp(); break;
+                case "Defocus": StartDefocusComp(); break;
+                case "ReShape": StartReShapeComp(); break;
+                case "ColorSplash": StartColorSplashComponent(); break;
+                case "RedEye": StartRedEyeComp(); break;
+                case "ChannelMixer": StarChannelMixerComp(); break;
+                case "Sharpen": StartSharpenComp(); break;
+                case "Hdr": StartHDRComp(); break;
+                case "HighLightShadows": StartHighLightShadowsComp(); break;
+                case "Vibrance": StartVibranceComponent(); break;
                 #endregion
                 #region FunctionsMenuComp.5.cs
+                case "Lighting": StarLightingComp(); break;
+                case "Filters": StartLookUpsComp(); break;
+                case "Levels": StartLevelsComp(); break;
+                case "Hue": StartHueComp(); break;
+                case "BrightnessContrast": StartBrightnessContrastComp(); break;
+                case "Signature": StartSignatureComp(); break;
+                case "Paint": StartPaintBrushComp(PaintBrushes, true, true, true, true, true, true, true); break;
+                case "FunnyBrushes": StartPaintBrushComp(FunnyBrushes, true, false, false, false, true, true, true); break;
+                case "GlowLine": StartPaintBrushComp(GlowBrushes, true, false, true, true, true, true, true); break;
+                case "Blender": StartBlenderComp(); break;
+                case "Weather": case "SeaGull": case "Petals": case "Bokeh": case "Confeti":
+                case "Dandelion": case "Flares": case "Money": case "Shapes": case "Bubble":
+                    var particleFunc = ParticleFuncs[funcString];
+                    StartParticleComp(particleFunc.Ratios[0], particleFunc.Ratios[1], particleFunc.Ratios[2], particleFunc.Ratios[3], particleFunc.Particles);
+                    break;
                 #endregion
                 #region FunctionsMenuComp.6.cs
+                case "LensFlare": StartLensFlareComp(); break;
+                case "Gradient": StartGradientComp(); break;
+                case "Grunge": StartGrungeComp(); break;
+                case "LightLeaks": StartLightLeaksComp(); break;
+                case "Vignette": StarVignetteComp(); break;
+                case "Mask": StartMaskComp(); break;
+                case "Frames": StarFramesComp(); break;
+                case "Doddle": StartDoddleComp(); break;
+                case "Borders": StarBordersComp(); break;
                 #endregion
                 default:
                     // No tool for this function is in the build yet, so the menu stays open.
@@ -674,41 +904,6 @@ namespace XnaUI
                 UpdateHelpImageAndDesc(true, false);
                 StartComponent(InAppFuncString, true);
             }
-        }
-
-        #endregion
-
-        #region Open animation (stands in until FunctionsMenuComp.6.cs is in the build)
-
-        /// <summary>
-        /// The first commit's StartOpenAnimation is in FunctionsMenuComp.6.cs, which comes into the
-        /// build with its tools; this is the same animation so the menu opens until then. Delete
-        /// this region when FunctionsMenuComp.6.cs is added to the build.
-        /// </summary>
-        void StartOpenAnimation()
-        {
-            IsEnabled = true;
-            Enabled = true;
-            Visible = true;
-
-            var ease = new AnimationFunction(Circular.EaseOut);
-            float duralation = 0.25f;
-            BtnClose.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - BtnClose.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-            BtnQuickMenu.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - BtnQuickMenu.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-            if (IsPlayButtonEnabled)
-            {
-                if (!Is2Demo)
-                    BtnPlay.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - BtnPlay.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-                else
-                {
-                    BtnPlayDemo_1.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - BtnPlayDemo_1.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-                    BtnPlayDemo_2.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - BtnPlayDemo_2.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-                }
-            }
-            SliderMenu.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - SliderMenu.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-            SwitchFuncButtons.SetMatrixAnimation(ease, ease, 0f, 1f, new Vector2(0f, PlatformSpec.RealResolution.Height - SwitchFuncButtons.Rectf.Y), Vector2.Zero, duralation, Delay, false, false);
-            TransformAnimationText2dHelpImage.Init(new Vector2(HelpImagePosBackup.X, PlatformSpec.RealResolution.Height + HelpImagePosBackup.Y + HelpImageScaledSize.Height), HelpImagePosBackup, ease, duralation, false, false, Delay);
-            TransformAnimationRt2DTitleAndDes.Init(new Vector2(Rt2DTitleAndDesPosBackup.X, PlatformSpec.RealResolution.Height + Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height), Rt2DTitleAndDesPosBackup, ease, duralation, false, false, Delay);
         }
 
         #endregion

@@ -18,7 +18,7 @@ namespace XnaUI
         {
             // The menu starts closing before the tool is built, so the menu's close animation and
             // the tool's fade-in run at the same time.
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             // IsDemo is one field shared by every tool. The click handlers read it later, so only
@@ -148,7 +148,7 @@ namespace XnaUI
         /// </summary>
         public void StartFluidComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -253,7 +253,7 @@ namespace XnaUI
         /// </summary>
         public void StartCropComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -358,7 +358,7 @@ namespace XnaUI
         /// </summary>
         public void StartPerspectiveComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -469,7 +469,7 @@ namespace XnaUI
         /// </summary>
         public void StartRotateComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -572,7 +572,7 @@ namespace XnaUI
         /// </summary>
         public void StartPolarCoordComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -675,7 +675,7 @@ namespace XnaUI
         /// </summary>
         public void StartKaleidoscopeComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -778,7 +778,7 @@ namespace XnaUI
         /// </summary>
         public void StartStraightenComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);
@@ -880,7 +880,7 @@ namespace XnaUI
         /// </summary>
         public void StartSquareFitComp(Texture2D helpImage = null, string macroName = "")
         {
-            StartCloseAnimation(isSmooth: true);
+            StartCloseAnimation(true);
 
             var compRect = PlatformSpec.CompRect;
             IsDemo = (helpImage != null);

@@ -847,10 +847,10 @@ namespace XnaUI
                  ParticleScaleValue = particleScaleValue
             };
             Game.Components.Add(particleComp);
+            ((GameComponent)particleComp).Initialize();
 
             particleComp.OkButton.Clicked += ParticleCompOkButton_Clicked;
             particleComp.CancelButton.Clicked += ParticleCompCancelButton_Clicked;
-            ((GameComponent)particleComp).Initialize();
             if (IsDemo)
             {
                 var cleanAction = new Action(particleComp.Clean);

@@ -588,7 +588,7 @@ namespace XnaUI
                     new XNAAnimation.AnimationFunction(XNAAnimation.Elastic.EaseIn), 1, 0.8f, Vector2.Zero,
                     new Vector2(0, PlatformSpec.RealResolution.Height - BtnPrevious.Rectf.Y), dur, Delay, true, true);
 
-                if (SwitchFuncButtons.SelectedIndex == 3)
+                if (SwitchFuncButtons.SelectedIndex == 2)
                 {
                     SettingCloseAnimation(true);
                 }

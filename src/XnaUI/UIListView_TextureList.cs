@@ -30,7 +30,7 @@ namespace XnaUI
         /// </summary>
         protected float Offset;
         FloatAnimation ScrollAnimation = new FloatAnimation();
-        static readonly RasterizerState ScissorState = new RasterizerState() { ScissorTestEnable = true, CullMode = CullMode.None };
+        readonly RasterizerState ScissorState = new RasterizerState() { ScissorTestEnable = true, CullMode = CullMode.None };
 
         int TCollectionIndex = -1;
         bool IsTouchCaptured;

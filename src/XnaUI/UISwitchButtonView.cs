@@ -32,6 +32,11 @@ namespace XnaUI
             get { return false; }
         }
 
+        protected override bool IsSetSelectedIndexSilent
+        {
+            get { return true; }
+        }
+
         protected override float ItemIconScale
         {
             get { return MaxIconScale; }

@@ -128,12 +128,22 @@ namespace XnaUI
         #region Update Method Region
 
         /// <summary>
-        /// Moves the selection to index, the thumb sliding there; ItemSelected is not raised.
+        /// Moves the selection to index, the thumb sliding there; a change raises ItemSelected as a touch does
+        /// (ParticleComp leaves its Settings tab so), unless IsSetSelectedIndexSilent.
         /// </summary>
         public void SetSelectedIndex(int index)
         {
+            int lastIndex = SelectedIndex;
             SelectedIndex = index;
             ThumbAnimation.Init(ThumbX, SlotX(index), Circular.EaseOut, 0.2f, false, false, 0);
+            if (index != lastIndex && !IsSetSelectedIndexSilent)
+                OnItemSelected(new ItemSelectedEventArgs() { Index = index, LastIndex = lastIndex });
+        }
+
+        /// <summary>Whether SetSelectedIndex leaves ItemSelected to the caller (buttons that follow a list).</summary>
+        protected virtual bool IsSetSelectedIndexSilent
+        {
+            get { return false; }
         }
 
         /// <summary>Whether the thumb follows the finger while the touch is captured.</summary>

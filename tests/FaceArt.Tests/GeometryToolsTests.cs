@@ -1,0 +1,248 @@
+using System;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
+using XnaUI;
+using Xunit;
+
+namespace FaceArt.Tests
+{
+    /// <summary>
+    /// The Transform group's tools (FunctionsMenuComp.2.cs), each opened by its Start method on a
+    /// photo of the gallery, worked by touch, and OK'd back to the main screen.
+    /// </summary>
+    public class GeometryToolsTests
+    {
+        #region Helpers
+
+        static readonly Color Red = new Color(255, 0, 0), Blue = new Color(0, 0, 255);
+
+        // Opened photos are at least PlatformSpec.MinSize (199) a side, so the photos are 200 and more.
+
+        /// <summary>A photo red on the left half and blue on the right.</summary>
+        static string Halves(int w, int h) => App.Photo(w, h, (x, y) => x < w / 2 ? Red : Blue);
+
+        static T Open<T>(App app, Action<FunctionsMenuComp> start) where T : UIToolComp
+        {
+            app.OpenPhotoFromLibrary();
+            FunctionsMenuComp menu = app.OpenFunctionsMenu();
+            app.Run(() => start(menu));
+            app.WaitForComponent<T>();
+            return app.Component<T>();
+        }
+
+        /// <summary>Taps OK and returns the main screen's picture: its size and pixels.</summary>
+        static (Point size, Color[] pixels) Ok(App app, UIToolComp tool)
+        {
+            app.Tap(tool.OkButton);
+            app.WaitFor(() => app.Game.Components.OfType<MainComp>().Any() && !app.Game.Components.Contains(tool), "the main screen");
+            Texture2D picture = app.Run(() => app.Game.Text2DSource);
+            return (app.Run(() => new Point(picture.Width, picture.Height)), app.Pixels(picture));
+        }
+
+        /// <summary>A finger pressed at the first picture point, moved through the others and lifted at the last.</summary>
+        static void Drag(App app, UIToolComp tool, params Vector2[] image)
+        {
+            Matrix view = app.Run(() => App.Field<Matrix>(tool, "View"));
+            for (int i = 0; i < image.Length; i++)
+                TouchPanelFork.InjectTouchForTest(1, i == 0 ? TouchLocationState.Pressed : i == image.Length - 1 ? TouchLocationState.Released : TouchLocationState.Moved, Vector2.Transform(image[i], view));
+            for (int i = 0; i < image.Length + 2; i++)
+                app.Run(() => 0);
+        }
+
+        static Vector2[] Line(Vector2 from, Vector2 to, int steps) =>
+            Enumerable.Range(0, steps + 1).Select(i => Vector2.Lerp(from, to, i / (float)steps)).ToArray();
+
+        static void AssertNear(Color expected, Color actual) =>
+            Assert.True(Math.Abs(expected.R - actual.R) < 40 && Math.Abs(expected.B - actual.B) < 40, $"expected {expected}, got {actual}");
+
+        #endregion
+
+        [Fact]
+        public void Stretch_DraggingBelowTheBandStretchesIt_ThePictureGrowsTaller()
+        {
+            using var app = new App(App.Photo(200, 300, (x, y) => y < 100 ? Red : y < 200 ? new Color(0, 255, 0) : Blue));
+            StretchComp tool = Open<StretchComp>(app, m => m.StartStretchComp());
+            Drag(app, tool, Line(new Vector2(100, 220), new Vector2(100, 295), 5));
+
+            var (size, pixels) = Ok(app, tool);
+
+            Assert.Equal(200, size.X);
+            Assert.True(size.Y > 350, "height " + size.Y);
+            int green = Enumerable.Range(0, size.Y).Count(y => pixels[y * 200 + 100].G > 200);
+            Assert.InRange(green, size.Y - 202, size.Y - 198);
+            Assert.Equal(Red, pixels[99 * 200]);
+            Assert.Equal(Blue, pixels[(size.Y - 1) * 200]);
+        }
+
+        [Fact]
+        public void Fluid_DragPushesThePixelsAlong()
+        {
+            using var app = new App(Halves(200, 200));
+            FluidComp tool = Open<FluidComp>(app, m => m.StartFluidComp());
+            Drag(app, tool, Line(new Vector2(60, 100), new Vector2(140, 100), 16));
+
+            var (_, pixels) = Ok(app, tool);
+
+            Color pushed = pixels[100 * 200 + 120];
+            Assert.True(pushed.R > pushed.B, "pushed " + pushed);
+            Assert.Equal(Blue, pixels[10 * 200 + 120]);
+        }
+
+        [Fact]
+        public void Crop_CornerHandleCutsThePicture()
+        {
+            using var app = new App(App.Photo(400, 300, (x, y) => new Color(x % 256, y % 256, 100)));
+            CropComp tool = Open<CropComp>(app, m => m.StartCropComp());
+            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(103, 53), 5));
+
+            var (size, pixels) = Ok(app, tool);
+
+            Assert.InRange(size.X, 298, 302);
+            Assert.InRange(size.Y, 248, 252);
+            Assert.Equal(new Color(400 - size.X, 300 - size.Y, 100), pixels[0]);
+        }
+
+        [Fact]
+        public void Crop_FrameStopsAtMinCropSize()
+        {
+            using var app = new App(App.Photo(400, 300, (x, y) => Red));
+            CropComp tool = Open<CropComp>(app, m => m.StartCropComp());
+            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(390, 290), 5));
+
+            var (size, _) = Ok(app, tool);
+
+            Assert.Equal(new Point(199, 199), size);
+        }
+
+        [Fact]
+        public void Perspective_QuadrilateralIsStraightened()
+        {
+            using var app = new App(Halves(200, 200));
+            PerspectiveComp tool = Open<PerspectiveComp>(app, m => m.StartPerspectiveComp());
+            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(103, 3), 4));
+
+            var (size, pixels) = Ok(app, tool);
+
+            // Top-left (103, 3): (97 + 200) / 2 wide, (223 + 200) / 2 high.
+            Assert.True(PerspectiveComp.IsSuccess);
+            Assert.InRange(size.X, 146, 151);
+            Assert.InRange(size.Y, 209, 213);
+            Assert.All(Enumerable.Range(1, size.X - 2), x => AssertNear(Blue, pixels[x]));
+            AssertNear(Red, pixels[(size.Y - 1) * size.X + 1]);
+        }
+
+        [Fact]
+        public void Perspective_OkOnAQuadrilateralThatIsNotConvex_KeepsTheToolOpen()
+        {
+            using var app = new App(Halves(200, 200));
+            PerspectiveComp tool = Open<PerspectiveComp>(app, m => m.StartPerspectiveComp());
+            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(150, 150), 4));
+
+            app.Tap(tool.OkButton);
+
+            app.WaitFor(() => !PerspectiveComp.IsSuccess, "OK refused");
+            for (int i = 0; i < 5; i++)
+                app.Run(() => 0);
+            Assert.True(app.Run(() => app.Game.Components.Contains(tool) && !tool.IsDisposing));
+        }
+
+        [Fact]
+        public void Rotate_RightTurnsAQuarterClockwise()
+        {
+            using var app = new App(App.Photo(300, 200, (x, y) => new Color(x % 256, y, 50)));
+            RotateComp tool = Open<RotateComp>(app, m => m.StartRotateComp());
+            app.Tap(app.Run(() => app.Game.Components.OfType<UIButtonView>().Single(b => b.Text == "Right")));
+
+            var (size, pixels) = Ok(app, tool);
+
+            Assert.Equal(new Point(200, 300), size);
+            // Output (x, y) shows the source's (y, 199 - x).
+            Assert.Equal(new Color(0, 199, 50), pixels[0]);
+            Assert.Equal(new Color(299 % 256, 0, 50), pixels[299 * 200 + 199]);
+            Assert.Equal(new Color(7, 194, 50), pixels[7 * 200 + 5]);
+        }
+
+        [Fact]
+        public void PolarCoord_WrapsThePictureAroundTheTouchedCentre()
+        {
+            using var app = new App(App.Photo(200, 200, (x, y) => y < 100 ? Red : Blue));
+            PolarCoordComp tool = Open<PolarCoordComp>(app, m => m.StartPolarCoordComp());
+            Drag(app, tool, new Vector2(10, 10), new Vector2(10, 10));
+
+            var (_, pixels) = Ok(app, tool);
+
+            // Near the centre the top row shows, far from it the bottom row.
+            AssertNear(Red, pixels[10 * 200 + 10]);
+            AssertNear(Blue, pixels[190 * 200 + 190]);
+            AssertNear(Blue, pixels[10 * 200 + 190]);
+        }
+
+        [Fact]
+        public void Kaleidoscope_EverySliceShowsTheFirst()
+        {
+            using var app = new App(Halves(200, 200));
+            KaleidoscopeComp tool = Open<KaleidoscopeComp>(app, m => m.StartKaleidoscopeComp());
+
+            var (_, pixels) = Ok(app, tool);
+
+            // The first slice lies right of the centre, in the blue half.
+            AssertNear(Blue, pixels[100 * 200 + 20]);
+            AssertNear(Blue, pixels[20 * 200 + 100]);
+        }
+
+        [Fact]
+        public void Straighten_TurnsByTheSliderAngle_WithNoEmptyCorner()
+        {
+            using var app = new App(Halves(200, 200));
+            StraightenComp tool = Open<StraightenComp>(app, m => m.StartStraightenComp());
+            UISliderView slider = App.Field<UISliderView>(tool, "SliderAngle");
+            var rect = app.Run(() => slider.Rectf);
+            app.Tap(new Vector2(rect.X + rect.Width * 0.95f, rect.Y + rect.Height / 2));
+            app.WaitFor(() => !slider.TAnimation.IsAnimation, "the slider");
+            float angle = MathHelper.ToRadians(app.Run(() => slider.Value));
+
+            var (size, pixels) = Ok(app, tool);
+
+            Assert.True(angle > 0.2f);
+            Assert.Equal(new Point(200, 200), size);
+            float scale = (float)(Math.Cos(angle) + Math.Sin(angle));
+            foreach (var (x, y) in new[] { (100, 10), (99, 189), (0, 0), (199, 199) })
+            {
+                // The source column that output pixel (x, y) shows.
+                float sx = 100 + ((x + 0.5f - 100) * (float)Math.Cos(angle) + (y + 0.5f - 100) * (float)Math.Sin(angle)) / scale;
+                AssertNear(sx < 100 ? Red : Blue, pixels[y * 200 + x]);
+                Assert.Equal(255, pixels[y * 200 + x].A);
+            }
+        }
+
+        [Fact]
+        public void SquareFit_CentresThePictureOnItsBlurredCopy()
+        {
+            using var app = new App(Halves(300, 200));
+            SquareFitComp tool = Open<SquareFitComp>(app, m => m.StartSquareFitComp());
+
+            var (size, pixels) = Ok(app, tool);
+
+            Assert.Equal(new Point(300, 300), size);
+            Assert.Equal(Red, pixels[150 * 300 + 25]);
+            Color background = pixels[10 * 300 + 150];
+            Assert.True(background.R > 60 && background.B > 60, "blurred edge " + background);
+        }
+
+        [Fact]
+        public void Cancel_LeavesThePictureAsItWas()
+        {
+            using var app = new App(Halves(200, 200));
+            FluidComp tool = Open<FluidComp>(app, m => m.StartFluidComp());
+            Color[] before = app.Pixels(app.Run(() => app.Game.Text2DSource));
+            Drag(app, tool, Line(new Vector2(60, 100), new Vector2(140, 100), 8));
+
+            app.Tap(tool.CancelButton);
+            app.WaitForComponent<MainComp>();
+
+            Assert.Equal(before, app.Pixels(app.Run(() => app.Game.Text2DSource)));
+        }
+    }
+}
