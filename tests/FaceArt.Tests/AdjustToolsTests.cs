@@ -13,25 +13,6 @@ namespace FaceArt.Tests
     {
         const int W = 200, H = 100;
 
-        /// <summary>Opens the photo, the functions menu and then the tool through its Start method.</summary>
-        static T Open<T>(App app, Action<FunctionsMenuComp> start) where T : UIToolComp
-        {
-            app.OpenPhotoFromLibrary();
-            FunctionsMenuComp menu = app.OpenFunctionsMenu();
-            app.Run(() => start(menu));
-            app.WaitForComponent<T>();
-            Thread.Sleep(1200);
-            return app.Component<T>();
-        }
-
-        /// <summary>OK, back on the main screen, the photo's pixels.</summary>
-        static Color[] Ok(App app, UIToolComp tool)
-        {
-            app.Tap(tool.OkButton);
-            app.WaitForComponent<MainComp>();
-            return app.Pixels(app.Run(() => app.Game.Text2DSource));
-        }
-
         static Color At(Color[] pixels, int x, int y) => pixels[y * W + x];
 
         /// <summary>A picture point on screen.</summary>
@@ -64,7 +45,7 @@ namespace FaceArt.Tests
         public void Sharpen_RaisesTheContrastAtAnEdgeOnly()
         {
             using var app = Start((x, y) => x < 100 ? new Color(100, 100, 100) : new Color(150, 150, 150));
-            Color[] p = Ok(app, Open<SharpenCompModMix>(app, m => m.StartSharpenComp()));
+            Color[] p = app.Ok(app.Open<SharpenCompModMix>(m => m.StartSharpenComp(), 1200));
             Assert.True(At(p, 99, 50).R < 95 && At(p, 100, 50).R > 155, "the edge is steeper");
             Assert.Equal(new Color(100, 100, 100), At(p, 20, 50));
         }
@@ -73,7 +54,7 @@ namespace FaceArt.Tests
         public void Hdr_DarkensTheDarkSideAndBrightensTheBrightSideOfAnEdge()
         {
             using var app = Start((x, y) => x < 100 ? new Color(80, 80, 80) : new Color(160, 160, 160));
-            Color[] p = Ok(app, Open<HdrComp>(app, m => m.StartHDRComp()));
+            Color[] p = app.Ok(app.Open<HdrComp>(m => m.StartHDRComp(), 1200));
             Assert.True(At(p, 96, 50).R < 75 && At(p, 104, 50).R > 165, "local contrast is up");
             Assert.Equal(80, At(p, 30, 50).R);
         }
@@ -82,7 +63,7 @@ namespace FaceArt.Tests
         public void Vibrance_EnrichesADullColourAndLeavesGreyAlone()
         {
             using var app = Start((x, y) => x < 100 ? new Color(150, 120, 110) : new Color(128, 128, 128));
-            Color[] p = Ok(app, Open<VibranceComp>(app, m => m.StartVibranceComponent()));
+            Color[] p = app.Ok(app.Open<VibranceComp>(m => m.StartVibranceComponent(), 1200));
             Color dull = At(p, 50, 50);
             Assert.True(dull.R - dull.B > 45, "more saturated: " + dull);
             Assert.Equal(new Color(128, 128, 128), At(p, 150, 50));
@@ -92,7 +73,7 @@ namespace FaceArt.Tests
         public void HighlightsShadows_LiftsTheDarkAndLowersTheBright()
         {
             using var app = Start((x, y) => x < 100 ? new Color(30, 30, 30) : new Color(230, 230, 230));
-            Color[] p = Ok(app, Open<HighlightsShadowsComp>(app, m => m.StartHighLightShadowsComp()));
+            Color[] p = app.Ok(app.Open<HighlightsShadowsComp>(m => m.StartHighLightShadowsComp(), 1200));
             Assert.True(At(p, 50, 50).R > 60, "shadows lifted: " + At(p, 50, 50));
             Assert.True(At(p, 150, 50).R < 200, "highlights lowered: " + At(p, 150, 50));
         }
@@ -101,9 +82,9 @@ namespace FaceArt.Tests
         public void ChannelMixer_RedSliderAtMaxTakesRedFromGreen()
         {
             using var app = Start((x, y) => new Color(200, 50, 10));
-            var tool = Open<ChannelMixerComp>(app, m => m.StarChannelMixerComp());
+            var tool = app.Open<ChannelMixerComp>(m => m.StarChannelMixerComp(), 1200);
             SliderMax(app, App.Field<UISliderView[]>(tool, "Sliders")[0]);
-            Color c = At(Ok(app, tool), 100, 50);
+            Color c = At(app.Ok(tool), 100, 50);
             Assert.True(Math.Abs(c.R - 50) <= 2 && c.G == 50 && c.B == 10, c.ToString());
         }
 
@@ -111,9 +92,9 @@ namespace FaceArt.Tests
         public void ReShape_ADragPushesALineAlongWithTheFinger()
         {
             using var app = Start((x, y) => x >= 98 && x < 102 ? Color.Black : Color.White);
-            var tool = Open<ReShapeComp>(app, m => m.StartReShapeComp());
+            var tool = app.Open<ReShapeComp>(m => m.StartReShapeComp(), 1200);
             Drag(app, tool, new Vector2(100, 50), new Vector2(115, 50));
-            Color[] p = Ok(app, tool);
+            Color[] p = app.Ok(tool);
             Func<int, int> darkest = y => Enumerable.Range(0, W).OrderBy(x => At(p, x, y).R).First();
             Assert.InRange(darkest(50), 110, 116);
             Assert.InRange(darkest(2), 98, 101);
@@ -124,9 +105,9 @@ namespace FaceArt.Tests
         {
             using var app = Start((x, y) => new Vector2(x - 50, y - 50).Length() < 6 || new Vector2(x - 150, y - 50).Length() < 6
                 ? new Color(220, 40, 30) : new Color(200, 180, 170));
-            var tool = Open<RedEyeComp>(app, m => m.StartRedEyeComp());
+            var tool = app.Open<RedEyeComp>(m => m.StartRedEyeComp(), 1200);
             app.Tap(Screen(app, tool, 50, 50));
-            Color[] p = Ok(app, tool);
+            Color[] p = app.Ok(tool);
             Assert.True(At(p, 50, 50).R < 50, "the tapped pupil is dark: " + At(p, 50, 50));
             Assert.Equal(220, At(p, 150, 50).R);
             Assert.Equal(new Color(200, 180, 170), At(p, 50, 60));
@@ -136,11 +117,11 @@ namespace FaceArt.Tests
         public void DodgeBurn_DodgedStrokeIsKeptWhenBurnPaintsAnother()
         {
             using var app = Start((x, y) => new Color(100, 100, 100));
-            var tool = Open<DodgeBurnComp>(app, m => m.StartDodgeBurnComp());
+            var tool = app.Open<DodgeBurnComp>(m => m.StartDodgeBurnComp(), 1200);
             Drag(app, tool, new Vector2(30, 50), new Vector2(60, 50));
             app.Tap(app.Run(() => app.Game.Components.OfType<UIButtonView>().Single(b => b.Text == "Burn")));
             Drag(app, tool, new Vector2(140, 50), new Vector2(170, 50));
-            Color[] p = Ok(app, tool);
+            Color[] p = app.Ok(tool);
             Assert.InRange(At(p, 45, 50).R, 125, 137);
             Assert.InRange(At(p, 155, 50).R, 62, 74);
             Assert.Equal(100, At(p, 100, 50).R);
@@ -150,9 +131,9 @@ namespace FaceArt.Tests
         public void Defocus_BlursAllButThePaintedSubject()
         {
             using var app = Start((x, y) => (x / 2 + y / 2) % 2 == 0 ? Color.Black : Color.White);
-            var tool = Open<DefocusComp>(app, m => m.StartDefocusComp());
+            var tool = app.Open<DefocusComp>(m => m.StartDefocusComp(), 1200);
             Drag(app, tool, new Vector2(90, 50), new Vector2(110, 50));
-            Color[] p = Ok(app, tool);
+            Color[] p = app.Ok(tool);
             Assert.InRange(At(p, 20, 20).R, 60, 195);
             Assert.Equal(Color.White, At(p, 101, 50));
         }
@@ -161,9 +142,9 @@ namespace FaceArt.Tests
         public void ColorSplash_GreyButWherePainted()
         {
             using var app = Start((x, y) => new Color(200, 40, 40));
-            var tool = Open<ColorSplashComp>(app, m => m.StartColorSplashComponent());
+            var tool = app.Open<ColorSplashComp>(m => m.StartColorSplashComponent(), 1200);
             Drag(app, tool, new Vector2(90, 50), new Vector2(110, 50));
-            Color[] p = Ok(app, tool);
+            Color[] p = app.Ok(tool);
             Color grey = At(p, 10, 10);
             Assert.True(grey.R == grey.G && grey.G == grey.B && Math.Abs(grey.R - 88) <= 2, grey.ToString());
             Assert.Equal(new Color(200, 40, 40), At(p, 100, 50));
@@ -173,10 +154,10 @@ namespace FaceArt.Tests
         public void Cancel_LeavesThePicture()
         {
             using var app = Start((x, y) => new Color(x, y, 100));
-            var tool = Open<VibranceComp>(app, m => m.StartVibranceComponent());
+            var tool = app.Open<VibranceComp>(m => m.StartVibranceComponent(), 1200);
             app.Tap(tool.CancelButton);
             app.WaitForComponent<MainComp>();
-            Color[] p = app.Pixels(app.Run(() => app.Game.Text2DSource));
+            Color[] p = app.Picture();
             Assert.Equal(new Color(150, 70, 100), At(p, 150, 70));
         }
     }

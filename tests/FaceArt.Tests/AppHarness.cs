@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Android.App;
+using Android.Views;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -109,6 +110,61 @@ namespace FaceArt.Tests
             texture.GetData(data);
             return data;
         });
+
+        /// <summary>The main screen's picture: its pixels, read on the game thread.</summary>
+        public Color[] Picture() => Pixels(Run(() => Game.Text2DSource));
+
+        /// <summary>Opens the photo, the functions menu and then the tool through start, and waits settleMs for its opening.</summary>
+        public T Open<T>(Action<FunctionsMenuComp> start, int settleMs = 0) where T : UIToolComp
+        {
+            OpenPhotoFromLibrary();
+            FunctionsMenuComp menu = OpenFunctionsMenu();
+            Run(() => start(menu));
+            WaitForComponent<T>();
+            Thread.Sleep(settleMs);
+            return Component<T>();
+        }
+
+        /// <summary>What a tap on the function in the functions menu does.</summary>
+        public static void StartComponent(FunctionsMenuComp menu, string function) =>
+            typeof(FunctionsMenuComp).GetMethod("StartComponent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { function, false });
+
+        /// <summary>Taps the tool's button, waits for the main screen with the tool gone and returns its picture.</summary>
+        public Color[] Close(UIToolComp tool, UIButtonView button)
+        {
+            Tap(button);
+            WaitFor(() => Game.Components.OfType<MainComp>().Any() && !Game.Components.Contains(tool), "the main screen");
+            return Picture();
+        }
+
+        /// <summary>Taps the tool's OK and returns the main screen's picture.</summary>
+        public Color[] Ok(UIToolComp tool) => Close(tool, tool.OkButton);
+
+        /// <summary>A finger pressed at the first picture point (through the tool's View), moved through the others, lifted at the last.</summary>
+        public void Drag(UIToolComp tool, params Vector2[] image)
+        {
+            Matrix view = Run(() => Field<Matrix>(tool, "View"));
+            for (int i = 0; i < image.Length; i++)
+                TouchPanelFork.InjectTouchForTest(1, i == 0 ? TouchLocationState.Pressed : i == image.Length - 1 ? TouchLocationState.Released : TouchLocationState.Moved, Vector2.Transform(image[i], view));
+            for (int i = 0; i < image.Length + 2; i++)
+                Run(() => 0);
+        }
+
+        /// <summary>steps + 1 points evenly from one point to another.</summary>
+        public static Vector2[] Line(Vector2 from, Vector2 to, int steps) =>
+            Enumerable.Range(0, steps + 1).Select(i => Vector2.Lerp(from, to, i / (float)steps)).ToArray();
+
+        /// <summary>Asserts each of R, G and B is within tolerance of the expected colour's.</summary>
+        public static void Near(Color expected, Color actual, int tolerance = 16) =>
+            Assert.True(Math.Abs(expected.R - actual.R) <= tolerance && Math.Abs(expected.G - actual.G) <= tolerance && Math.Abs(expected.B - actual.B) <= tolerance,
+                $"expected about {expected}, got {actual}");
+
+        /// <summary>Android's Back key, once no finger has been down for the 25 frames MainActivity.OnKeyUp asks.</summary>
+        public void Back()
+        {
+            WaitFor(() => LoaddedEffects.LastTouchReleasedTimer > 25, "no touch for 25 frames");
+            Run(() => AndroidHost.Activity.OnKeyUp(Keycode.Back, new KeyEvent(KeyEventActions.Up, Keycode.Back)));
+        }
 
         /// <summary>Writes a PNG photo of the given size and colours to a temporary file and returns its path.</summary>
         public static string Photo(int width, int height, Func<int, int, Color> colorAt)

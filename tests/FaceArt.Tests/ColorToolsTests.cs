@@ -5,7 +5,6 @@ using System.Threading;
 using Android.App;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input.Touch;
 using SharedClasses;
 using XnaUI;
 using Xunit;
@@ -24,24 +23,6 @@ namespace FaceArt.Tests
         // Photos are at least 199 pixels on a side, so the app keeps their size.
         static readonly Color Grey = new Color(100, 100, 100), Red = new Color(255, 0, 0);
 
-        static T Open<T>(App app, Action<FunctionsMenuComp> start) where T : UIToolComp
-        {
-            app.OpenPhotoFromLibrary();
-            FunctionsMenuComp menu = app.OpenFunctionsMenu();
-            app.Run(() => start(menu));
-            app.WaitForComponent<T>();
-            Thread.Sleep(1500);
-            return app.Component<T>();
-        }
-
-        /// <summary>Taps OK and returns the main screen's picture.</summary>
-        static Color[] Ok(App app, UIToolComp tool)
-        {
-            app.Tap(tool.OkButton);
-            app.WaitFor(() => app.Game.Components.OfType<MainComp>().Any() && !app.Game.Components.Contains(tool), "the main screen");
-            return app.Pixels(app.Run(() => app.Game.Text2DSource));
-        }
-
         /// <summary>Taps the slider at a part of its track (0 left end, 1 right end) and waits for the thumb.</summary>
         static void Slide(App app, UIToolComp tool, string slider, float at)
         {
@@ -52,36 +33,16 @@ namespace FaceArt.Tests
             app.WaitFor(() => !s.TAnimation.IsAnimation, "the slider");
         }
 
-        /// <summary>A finger through the picture points, pressed at the first and lifted at the last.</summary>
-        static void Drag(App app, UIToolComp tool, params Vector2[] image)
-        {
-            Matrix view = app.Run(() => App.Field<Matrix>(tool, "View"));
-            for (int i = 0; i < image.Length; i++)
-                TouchPanelFork.InjectTouchForTest(1, i == 0 ? TouchLocationState.Pressed : i == image.Length - 1 ? TouchLocationState.Released : TouchLocationState.Moved, Vector2.Transform(image[i], view));
-            for (int i = 0; i < image.Length + 2; i++)
-                app.Run(() => 0);
-        }
-
-        static Vector2[] Line(Vector2 from, Vector2 to, int steps) =>
-            Enumerable.Range(0, steps + 1).Select(i => Vector2.Lerp(from, to, i / (float)steps)).ToArray();
-
-        /// <summary>What a tap on the function in the menu does.</summary>
-        static void StartComponent(FunctionsMenuComp menu, string function) =>
-            typeof(FunctionsMenuComp).GetMethod("StartComponent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { function, false });
-
-        static void AssertNear(Color expected, Color actual, int tolerance = 8) =>
-            Assert.True(Math.Abs(expected.R - actual.R) <= tolerance && Math.Abs(expected.G - actual.G) <= tolerance && Math.Abs(expected.B - actual.B) <= tolerance, $"expected {expected}, got {actual}");
-
         #endregion
 
         [Fact]
         public void Lighting_TheLightGoesWhereTheFingerIs()
         {
             using var app = new App(App.Photo(200, 100, (x, y) => Grey));
-            LightingComp tool = Open<LightingComp>(app, m => m.StarLightingComp());
-            Drag(app, tool, new Vector2(40, 50), new Vector2(40, 50));
+            LightingComp tool = app.Open<LightingComp>(m => m.StarLightingComp(), 1500);
+            app.Drag(tool, new Vector2(40, 50), new Vector2(40, 50));
 
-            Color[] pixels = Ok(app, tool);
+            Color[] pixels = app.Ok(tool);
 
             Color lit = pixels[50 * 200 + 40];
             Assert.True(lit.R > 240 && lit.B < lit.R, "lit " + lit);
@@ -92,7 +53,7 @@ namespace FaceArt.Tests
         public void Filters_StartOnIdentity_TappingMonoGreysThePhoto()
         {
             using var app = new App(App.Photo(200, 40, (x, y) => Red));
-            LookUpsComp tool = Open<LookUpsComp>(app, m => m.StartLookUpsComp());
+            LookUpsComp tool = app.Open<LookUpsComp>(m => m.StartLookUpsComp(), 1500);
             var list = App.Field<UIListView_TextureList>(tool, "ListFilters");
             string[] names = app.Run(() => App.Field<System.Collections.Generic.List<string>>(list, "LstTexts").ToArray());
             Assert.Equal("Identity", names[app.Run(() => list.SelectedIndex)]);
@@ -103,54 +64,54 @@ namespace FaceArt.Tests
             Thread.Sleep(700);
 
             // Red's luma, 0.299.
-            AssertNear(new Color(76, 76, 76), Ok(app, tool)[0], 2);
+            App.Near(new Color(76, 76, 76), app.Ok(tool)[0], 2);
         }
 
         [Fact]
         public void Levels_BlackPointAtHalfBlackensTheDarkerHalf()
         {
             using var app = new App(App.Photo(200, 40, (x, y) => x < 100 ? Grey : new Color(200, 200, 200)));
-            LevelsComp tool = Open<LevelsComp>(app, m => m.StartLevelsComp());
+            LevelsComp tool = app.Open<LevelsComp>(m => m.StartLevelsComp(), 1500);
             Slide(app, tool, "SliderBlack", 0.5f);
 
-            Color[] pixels = Ok(app, tool);
+            Color[] pixels = app.Ok(tool);
 
             Assert.Equal(new Color(0, 0, 0), pixels[20 * 200 + 5]);
             // (200 - 128) / (255 - 128) of the range.
-            AssertNear(new Color(145, 145, 145), pixels[20 * 200 + 150]);
+            App.Near(new Color(145, 145, 145), pixels[20 * 200 + 150], 8);
         }
 
         [Fact]
         public void Hue_ATurnOf120DegreesMakesRedGreen()
         {
             using var app = new App(App.Photo(200, 40, (x, y) => Red));
-            ReColorComp tool = Open<ReColorComp>(app, m => m.StartHueComp());
+            ReColorComp tool = app.Open<ReColorComp>(m => m.StartHueComp(), 1500);
             Slide(app, tool, "SliderHue", 300 / 360f);
 
-            AssertNear(new Color(0, 255, 0), Ok(app, tool)[0], 10);
+            App.Near(new Color(0, 255, 0), app.Ok(tool)[0], 10);
         }
 
         [Fact]
         public void BrightnessContrast_FullBrightnessAddsHalfTheRange()
         {
             using var app = new App(App.Photo(200, 40, (x, y) => Grey));
-            BrightnessContrastComp tool = Open<BrightnessContrastComp>(app, m => m.StartBrightnessContrastComp());
+            BrightnessContrastComp tool = app.Open<BrightnessContrastComp>(m => m.StartBrightnessContrastComp(), 1500);
             Slide(app, tool, "SliderBrightness", 1);
 
-            AssertNear(new Color(228, 228, 228), Ok(app, tool)[0], 2);
+            App.Near(new Color(228, 228, 228), app.Ok(tool)[0], 2);
         }
 
         [Fact]
         public void Signature_WrittenThenPlacedAndMovedElsewhere()
         {
             using var app = new App(App.Photo(200, 200, (x, y) => Color.White));
-            SignatureComp tool = Open<SignatureComp>(app, m => m.StartSignatureComp());
+            SignatureComp tool = app.Open<SignatureComp>(m => m.StartSignatureComp(), 1500);
             Slide(app, tool, "SliderSize", 1);
-            Drag(app, tool, Line(new Vector2(40, 40), new Vector2(80, 40), 5));
+            app.Drag(tool, App.Line(new Vector2(40, 40), new Vector2(80, 40), 5));
             app.Tap(app.Run(() => app.Game.Components.OfType<UIButtonView>().Single(b => b.Text == Strings.GetString("SignaturePlace"))));
-            Drag(app, tool, Line(new Vector2(60, 40), new Vector2(120, 140), 5));
+            app.Drag(tool, App.Line(new Vector2(60, 40), new Vector2(120, 140), 5));
 
-            Color[] pixels = Ok(app, tool);
+            Color[] pixels = app.Ok(tool);
 
             Color ink = pixels[140 * 200 + 120];
             Assert.True(ink.B > 200 && ink.R < 100, "ink " + ink);
@@ -161,14 +122,14 @@ namespace FaceArt.Tests
         public void Paint_TheStrokeIsPaintedInTheBrushColour()
         {
             using var app = new App(App.Photo(200, 200, (x, y) => Color.White));
-            PaintBrushComp tool = Open<PaintBrushComp>(app, m => m.StartPaintBrushComp(
+            PaintBrushComp tool = app.Open<PaintBrushComp>(m => m.StartPaintBrushComp(
                 new System.Collections.Generic.Dictionary<string, string[]> { { "Round", new[] { "Content/Brushes/Paint/Round.png" } } },
-                true, true, true, true, true, true, false));
-            Drag(app, tool, Line(new Vector2(20, 100), new Vector2(180, 100), 8));
+                true, true, true, true, true, true, false), 1500);
+            app.Drag(tool, App.Line(new Vector2(20, 100), new Vector2(180, 100), 8));
 
-            Color[] pixels = Ok(app, tool);
+            Color[] pixels = app.Ok(tool);
 
-            AssertNear(Red, pixels[100 * 200 + 100], 10);
+            App.Near(Red, pixels[100 * 200 + 100], 10);
             Assert.Equal(Color.White, pixels[20 * 200 + 100]);
         }
 
@@ -176,31 +137,31 @@ namespace FaceArt.Tests
         public void FunnyBrushes_EachBrushKeepsItsOwnSizeWhenNotTheSameForAll()
         {
             using var app = new App(App.Photo(200, 200, (x, y) => Color.White));
-            PaintBrushComp tool = Open<PaintBrushComp>(app, m => m.StartPaintBrushComp(
+            PaintBrushComp tool = app.Open<PaintBrushComp>(m => m.StartPaintBrushComp(
                 new System.Collections.Generic.Dictionary<string, string[]> { { "Hearts", new[] { "Content/Brushes/FunnyBrushes/Heart1.png" } }, { "Stars", new[] { "Content/Brushes/FunnyBrushes/Star1.png" } } },
-                true, false, false, false, true, true, false));
+                true, false, false, false, true, true, false), 1500);
             var size = App.Field<UISliderView>(tool, "SliderSize");
             float first = app.Run(() => size.Value);
             Slide(app, tool, "SliderSize", 1);
-            Drag(app, tool, new Vector2(100, 100), new Vector2(100, 100));
+            app.Drag(tool, new Vector2(100, 100), new Vector2(100, 100));
             app.Tap(app.Run(() => app.Game.Components.OfType<UIButtonView>().Single(b => b.Text == "Stars")));
 
             Assert.Equal(first, app.Run(() => size.Value));
             // The heart keeps its own colour.
-            AssertNear(new Color(230, 40, 70), Ok(app, tool)[100 * 200 + 100]);
+            App.Near(new Color(230, 40, 70), app.Ok(tool)[100 * 200 + 100], 8);
         }
 
         [Fact]
         public void Blender_TheSamePhotoInDifferenceModeGivesBlack()
         {
             using var app = new App(App.Photo(200, 40, (x, y) => new Color(x, y * 6, 90)));
-            BlenderComp tool = Open<BlenderComp>(app, m => StartComponent(m, "Blender"));
+            BlenderComp tool = app.Open<BlenderComp>(m => App.StartComponent(m, "Blender"), 1500);
             app.WaitFor(() => App.Field<Texture2D>(tool, "Text2dSecond") != null, "the second photo");
             Rectanglef mode = app.Run(() => App.Field<UIButtonView>(tool, "BtnMode").Rectf);
             for (int i = 0; i < 6; i++)
                 app.Tap(new Vector2(mode.X + mode.Width / 2, mode.Y + mode.Height / 2));
 
-            Assert.All(Ok(app, tool), p => AssertNear(Color.Black, p, 2));
+            Assert.All(app.Ok(tool), p => App.Near(Color.Black, p, 2));
         }
 
         [Fact]
@@ -210,7 +171,7 @@ namespace FaceArt.Tests
             app.OpenPhotoFromLibrary();
             FunctionsMenuComp menu = app.OpenFunctionsMenu();
             AndroidHost.PhotoPath = null;
-            app.Run(() => StartComponent(menu, "Blender"));
+            app.Run(() => App.StartComponent(menu, "Blender"));
 
             app.WaitFor(() => !app.Game.Components.OfType<BlenderComp>().Any() && app.Game.Components.OfType<FunctionsMenuComp>().Any(m => m != menu), "the functions menu again");
         }
@@ -219,12 +180,12 @@ namespace FaceArt.Tests
         public void Cancel_LeavesThePictureAsItWas()
         {
             using var app = new App(App.Photo(200, 40, (x, y) => Grey));
-            BrightnessContrastComp tool = Open<BrightnessContrastComp>(app, m => m.StartBrightnessContrastComp());
+            BrightnessContrastComp tool = app.Open<BrightnessContrastComp>(m => m.StartBrightnessContrastComp(), 1500);
             Slide(app, tool, "SliderBrightness", 1);
             app.Tap(tool.CancelButton);
             app.WaitForComponent<MainComp>();
 
-            Assert.All(app.Pixels(app.Run(() => app.Game.Text2DSource)), p => Assert.Equal(Grey, p));
+            Assert.All(app.Picture(), p => Assert.Equal(Grey, p));
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input.Touch;
 using XnaUI;
 using Xunit;
 
@@ -23,36 +21,12 @@ namespace FaceArt.Tests
         /// <summary>A photo red on the left half and blue on the right.</summary>
         static string Halves(int w, int h) => App.Photo(w, h, (x, y) => x < w / 2 ? Red : Blue);
 
-        static T Open<T>(App app, Action<FunctionsMenuComp> start) where T : UIToolComp
-        {
-            app.OpenPhotoFromLibrary();
-            FunctionsMenuComp menu = app.OpenFunctionsMenu();
-            app.Run(() => start(menu));
-            app.WaitForComponent<T>();
-            return app.Component<T>();
-        }
-
         /// <summary>Taps OK and returns the main screen's picture: its size and pixels.</summary>
         static (Point size, Color[] pixels) Ok(App app, UIToolComp tool)
         {
-            app.Tap(tool.OkButton);
-            app.WaitFor(() => app.Game.Components.OfType<MainComp>().Any() && !app.Game.Components.Contains(tool), "the main screen");
-            Texture2D picture = app.Run(() => app.Game.Text2DSource);
-            return (app.Run(() => new Point(picture.Width, picture.Height)), app.Pixels(picture));
+            Color[] pixels = app.Ok(tool);
+            return (app.Run(() => new Point(app.Game.Text2DSource.Width, app.Game.Text2DSource.Height)), pixels);
         }
-
-        /// <summary>A finger pressed at the first picture point, moved through the others and lifted at the last.</summary>
-        static void Drag(App app, UIToolComp tool, params Vector2[] image)
-        {
-            Matrix view = app.Run(() => App.Field<Matrix>(tool, "View"));
-            for (int i = 0; i < image.Length; i++)
-                TouchPanelFork.InjectTouchForTest(1, i == 0 ? TouchLocationState.Pressed : i == image.Length - 1 ? TouchLocationState.Released : TouchLocationState.Moved, Vector2.Transform(image[i], view));
-            for (int i = 0; i < image.Length + 2; i++)
-                app.Run(() => 0);
-        }
-
-        static Vector2[] Line(Vector2 from, Vector2 to, int steps) =>
-            Enumerable.Range(0, steps + 1).Select(i => Vector2.Lerp(from, to, i / (float)steps)).ToArray();
 
         static void AssertNear(Color expected, Color actual) =>
             Assert.True(Math.Abs(expected.R - actual.R) < 40 && Math.Abs(expected.B - actual.B) < 40, $"expected {expected}, got {actual}");
@@ -63,8 +37,8 @@ namespace FaceArt.Tests
         public void Stretch_DraggingBelowTheBandStretchesIt_ThePictureGrowsTaller()
         {
             using var app = new App(App.Photo(200, 300, (x, y) => y < 100 ? Red : y < 200 ? new Color(0, 255, 0) : Blue));
-            StretchComp tool = Open<StretchComp>(app, m => m.StartStretchComp());
-            Drag(app, tool, Line(new Vector2(100, 220), new Vector2(100, 295), 5));
+            StretchComp tool = app.Open<StretchComp>(m => m.StartStretchComp());
+            app.Drag(tool, App.Line(new Vector2(100, 220), new Vector2(100, 295), 5));
 
             var (size, pixels) = Ok(app, tool);
 
@@ -80,8 +54,8 @@ namespace FaceArt.Tests
         public void Fluid_DragPushesThePixelsAlong()
         {
             using var app = new App(Halves(200, 200));
-            FluidComp tool = Open<FluidComp>(app, m => m.StartFluidComp());
-            Drag(app, tool, Line(new Vector2(60, 100), new Vector2(140, 100), 16));
+            FluidComp tool = app.Open<FluidComp>(m => m.StartFluidComp());
+            app.Drag(tool, App.Line(new Vector2(60, 100), new Vector2(140, 100), 16));
 
             var (_, pixels) = Ok(app, tool);
 
@@ -94,8 +68,8 @@ namespace FaceArt.Tests
         public void Crop_CornerHandleCutsThePicture()
         {
             using var app = new App(App.Photo(400, 300, (x, y) => new Color(x % 256, y % 256, 100)));
-            CropComp tool = Open<CropComp>(app, m => m.StartCropComp());
-            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(103, 53), 5));
+            CropComp tool = app.Open<CropComp>(m => m.StartCropComp());
+            app.Drag(tool, App.Line(new Vector2(3, 3), new Vector2(103, 53), 5));
 
             var (size, pixels) = Ok(app, tool);
 
@@ -108,8 +82,8 @@ namespace FaceArt.Tests
         public void Crop_FrameStopsAtMinCropSize()
         {
             using var app = new App(App.Photo(400, 300, (x, y) => Red));
-            CropComp tool = Open<CropComp>(app, m => m.StartCropComp());
-            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(390, 290), 5));
+            CropComp tool = app.Open<CropComp>(m => m.StartCropComp());
+            app.Drag(tool, App.Line(new Vector2(3, 3), new Vector2(390, 290), 5));
 
             var (size, _) = Ok(app, tool);
 
@@ -120,8 +94,8 @@ namespace FaceArt.Tests
         public void Perspective_QuadrilateralIsStraightened()
         {
             using var app = new App(Halves(200, 200));
-            PerspectiveComp tool = Open<PerspectiveComp>(app, m => m.StartPerspectiveComp());
-            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(103, 3), 4));
+            PerspectiveComp tool = app.Open<PerspectiveComp>(m => m.StartPerspectiveComp());
+            app.Drag(tool, App.Line(new Vector2(3, 3), new Vector2(103, 3), 4));
 
             var (size, pixels) = Ok(app, tool);
 
@@ -137,8 +111,8 @@ namespace FaceArt.Tests
         public void Perspective_OkOnAQuadrilateralThatIsNotConvex_KeepsTheToolOpen()
         {
             using var app = new App(Halves(200, 200));
-            PerspectiveComp tool = Open<PerspectiveComp>(app, m => m.StartPerspectiveComp());
-            Drag(app, tool, Line(new Vector2(3, 3), new Vector2(150, 150), 4));
+            PerspectiveComp tool = app.Open<PerspectiveComp>(m => m.StartPerspectiveComp());
+            app.Drag(tool, App.Line(new Vector2(3, 3), new Vector2(150, 150), 4));
 
             app.Tap(tool.OkButton);
 
@@ -152,7 +126,7 @@ namespace FaceArt.Tests
         public void Rotate_RightTurnsAQuarterClockwise()
         {
             using var app = new App(App.Photo(300, 200, (x, y) => new Color(x % 256, y, 50)));
-            RotateComp tool = Open<RotateComp>(app, m => m.StartRotateComp());
+            RotateComp tool = app.Open<RotateComp>(m => m.StartRotateComp());
             app.Tap(app.Run(() => app.Game.Components.OfType<UIButtonView>().Single(b => b.Text == "Right")));
 
             var (size, pixels) = Ok(app, tool);
@@ -168,8 +142,8 @@ namespace FaceArt.Tests
         public void PolarCoord_WrapsThePictureAroundTheTouchedCentre()
         {
             using var app = new App(App.Photo(200, 200, (x, y) => y < 100 ? Red : Blue));
-            PolarCoordComp tool = Open<PolarCoordComp>(app, m => m.StartPolarCoordComp());
-            Drag(app, tool, new Vector2(10, 10), new Vector2(10, 10));
+            PolarCoordComp tool = app.Open<PolarCoordComp>(m => m.StartPolarCoordComp());
+            app.Drag(tool, new Vector2(10, 10), new Vector2(10, 10));
 
             var (_, pixels) = Ok(app, tool);
 
@@ -183,7 +157,7 @@ namespace FaceArt.Tests
         public void Kaleidoscope_EverySliceShowsTheFirst()
         {
             using var app = new App(Halves(200, 200));
-            KaleidoscopeComp tool = Open<KaleidoscopeComp>(app, m => m.StartKaleidoscopeComp());
+            KaleidoscopeComp tool = app.Open<KaleidoscopeComp>(m => m.StartKaleidoscopeComp());
 
             var (_, pixels) = Ok(app, tool);
 
@@ -196,7 +170,7 @@ namespace FaceArt.Tests
         public void Straighten_TurnsByTheSliderAngle_WithNoEmptyCorner()
         {
             using var app = new App(Halves(200, 200));
-            StraightenComp tool = Open<StraightenComp>(app, m => m.StartStraightenComp());
+            StraightenComp tool = app.Open<StraightenComp>(m => m.StartStraightenComp());
             UISliderView slider = App.Field<UISliderView>(tool, "SliderAngle");
             var rect = app.Run(() => slider.Rectf);
             app.Tap(new Vector2(rect.X + rect.Width * 0.95f, rect.Y + rect.Height / 2));
@@ -221,7 +195,7 @@ namespace FaceArt.Tests
         public void SquareFit_CentresThePictureOnItsBlurredCopy()
         {
             using var app = new App(Halves(300, 200));
-            SquareFitComp tool = Open<SquareFitComp>(app, m => m.StartSquareFitComp());
+            SquareFitComp tool = app.Open<SquareFitComp>(m => m.StartSquareFitComp());
 
             var (size, pixels) = Ok(app, tool);
 
@@ -235,14 +209,14 @@ namespace FaceArt.Tests
         public void Cancel_LeavesThePictureAsItWas()
         {
             using var app = new App(Halves(200, 200));
-            FluidComp tool = Open<FluidComp>(app, m => m.StartFluidComp());
-            Color[] before = app.Pixels(app.Run(() => app.Game.Text2DSource));
-            Drag(app, tool, Line(new Vector2(60, 100), new Vector2(140, 100), 8));
+            FluidComp tool = app.Open<FluidComp>(m => m.StartFluidComp());
+            Color[] before = app.Picture();
+            app.Drag(tool, App.Line(new Vector2(60, 100), new Vector2(140, 100), 8));
 
             app.Tap(tool.CancelButton);
             app.WaitForComponent<MainComp>();
 
-            Assert.Equal(before, app.Pixels(app.Run(() => app.Game.Text2DSource)));
+            Assert.Equal(before, app.Picture());
         }
     }
 }

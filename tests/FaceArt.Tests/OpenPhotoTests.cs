@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Android.App;
-using Android.Views;
 using Microsoft.Xna.Framework;
 using SharedClasses;
 using XnaUI;
@@ -34,8 +33,8 @@ namespace FaceArt.Tests
             int max = PlatformSpec.MaxImageSize;
             Assert.Equal(new Point(max, max / 2), app.Run(() => new Point(app.Game.Text2DSource.Width, app.Game.Text2DSource.Height)));
             Color[] pixels = app.Pixels(app.Game.Text2DSource);
-            Flows.Near(Red, pixels[max / 4 * max + 10]);
-            Flows.Near(Blue, pixels[max / 4 * max + max - 10]);
+            App.Near(Red, pixels[max / 4 * max + 10]);
+            App.Near(Blue, pixels[max / 4 * max + max - 10]);
         }
 
         [Fact]
@@ -48,8 +47,8 @@ namespace FaceArt.Tests
 
             Assert.Equal(new Point(200, 300), app.Run(() => new Point(app.Game.Text2DSource.Width, app.Game.Text2DSource.Height)));
             Color[] pixels = app.Pixels(app.Game.Text2DSource);
-            Flows.Near(Red, pixels[50 * 200 + 100]);
-            Flows.Near(Blue, pixels[250 * 200 + 100]);
+            App.Near(Red, pixels[50 * 200 + 100]);
+            App.Near(Blue, pixels[250 * 200 + 100]);
         }
 
         [Fact]
@@ -62,7 +61,7 @@ namespace FaceArt.Tests
 
             app.WaitFor(() => app.Game.Text2DSource.Width == 250 && app.Game.Components.OfType<MainComp>().Any(m => m != first), "the sent photo on a new main screen");
             app.WaitFor(() => !app.Game.Components.Contains(first), "the first main screen closed");
-            Flows.Near(Blue, app.Pixels(app.Game.Text2DSource)[110 * 250 + 125]);
+            App.Near(Blue, app.Pixels(app.Game.Text2DSource)[110 * 250 + 125]);
         }
 
         [Fact]
@@ -141,9 +140,9 @@ namespace FaceArt.Tests
             {
                 again.WaitForComponent<MainComp>();
                 Color[] result = again.Pixels(again.Game.Text2DSource);
-                Flows.Near(Red, result[100 * 300 + 50]);
-                Flows.Near(Green, result[100 * 300 + 250]);
-                Flows.Near(Green, again.Pixels(again.Game.Text2DOrj)[100 * 300 + 50]);
+                App.Near(Red, result[100 * 300 + 50]);
+                App.Near(Green, result[100 * 300 + 250]);
+                App.Near(Green, again.Pixels(again.Game.Text2DOrj)[100 * 300 + 50]);
                 Assert.True(Game1.IsImageModified);
             }
         }
@@ -164,21 +163,7 @@ namespace FaceArt.Tests
 
     static class Flows
     {
-        /// <summary>Android's Back key, once no finger has been down for the 25 frames MainActivity.OnKeyUp asks.</summary>
-        public static void Back(this App app)
-        {
-            app.WaitFor(() => LoaddedEffects.LastTouchReleasedTimer > 25, "no touch for 25 frames");
-            app.Run(() => AndroidHost.Activity.OnKeyUp(Keycode.Back, new KeyEvent(KeyEventActions.Up, Keycode.Back)));
-        }
-
         public static string SessionList(App app) => Path.Combine(app.Storage, "Android", "data", "com.zalvotix.fotogenic", "files", "LastSesion_V1");
-
-        /// <summary>A JPEG is lossy: each channel within a few steps.</summary>
-        public static void Near(Color expected, Color actual, int tolerance = 16)
-        {
-            Assert.True(Math.Abs(expected.R - actual.R) <= tolerance && Math.Abs(expected.G - actual.G) <= tolerance && Math.Abs(expected.B - actual.B) <= tolerance,
-                $"expected about {expected}, got {actual}");
-        }
 
         /// <summary>A JPEG with an APP1 Exif block whose IFD0 holds Orientation = 6, right after its SOI marker.</summary>
         public static string JpegWithOrientation6(int width, int height, Func<int, int, Color> colorAt)

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input.Touch;
 using XnaUI;
 using Xunit;
 
@@ -23,32 +21,7 @@ namespace FaceArt.Tests
 
         static readonly Color Grey = new Color(100, 100, 100), Red = new Color(255, 0, 0), Yellow = new Color(255, 200, 60), Orange = new Color(255, 90, 40);
 
-        static T Open<T>(App app, string function) where T : UIToolComp
-        {
-            app.OpenPhotoFromLibrary();
-            FunctionsMenuComp menu = app.OpenFunctionsMenu();
-            app.Run(() => typeof(FunctionsMenuComp).GetMethod("StartComponent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { function, false }));
-            app.WaitForComponent<T>();
-            return app.Component<T>();
-        }
-
-        /// <summary>Taps a button and returns the main screen's picture once the tool has gone.</summary>
-        static Color[] Close(App app, UIToolComp tool, UIButtonView button)
-        {
-            app.Tap(button);
-            app.WaitFor(() => app.Game.Components.OfType<MainComp>().Any() && !app.Game.Components.Contains(tool), "the main screen");
-            return app.Pixels(app.Run(() => app.Game.Text2DSource));
-        }
-
-        /// <summary>A finger pressed at the first picture point, moved through the others and lifted at the last.</summary>
-        static void Drag(App app, UIToolComp tool, params Vector2[] image)
-        {
-            Matrix view = app.Run(() => App.Field<Matrix>(tool, "View"));
-            for (int i = 0; i < image.Length; i++)
-                TouchPanelFork.InjectTouchForTest(1, i == 0 ? TouchLocationState.Pressed : i == image.Length - 1 ? TouchLocationState.Released : TouchLocationState.Moved, Vector2.Transform(image[i], view));
-            for (int i = 0; i < image.Length + 2; i++)
-                app.Run(() => 0);
-        }
+        static T Open<T>(App app, string function) where T : UIToolComp => app.Open<T>(m => App.StartComponent(m, function));
 
         /// <summary>Taps cell index of the tool's open grid.</summary>
         static void TapCell(App app, UIOverlayToolComp tool, int index)
@@ -61,9 +34,6 @@ namespace FaceArt.Tests
         static T Control<T>(UIToolComp tool, int index) where T : class =>
             ((System.Collections.Generic.List<UIViewBase>)typeof(UIToolComp).GetField("Controls", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool))[index] as T;
 
-        static void AssertNear(Color expected, Color actual) =>
-            Assert.True(Math.Abs(expected.R - actual.R) < 30 && Math.Abs(expected.G - actual.G) < 30 && Math.Abs(expected.B - actual.B) < 30, $"expected {expected}, got {actual}");
-
         #endregion
 
         [Fact]
@@ -72,10 +42,10 @@ namespace FaceArt.Tests
             using var app = new App(App.Photo(200, 200, (x, y) => Grey));
             TextureBlendComp tool = Open<TextureBlendComp>(app, "Gradient");
 
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             // GR1: a disc 0.45 round about (0.4, 0) of the -1..1 square: 45 pixels round (140, 100).
-            AssertNear(Yellow, pixels[100 * 200 + 140]);
+            App.Near(Yellow, pixels[100 * 200 + 140], 29);
             Assert.Equal(Grey, pixels[30 * 200 + 30]);
         }
 
@@ -84,13 +54,13 @@ namespace FaceArt.Tests
         {
             using var app = new App(App.Photo(200, 150, (x, y) => new Color(200, 200, 200)));
             VignetteComp tool = Open<VignetteComp>(app, "Vignette");
-            Drag(app, tool, new Vector2(25, 75), new Vector2(25, 75));
+            app.Drag(tool, new Vector2(25, 75), new Vector2(25, 75));
 
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             // Full dark at half the diagonal (125 pixels) from (25, 75), at Amount 70%.
-            AssertNear(new Color(200, 200, 200), pixels[75 * 200 + 25]);
-            AssertNear(new Color(60, 60, 60), pixels[75 * 200 + 199]);
+            App.Near(new Color(200, 200, 200), pixels[75 * 200 + 25], 29);
+            App.Near(new Color(60, 60, 60), pixels[75 * 200 + 199], 29);
         }
 
         [Fact]
@@ -98,9 +68,9 @@ namespace FaceArt.Tests
         {
             using var app = new App(App.Photo(200, 200, (x, y) => Red));
             MaskComp tool = Open<MaskComp>(app, "Mask");
-            Drag(app, tool, new Vector2(100, 100), new Vector2(125, 100), new Vector2(150, 100));
+            app.Drag(tool, new Vector2(100, 100), new Vector2(125, 100), new Vector2(150, 100));
 
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             // The disc, 108 pixels across, now round (150, 100).
             Assert.Equal(Red, pixels[100 * 200 + 150]);
@@ -116,7 +86,7 @@ namespace FaceArt.Tests
             app.Tap(Control<UIButtonView>(tool, 2));
             TapCell(app, tool, 5);
 
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             // Frame6: a white band 0.23 of the side (46 pixels) wide.
             Assert.Equal(Color.White, pixels[0]);
@@ -135,7 +105,7 @@ namespace FaceArt.Tests
             app.Tap(new Vector2(rect.X + rect.Width - 2, rect.Y + rect.Height / 2));
             app.WaitFor(() => radius.Value == 100, "the radius slider at its end");
 
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             // A 10-pixel white border (5% of 200); the photo inside is a disc 180 pixels across.
             Assert.Equal(Color.White, pixels[100 * 200 + 5]);
@@ -150,15 +120,15 @@ namespace FaceArt.Tests
             using var app = new App(App.Photo(200, 200, (x, y) => Grey));
             DoddleComicComp tool = Open<DoddleComicComp>(app, "Doddle");
             TapCell(app, tool, 0);
-            Drag(app, tool, new Vector2(100, 100), new Vector2(70, 100), new Vector2(40, 100));
+            app.Drag(tool, new Vector2(100, 100), new Vector2(70, 100), new Vector2(40, 100));
             app.Tap(Control<UIButtonView>(tool, 2));
             TapCell(app, tool, 1);
 
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             // A yellow disc 63 pixels across moved to (40, 100), then an orange square 56 pixels across in the middle.
-            AssertNear(Yellow, pixels[100 * 200 + 40]);
-            AssertNear(Orange, pixels[100 * 200 + 100]);
+            App.Near(Yellow, pixels[100 * 200 + 40], 29);
+            App.Near(Orange, pixels[100 * 200 + 100], 29);
             Assert.Equal(Grey, pixels[170 * 200 + 170]);
         }
 
@@ -168,7 +138,7 @@ namespace FaceArt.Tests
             using var app = new App(App.Photo(200, 200, (x, y) => new Color(x, y, 100)));
             VignetteComp tool = Open<VignetteComp>(app, "Vignette");
 
-            Color[] pixels = Close(app, tool, tool.CancelButton);
+            Color[] pixels = app.Close(tool, tool.CancelButton);
 
             Assert.Equal(new Color(0, 0, 100), pixels[0]);
             Assert.Equal(new Color(199, 199, 100), pixels[199 * 200 + 199]);

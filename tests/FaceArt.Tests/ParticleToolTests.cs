@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
 using XnaUI;
@@ -20,7 +19,7 @@ namespace FaceArt.Tests
         static ParticleComp OpenAndPaint(App app)
         {
             FunctionsMenuComp menu = app.OpenFunctionsMenu();
-            app.Run(() => typeof(FunctionsMenuComp).GetMethod("StartComponent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, new object[] { "Weather", false }));
+            app.Run(() => App.StartComponent(menu, "Weather"));
             app.WaitForComponent<ParticleComp>();
             ParticleComp tool = app.Component<ParticleComp>();
             System.Threading.Thread.Sleep(1500);
@@ -43,7 +42,7 @@ namespace FaceArt.Tests
         }
 
         static int WhitePixels(App app) =>
-            app.Pixels(app.Run(() => app.Game.Text2DSource)).Count(p => p.R > 200 && p.G > 200 && p.B > 200);
+            app.Picture().Count(p => p.R > 200 && p.G > 200 && p.B > 200);
 
         [Fact]
         public void PaintedParticlesAreKeptOnOkAndWipeRemovesThem()

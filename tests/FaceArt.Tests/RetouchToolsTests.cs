@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input.Touch;
 using XnaUI;
 using Xunit;
 
@@ -20,36 +18,9 @@ namespace FaceArt.Tests
         const int N = 200;
         static readonly Color White = Color.White, Red = new Color(255, 0, 0), Blue = new Color(0, 0, 255);
 
-        static T Open<T>(App app, Action<FunctionsMenuComp> start) where T : UIToolComp
-        {
-            app.OpenPhotoFromLibrary();
-            FunctionsMenuComp menu = app.OpenFunctionsMenu();
-            app.Run(() => start(menu));
-            app.WaitForComponent<T>();
-            return app.Component<T>();
-        }
-
-        /// <summary>Taps the button, waits for the main screen and returns its picture's pixels.</summary>
-        static Color[] Close(App app, UIToolComp tool, UIButtonView button)
-        {
-            app.Tap(button);
-            app.WaitFor(() => app.Game.Components.OfType<MainComp>().Any() && !app.Game.Components.Contains(tool), "the main screen");
-            return app.Pixels(app.Run(() => app.Game.Text2DSource));
-        }
-
-        /// <summary>A finger pressed at the first picture point, moved through the others, lifted at the last.</summary>
-        static void Drag(App app, UIToolComp tool, params Vector2[] image)
-        {
-            Matrix view = app.Run(() => App.Field<Matrix>(tool, "View"));
-            for (int i = 0; i < image.Length; i++)
-                TouchPanelFork.InjectTouchForTest(1, i == 0 ? TouchLocationState.Pressed : i == image.Length - 1 ? TouchLocationState.Released : TouchLocationState.Moved, Vector2.Transform(image[i], view));
-            for (int i = 0; i < image.Length + 2; i++)
-                app.Run(() => 0);
-        }
-
         /// <summary>A stroke across the middle row, x 40 to 160.</summary>
         static void PaintMiddle(App app, UIToolComp tool) =>
-            Drag(app, tool, Enumerable.Range(0, 7).Select(i => new Vector2(40 + i * 20, 100)).ToArray());
+            app.Drag(tool, Enumerable.Range(0, 7).Select(i => new Vector2(40 + i * 20, 100)).ToArray());
 
         static Vector2[] Arrows(UIToolComp tool) =>
             (Vector2[])tool.GetType().GetMethod("Arrows", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tool, null);
@@ -69,9 +40,9 @@ namespace FaceArt.Tests
         public void Mozaic_PaintedRowTurnsIntoBlocks_RestKeepsItsStripes()
         {
             using var app = new App(Stripes());
-            PixellateComp tool = Open<PixellateComp>(app, m => m.StartMozaicComp());
+            PixellateComp tool = app.Open<PixellateComp>(m => m.StartMozaicComp());
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             //             // Blocks of 6 pixels: at most one change in 6 instead of one every pixel.
             int changes = Enumerable.Range(80, 40).Count(x => At(pixels, x, 100) != At(pixels, x + 1, 100));
@@ -83,9 +54,9 @@ namespace FaceArt.Tests
         public void Smooth_PaintedStripesBlurTogether()
         {
             using var app = new App(Stripes());
-            SmoothComp tool = Open<SmoothComp>(app, m => m.StartSmoothComponent());
+            SmoothComp tool = app.Open<SmoothComp>(m => m.StartSmoothComponent());
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Assert.True(Roughness(pixels, 100) < 20, "painted row " + Roughness(pixels, 100));
             Assert.Equal(40, Roughness(pixels, 5), 0);
@@ -95,9 +66,9 @@ namespace FaceArt.Tests
         public void Detail_PaintedStripesGainContrast()
         {
             using var app = new App(Stripes());
-            DetailComp tool = Open<DetailComp>(app, m => m.StartDetailComponent());
+            DetailComp tool = app.Open<DetailComp>(m => m.StartDetailComponent());
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Assert.True(Roughness(pixels, 100) > 55, "painted row " + Roughness(pixels, 100));
             Assert.Equal(40, Roughness(pixels, 5), 0);
@@ -108,9 +79,9 @@ namespace FaceArt.Tests
         {
             Color yellow = new Color(200, 180, 60);
             using var app = new App(App.Photo(N, N, (x, y) => yellow));
-            WhitenComp tool = Open<WhitenComp>(app, m => m.StartWhitenComponent());
+            WhitenComp tool = app.Open<WhitenComp>(m => m.StartWhitenComponent());
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Color c = At(pixels, 100, 100);
             Assert.True(c.B > 120 && c.R - c.B < 80 && c.G > yellow.G, "painted " + c);
@@ -122,11 +93,11 @@ namespace FaceArt.Tests
         {
             Color yellow = new Color(200, 180, 60);
             using var app = new App(App.Photo(N, N, (x, y) => yellow));
-            WhitenComp tool = Open<WhitenComp>(app, m => m.StartWhitenComponent());
+            WhitenComp tool = app.Open<WhitenComp>(m => m.StartWhitenComponent());
             PaintMiddle(app, tool);
             app.Tap(((UIButtonView[])typeof(UIBrushToolComp).GetField("BtnModes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(tool))[1]);
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Assert.Equal(yellow, At(pixels, 100, 100));
         }
@@ -135,9 +106,9 @@ namespace FaceArt.Tests
         public void MakeUp_PaintsTheChosenRedOverTheSkinsShading()
         {
             using var app = new App(App.Photo(N, N, (x, y) => new Color(150, 150, 150)));
-            MakeUpComp tool = Open<MakeUpComp>(app, m => m.StartMakeUpComp());
+            MakeUpComp tool = app.Open<MakeUpComp>(m => m.StartMakeUpComp());
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Color c = At(pixels, 100, 100);
             Assert.True(c.R - c.G > 40 && Math.Abs((c.R + c.G + c.B) / 3 - 150) < 40, "painted " + c);
@@ -148,10 +119,10 @@ namespace FaceArt.Tests
         public void Clone_CopiesFromTheSourcePointToWhereTheFingerPaints()
         {
             using var app = new App(App.Photo(N, N, (x, y) => x < N / 2 ? Red : Blue));
-            CloneComp tool = Open<CloneComp>(app, m => m.StartCloneComp());
-            Drag(app, tool, new Vector2(40, 100), new Vector2(40, 100));
-            Drag(app, tool, new Vector2(150, 100), new Vector2(160, 100), new Vector2(170, 100));
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            CloneComp tool = app.Open<CloneComp>(m => m.StartCloneComp());
+            app.Drag(tool, new Vector2(40, 100), new Vector2(40, 100));
+            app.Drag(tool, new Vector2(150, 100), new Vector2(160, 100), new Vector2(170, 100));
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Assert.True(At(pixels, 160, 100).R > 200 && At(pixels, 160, 100).B < 60, "painted " + At(pixels, 160, 100));
             Assert.Equal(Blue, At(pixels, 160, 10));
@@ -161,10 +132,10 @@ namespace FaceArt.Tests
         public void Body_DraggingAnArrowOutEnlargesTheDotInside()
         {
             using var app = new App(App.Photo(N, N, (x, y) => Math.Abs(x - 100) < 10 && Math.Abs(y - 100) < 10 ? Color.Black : White));
-            BodyComp tool = Open<BodyComp>(app, m => m.StartBodyComp());
+            BodyComp tool = app.Open<BodyComp>(m => m.StartBodyComp());
             Vector2 right = app.Run(() => Arrows(tool)[1]);
-            Drag(app, tool, right, right + new Vector2(10, 0), right + new Vector2(30, 0));
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            app.Drag(tool, right, right + new Vector2(10, 0), right + new Vector2(30, 0));
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             int dark = pixels.Count(c => c.R < 128);
             Assert.True(dark > 600, "dark pixels " + dark);
@@ -175,10 +146,10 @@ namespace FaceArt.Tests
         public void BodyCurves_DraggingTheRightArrowOutWidensTheBandAtMidHeightOnly()
         {
             using var app = new App(App.Photo(N, N, (x, y) => x >= 70 && x < 130 ? Color.Black : White));
-            BodyCurvesComp tool = Open<BodyCurvesComp>(app, m => m.StartBodyCurvesComp());
+            BodyCurvesComp tool = app.Open<BodyCurvesComp>(m => m.StartBodyCurvesComp());
             Vector2 right = app.Run(() => Arrows(tool)[1]);
-            Drag(app, tool, right, right + new Vector2(10, 0), right + new Vector2(30, 0));
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            app.Drag(tool, right, right + new Vector2(10, 0), right + new Vector2(30, 0));
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Assert.True(At(pixels, 140, 100).R < 128, "mid-height " + At(pixels, 140, 100));
             Assert.Equal(White, At(pixels, 140, 5));
@@ -189,8 +160,8 @@ namespace FaceArt.Tests
         public void Tattoo_InkIsMultipliedIntoTheSkinInTheMiddle()
         {
             using var app = new App(App.Photo(N, N, (x, y) => new Color(200, 160, 140)));
-            TattooComp tool = Open<TattooComp>(app, m => m.StartTattooComp());
-            Color[] pixels = Close(app, tool, tool.OkButton);
+            TattooComp tool = app.Open<TattooComp>(m => m.StartTattooComp());
+            Color[] pixels = app.Close(tool, tool.OkButton);
 
             Color c = At(pixels, 100, 100);
             Assert.True(c.R < 80 && c.R > c.B, "tattooed " + c);
@@ -201,9 +172,9 @@ namespace FaceArt.Tests
         public void Cancel_LeavesThePictureAsItWas()
         {
             using var app = new App(Stripes());
-            SmoothComp tool = Open<SmoothComp>(app, m => m.StartSmoothComponent());
+            SmoothComp tool = app.Open<SmoothComp>(m => m.StartSmoothComponent());
             PaintMiddle(app, tool);
-            Color[] pixels = Close(app, tool, tool.CancelButton);
+            Color[] pixels = app.Close(tool, tool.CancelButton);
 
             Assert.Equal(40, Roughness(pixels, 100), 0);
         }

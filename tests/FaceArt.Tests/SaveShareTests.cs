@@ -35,7 +35,7 @@ namespace FaceArt.Tests
             Color[] picture = app.Pixels(LoaddedEffects.Text2DResult);
             Assert.Equal((300, 200), (jpeg.Width, jpeg.Height));
             foreach (int i in new[] { 0, 150 * 300 + 20, 100 * 300 + 150, 199 * 300 + 299 })
-                Flows.Near(picture[i], new Color(jpeg.Data[i * 4], jpeg.Data[i * 4 + 1], jpeg.Data[i * 4 + 2]), 6);
+                App.Near(picture[i], new Color(jpeg.Data[i * 4], jpeg.Data[i * 4 + 1], jpeg.Data[i * 4 + 2]), 6);
 
             app.Tap(App.Field<UIButtonView>(share, "BtnShare"));
             app.WaitFor(() => printed.Text.Contains("action=android.intent.action.SEND"), "the share intent");
