@@ -531,10 +531,67 @@ namespace XnaUI
             Texture2D helpImage;
             XnaHelper.LoadTexture(out helpImage, @"Content/HelpImages/Demo-" + funcString.Replace(" ", "") + ".jpg", true, false, false, false, true, false);
 
+            if (!StartFunction(funcString, helpImage, macroName))
+                helpImage.Dispose();
+        }
+
+        /// <summary>
+        /// The demo area: the screen the tutorials were recorded on (PlatformSpec.HelpMacroSize)
+        /// fitted at nine tenths into the middle of the tools' area, so the blurred screen shows
+        /// around it; and its scale, which the tool's controls take (AddDemoScale) until the
+        /// tutorial unloads.
+        /// </summary>
+        Tuple<Rectanglef, float> GetDemoRect()
+        {
+            Rectanglef compRect = PlatformSpec.CompRect;
+            Sizef macroSize = PlatformSpec.HelpMacroSize;
+            float scale = Math.Min(compRect.Width / macroSize.Width, compRect.Height / macroSize.Height) * 0.9f;
+            float width = macroSize.Width * scale;
+            float height = macroSize.Height * scale;
+
+            PlatformSpec.AddDemoScale = scale;
+            PlatformSpec.IsAddDemoScale = true;
+            return Tuple.Create(new Rectanglef(compRect.X + (compRect.Width - width) / 2, compRect.Y + (compRect.Height - height) / 2, width, height), scale);
+        }
+
+        /// <summary>
+        /// Plays the macro over the tool just opened in rect (the demo area, unscaled); clean resets
+        /// the tool when the tutorial ends, and cancelButton, the tool's Cancel, stops it.
+        /// </summary>
+        void AddTouchMacroComp(Action clean, string macroName, Rectanglef rect, float scale, UIButtonView cancelButton)
+        {
+            macro = new TouchMacroComp(Game, rect, macroName, clean, cancelButton) { AddScale = scale };
+            macro.DrawOrder = 150;
+            Game.Components.Add(macro);
+            macro.Initialize();
+        }
+
+        /// <summary>
+        /// Opens the function's tool. A pro function for a user who is not pro opens the in-app
+        /// dialog instead. Nothing opens while the dialog is on screen.
+        /// </summary>
+        void StartComponent(string funcString, bool isPro)
+        {
+            if (IsInAppDialogInScreen)
+                return;
+            if (isPro && !PlatformSpec.IsPro)
+            {
+                AddInAppDialog(funcString);
+                return;
+            }
+
+            StartFunction(funcString);
+        }
+
+        /// <summary>
+        /// Opens the function's tool: on the picture, or in tutorial mode on helpImage with the
+        /// macro macroName. False for a function without a tool (the menu stays).
+        /// </summary>
+        bool StartFunction(string funcString, Texture2D helpImage = null, string macroName = "")
+        {
             switch (funcString)
             {
-                // Each group's cases come with its FunctionsMenuComp.N.cs, as in StartComponent, with
-                // the demo picture and the macro name.
+                // Each group's functions, opened by the Start methods of its FunctionsMenuComp.N.cs.
                 #region FunctionsMenuComp.2.cs
                 case "Stretch": StartStretchComp(helpImage, macroName); break;
                 case "Fluid": StartFluidComp(helpImage, macroName); break;
@@ -598,126 +655,9 @@ namespace XnaUI
                 case "Borders": StarBordersComp(helpImage, macroName); break;
                 #endregion
                 default:
-                    helpImage.Dispose();
-                    break;
+                    return false;
             }
-        }
-
-        /// <summary>
-        /// The demo area: the screen the tutorials were recorded on (PlatformSpec.HelpMacroSize)
-        /// fitted at nine tenths into the middle of the tools' area, so the blurred screen shows
-        /// around it; and its scale, which the tool's controls take (AddDemoScale) until the
-        /// tutorial unloads.
-        /// </summary>
-        Tuple<Rectanglef, float> GetDemoRect()
-        {
-            Rectanglef compRect = PlatformSpec.CompRect;
-            Sizef macroSize = PlatformSpec.HelpMacroSize;
-            float scale = Math.Min(compRect.Width / macroSize.Width, compRect.Height / macroSize.Height) * 0.9f;
-            float width = macroSize.Width * scale;
-            float height = macroSize.Height * scale;
-
-            PlatformSpec.AddDemoScale = scale;
-            PlatformSpec.IsAddDemoScale = true;
-            return Tuple.Create(new Rectanglef(compRect.X + (compRect.Width - width) / 2, compRect.Y + (compRect.Height - height) / 2, width, height), scale);
-        }
-
-        /// <summary>
-        /// Plays the macro over the tool just opened in rect (the demo area, unscaled); clean resets
-        /// the tool when the tutorial ends, and cancelButton, the tool's Cancel, stops it.
-        /// </summary>
-        void AddTouchMacroComp(Action clean, string macroName, Rectanglef rect, float scale, UIButtonView cancelButton)
-        {
-            macro = new TouchMacroComp(Game, rect, macroName, clean, cancelButton) { AddScale = scale };
-            macro.DrawOrder = 150;
-            Game.Components.Add(macro);
-            macro.Initialize();
-        }
-
-        /// <summary>
-        /// Opens the function's tool. A pro function for a user who is not pro opens the in-app
-        /// dialog instead. Nothing opens while the dialog is on screen.
-        /// </summary>
-        void StartComponent(string funcString, bool isPro)
-        {
-            if (IsInAppDialogInScreen)
-                return;
-            if (isPro && !PlatformSpec.IsPro)
-            {
-                AddInAppDialog(funcString);
-                return;
-            }
-
-            switch (funcString)
-            {
-                // Each tool issue adds its functions' cases in its region when its
-                // FunctionsMenuComp.N.cs comes into the build, e.g. case "Stretch": StartStretchComp(); break;
-                #region FunctionsMenuComp.2.cs
-                case "Stretch": StartStretchComp(); break;
-                case "Fluid": StartFluidComp(); break;
-                case "Crop": StartCropComp(); break;
-                case "Perspective": StartPerspectiveComp(); break;
-                case "Rotate": StartRotateComp(); break;
-                case "PolarCoord": StartPolarCoordComp(); break;
-                case "Kaleidoscope": StartKaleidoscopeComp(); break;
-                case "Straighten": StartStraightenComp(); break;
-                case "SquareFit": StartSquareFitComp(); break;
-                #endregion
-                #region FunctionsMenuComp.3.cs
-                case "Mozaic": StartMozaicComp(); break;
-                case "Smooth": StartSmoothComponent(); break;
-                case "Whiten": StartWhitenComponent(); break;
-                case "Detail": StartDetailComponent(); break;
-                case "MakeUp": StartMakeUpComp(); break;
-                case "Clone": StartCloneComp(); break;
-                case "Body": StartBodyComp(); break;
-                case "BodyCurves": StartBodyCurvesComp(); break;
-                case "Tattoo": StartTattooComp(); break;
-                #endregion
-                #region FunctionsMenuComp.4.cs
-                case "DodgeBurn": StartDodgeBurnComp(); break;
-                case "Defocus": StartDefocusComp(); break;
-                case "ReShape": StartReShapeComp(); break;
-                case "ColorSplash": StartColorSplashComponent(); break;
-                case "RedEye": StartRedEyeComp(); break;
-                case "ChannelMixer": StarChannelMixerComp(); break;
-                case "Sharpen": StartSharpenComp(); break;
-                case "Hdr": StartHDRComp(); break;
-                case "HighLightShadows": StartHighLightShadowsComp(); break;
-                case "Vibrance": StartVibranceComponent(); break;
-                #endregion
-                #region FunctionsMenuComp.5.cs
-                case "Lighting": StarLightingComp(); break;
-                case "Filters": StartLookUpsComp(); break;
-                case "Levels": StartLevelsComp(); break;
-                case "Hue": StartHueComp(); break;
-                case "BrightnessContrast": StartBrightnessContrastComp(); break;
-                case "Signature": StartSignatureComp(); break;
-                case "Paint": StartPaintBrushComp(PaintBrushes, true, true, true, true, true, true, true); break;
-                case "FunnyBrushes": StartPaintBrushComp(FunnyBrushes, true, false, false, false, true, true, true); break;
-                case "GlowLine": StartPaintBrushComp(GlowBrushes, true, false, true, true, true, true, true); break;
-                case "Blender": StartBlenderComp(); break;
-                case "Weather": case "SeaGull": case "Petals": case "Bokeh": case "Confeti":
-                case "Dandelion": case "Flares": case "Money": case "Shapes": case "Bubble":
-                    var particleFunc = ParticleFuncs[funcString];
-                    StartParticleComp(particleFunc.Ratios[0], particleFunc.Ratios[1], particleFunc.Ratios[2], particleFunc.Ratios[3], particleFunc.Particles);
-                    break;
-                #endregion
-                #region FunctionsMenuComp.6.cs
-                case "LensFlare": StartLensFlareComp(); break;
-                case "Gradient": StartGradientComp(); break;
-                case "Grunge": StartGrungeComp(); break;
-                case "LightLeaks": StartLightLeaksComp(); break;
-                case "Vignette": StarVignetteComp(); break;
-                case "Mask": StartMaskComp(); break;
-                case "Frames": StarFramesComp(); break;
-                case "Doddle": StartDoddleComp(); break;
-                case "Borders": StarBordersComp(); break;
-                #endregion
-                default:
-                    // No tool for this function is in the build yet, so the menu stays open.
-                    break;
-            }
+            return true;
         }
 
         /// <summary>A tap on the slider's selected function chooses it.</summary>
