@@ -81,12 +81,13 @@ namespace XnaUI
 
         protected override void DrawOverlay()
         {
-            Vector2 a = ToScreen(Vector2.Zero), b = ToScreen(Size), min = ToScreen(Min), max = ToScreen(Max);
+            // Whole pixels first, as the picture is rasterised, so that the four parts meet it and each other.
+            Point a = Vector2.Round(ToScreen(Vector2.Zero)).ToPoint(), b = Vector2.Round(ToScreen(Size)).ToPoint(), min = Vector2.Round(ToScreen(Min)).ToPoint(), max = Vector2.Round(ToScreen(Max)).ToPoint();
             Color dim = Color.Black * 0.5f;
-            SBatch.Draw(Text2dPoint, new Rectangle((int)a.X, (int)a.Y, (int)(b.X - a.X), (int)(min.Y - a.Y)), dim);
-            SBatch.Draw(Text2dPoint, new Rectangle((int)a.X, (int)max.Y, (int)(b.X - a.X), (int)(b.Y - max.Y)), dim);
-            SBatch.Draw(Text2dPoint, new Rectangle((int)a.X, (int)min.Y, (int)(min.X - a.X), (int)(max.Y - min.Y)), dim);
-            SBatch.Draw(Text2dPoint, new Rectangle((int)max.X, (int)min.Y, (int)(b.X - max.X), (int)(max.Y - min.Y)), dim);
+            SBatch.Draw(Text2dPoint, new Rectangle(a.X, a.Y, b.X - a.X, min.Y - a.Y), dim);
+            SBatch.Draw(Text2dPoint, new Rectangle(a.X, max.Y, b.X - a.X, b.Y - max.Y), dim);
+            SBatch.Draw(Text2dPoint, new Rectangle(a.X, min.Y, min.X - a.X, max.Y - min.Y), dim);
+            SBatch.Draw(Text2dPoint, new Rectangle(max.X, min.Y, b.X - max.X, max.Y - min.Y), dim);
 
             Vector2[] corners = Corners;
             for (int i = 0; i < 4; i++)

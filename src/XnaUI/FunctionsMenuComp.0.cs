@@ -208,9 +208,16 @@ namespace XnaUI
             }
         }
 
+        /// <summary>
+        /// The menu is laid out at its own scale: after a tutorial it is built while the player is
+        /// still fading out, and the demo scale stays on for the tutorial's tool until then.
+        /// </summary>
         public override void Initialize()
         {
+            bool isAddDemoScale = PlatformSpec.IsAddDemoScale;
+            PlatformSpec.IsAddDemoScale = false;
             base.Initialize();
+            PlatformSpec.IsAddDemoScale = isAddDemoScale;
         }
 
         /// <summary>

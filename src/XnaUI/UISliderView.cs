@@ -190,11 +190,12 @@ namespace XnaUI
 
             float value = Value;
             string text = (CenterText + " " + (FloatingPoint && Math.Abs(MaxValue - MinValue) <= 10 ? value.ToString("0.00") : value.ToString("0"))).Trim();
-            DrawText(SBatch, text, Rectf, Rectf.Height * 0.5f, 0, CenterTextColor * Opacity);
 
             float r = ThumbDiameter / 2;
             Vector2 center = new Vector2(Rectf.X + r + Position * (Rectf.Width - 2 * r), Rectf.Y + Rectf.Height / 2);
             SBatch.Draw(Text2dThumb, center - new Vector2(Text2dThumb.Width, Text2dThumb.Height) / 2, Color.White * Opacity);
+            // The text over the thumb, so that it reads at any position.
+            DrawText(SBatch, text, Rectf, Rectf.Height * 0.5f, 0, CenterTextColor * Opacity);
             SBatch.End();
 
             base.Draw(gameTime);

@@ -111,6 +111,22 @@ namespace FaceArt.Tests
             return data;
         });
 
+        /// <summary>What the component draws, alone, on a transparent target the window's size: its pixels, row by row.</summary>
+        public Color[] Screen(DrawableGameComponent component) => Run(() =>
+        {
+            GraphicsDevice device = Game.GraphicsDevice;
+            using var target = new RenderTarget2D(device, device.PresentationParameters.BackBufferWidth, device.PresentationParameters.BackBufferHeight);
+            device.SetRenderTarget(target);
+            device.Clear(Color.Transparent);
+            component.Draw(new GameTime());
+            device.SetRenderTarget(null);
+            var data = new Color[target.Width * target.Height];
+            target.GetData(data);
+            return data;
+        });
+
+        public int ScreenWidth => Run(() => Game.GraphicsDevice.PresentationParameters.BackBufferWidth);
+
         /// <summary>The main screen's picture: its pixels, read on the game thread.</summary>
         public Color[] Picture() => Pixels(Run(() => Game.Text2DSource));
 

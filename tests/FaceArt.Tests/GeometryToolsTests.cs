@@ -79,6 +79,54 @@ namespace FaceArt.Tests
         }
 
         [Fact]
+        public void Crop_DimsThePictureAllAroundTheFrame_WithNoUndimmedLine()
+        {
+            using var app = new App(App.Photo(503, 437, (x, y) => Color.White));
+            CropComp tool = app.Open<CropComp>(m => m.StartCropComp(), 1500);
+            int width = app.ScreenWidth;
+            float band = app.Run(() => SharedClasses.PlatformSpec.PanelHeight * SharedClasses.PlatformSpec.Scale);
+            Vector2 corner = new Vector2(503, 437);
+            // The bottom-right corner dragged up and left, three times, to frames at uneven screen positions.
+            foreach (Vector2 to in new[] { new Vector2(431.3f, 371.7f), new Vector2(387.6f, 318.2f), new Vector2(340.9f, 296.4f) })
+            {
+                app.Drag(tool, App.Line(corner - new Vector2(3), to - new Vector2(3), 5));
+                corner = app.Run(() => App.Field<Vector2>(tool, "Max"));
+                Assert.True(Vector2.Distance(to, corner) < 1, "corner " + corner);
+                Matrix view = app.Run(() => App.Field<Matrix>(tool, "View"));
+                Vector2 a = Vector2.Transform(Vector2.Zero, view), b = Vector2.Transform(new Vector2(503, 437), view), max = Vector2.Transform(corner, view);
+                Color[] screen = app.Screen(tool);
+
+                // Every pixel whose centre is on the picture, away from the frame's lines and handles, is dimmed.
+                for (int y = (int)a.Y; y <= (int)b.Y; y++)
+                    for (int x = (int)a.X; x <= (int)b.X; x++)
+                    {
+                        Vector2 c = new Vector2(x + 0.5f, y + 0.5f);
+                        bool onPicture = c.X > a.X && c.X < b.X && c.Y > a.Y && c.Y < b.Y;
+                        bool nearFrame = c.X < max.X + band && c.Y < max.Y + band;
+                        if (onPicture && !nearFrame)
+                            Assert.True(screen[y * width + x].R < 160, $"undimmed ({x}, {y}): {screen[y * width + x]}");
+                    }
+            }
+        }
+
+        [Fact]
+        public void Straighten_SliderTextShowsOverTheKnob()
+        {
+            using var app = new App(Halves(200, 200));
+            StraightenComp tool = app.Open<StraightenComp>(m => m.StartStraightenComp(), 1500);
+            UISliderView slider = App.Field<UISliderView>(tool, "SliderAngle");
+            var rect = app.Run(() => slider.Rectf);
+            int width = app.ScreenWidth;
+            Color[] screen = app.Screen(slider);
+
+            // At 0 the knob (PlatformSpec.UIThumbColor, R 122) sits in the middle, over the middle of "Angle 0".
+            var knob = from y in Enumerable.Range((int)(rect.Y + rect.Height * 0.3f), (int)(rect.Height * 0.4f))
+                       from x in Enumerable.Range((int)(rect.X + rect.Width / 2 - rect.Height * 0.3f), (int)(rect.Height * 0.6f))
+                       select screen[y * width + x];
+            Assert.Contains(knob, c => c.R < 90);
+        }
+
+        [Fact]
         public void Crop_FrameStopsAtMinCropSize()
         {
             using var app = new App(App.Photo(400, 300, (x, y) => Red));

@@ -35,6 +35,10 @@ namespace FaceArt.Tests
             app.WaitFor(() => !app.Game.Components.OfType<TouchMacroComp>().Any(), "the player to leave");
             Assert.False(app.Run(() => PlatformSpec.IsAddDemoScale));
             Assert.Equal(photo, app.Pixels(LoaddedEffects.Text2DResult));
+            // The menu is laid out as a fresh one, not at the tutorial's scale.
+            var again = app.Component<FunctionsMenuComp>();
+            foreach (string control in new[] { "BtnClose", "SwitchFuncButtons" })
+                Assert.Equal(app.Run(() => App.Field<UIViewBase>(menu, control).GetRectf()), app.Run(() => App.Field<UIViewBase>(again, control).GetRectf()));
         }
 
         [Fact]
