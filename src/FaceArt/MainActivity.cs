@@ -73,7 +73,7 @@ namespace FaceArt
                 ScreenWidthEqualAndGreaterThanFullHd = true;
             }
 
-            if (screenHeight > 1080) {
+            if (screenWidth > 1080) {
                 ScreenWidthGreaterThanFullHd = true;
             }
 
@@ -425,7 +425,7 @@ namespace FaceArt
         public void ShowKeyboard(TextView textView)
         {
             InputMethodManager inputMethodManager = (InputMethodManager)GetSystemService(Context.InputMethodService);
-            inputMethodManager.HideSoftInputFromWindow(textView.WindowToken, HideSoftInputFlags.ImplicitOnly);
+            inputMethodManager.ShowSoftInput(textView, ShowFlags.Implicit);
         }
 
         private int NavBarHeight {

@@ -66,14 +66,15 @@ namespace SharedClasses
             {"IsDispose", "IsDisposing", "IsVisible", "IsEnabled", "Visible", "Enabled"};
             foreach (var weakRef in WeakRefs)
             {
-                if (weakRef.WeakRf.IsAlive)
+                // The target is read once and kept alive to the end of this entry, so it cannot be
+                // collected between the check and the reads below.
+                var target = weakRef.WeakRf.Target;
+                if (target != null)
                 {
 
                     var isDisposed = false;
 
-                    // Target can be collected between the IsAlive check and this read; Target
-                    // would then be null.
-                    var name = weakRef.WeakRf.Target.GetType().ToString();
+                    var name = target.GetType().ToString();
 
                     // Keeps only the file name after the last backslash; a path using forward
                     // slashes stays whole.
@@ -141,6 +142,7 @@ namespace SharedClasses
                         isDisposed = (weakRef.WeakRf.Target as Vector4Animation).IsDisposed;
 
                     }
+                    GC.KeepAlive(target);
 
 
                     // Compares against 0, so this is correct only because indexes start at 1.

@@ -1618,11 +1618,11 @@ namespace SharedClasses
                         message = GetString_PermissionRequiredExternalStorage;
                     }
 
-                    // The "asked before" flags are paired crosswise here: the storage check reads
-                    // the camera key and the camera check reads the photo-library key. The longer
-                    // message, with the Permissions hint, is shown only when both come out true.
-                    bool writeStoragePermissionApprovedDisAsked = !GetBoolData("IsAskedForPermissionBefore" + CAMERA_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionWriteExternalStorage);
-                    bool cameraPermissionApprovedDisAsked = !GetBoolData("IsAskedForPermissionBefore" + PHOTOLIB_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionCamera);
+                    // As for the library: a permission asked before that shows no rationale was
+                    // refused for good. The longer message, with the Permissions hint, is shown
+                    // only when both come out true.
+                    bool writeStoragePermissionApprovedDisAsked = GetBoolData("IsAskedForPermissionBefore" + PHOTOLIB_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionWriteExternalStorage);
+                    bool cameraPermissionApprovedDisAsked = GetBoolData("IsAskedForPermissionBefore" + CAMERA_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionCamera);
                     
                     if (writeStoragePermissionApprovedDisAsked && cameraPermissionApprovedDisAsked)
                     {
@@ -1730,10 +1730,11 @@ namespace SharedClasses
                 if (GpuMaxImageSize != -1)
                     return GpuMaxImageSize;
 
-                // 4040 is stored before the GL query. If the query crashes the process, the next
-                // start reads 4040 and skips the query.
+                // 4040 is stored and used before the GL query. If the query crashes the process, the
+                // next start reads 4040 and skips the query.
                 int sizeCommon = 4040;
                 SetIntData(key, sizeCommon);
+                GpuMaxImageSize = sizeCommon;
 
                 int[] maxTexSize = new int[1];
                 // Needs a current GL context on this thread. Without one the query returns no
@@ -2385,7 +2386,7 @@ namespace SharedClasses
                 {
                     // Splits on both CR and LF and drops empty entries, so blank lines are removed
                     // and CRLF files do not produce empty lines.
-                    return reader.ReadToEnd().Split(Environment.NewLine.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    return reader.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
                 }
             }
             return File.ReadAllLines(path);
@@ -2734,10 +2735,11 @@ namespace SharedClasses
                     contentValues.Put(Android.Provider.MediaStore.IMediaColumns.MimeType, "image/jpeg");
                     contentValues.Put(Android.Provider.MediaStore.IMediaColumns.RelativePath, Android.OS.Environment.DirectoryPictures + "/" + AppName);
                     Android.Net.Uri uri = resolver.Insert(Android.Provider.MediaStore.Images.Media.ExternalContentUri, contentValues);
-                    Stream output = resolver.OpenOutputStream(uri);
-                    bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, output);
-                    output.Flush();
-                    output.Close();
+                    using (Stream output = resolver.OpenOutputStream(uri))
+                    {
+                        bitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, output);
+                        output.Flush();
+                    }
                     LastSavedFileUri = uri;
                     savedPath = uri.Path;
                 }
@@ -2778,7 +2780,7 @@ namespace SharedClasses
             bitmap.Recycle();
             bitmap.Dispose();
             bitmap = null;
-            return false;
+            return isSaved;
         }
 
         public static void Share()

@@ -114,7 +114,7 @@ namespace XnaUI
             lightingComp = new LightingComp(Game, renderRect, ref source)
             {
                 IsDemo = IsDemo,
-                IsDisposeSourceAfterUnload = IsDemo, IsInitWithFadeAnimation = true, BgColor = Color.Blue, ControlBgColor = Color.Transparent, MinScale = 1, MaxScale = PlatformSpec.MaxScale, FadeAnimDuralation = 1
+                IsDisposeSourceAfterUnload = IsDemo, IsInitWithFadeAnimation = true, BgColor = Color.Transparent, ControlBgColor = Color.Transparent, MinScale = 1, MaxScale = PlatformSpec.MaxScale, FadeAnimDuralation = 1
             };
             Game.Components.Add(lightingComp);
 

@@ -439,17 +439,17 @@ namespace XnaUI
                 SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState);
 
             // The transition effect is drawn in a batch of its own, so the shader touches only
-            // this sprite. A plain batch is restarted for whatever follows.
+            // this sprite. Each batch keeps the component's animation matrix.
             if (Rt2DTitleAndDesEff != null && FAnimationForText.IsAnimation)
             {
                 SBatch.End();
-                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState);
+                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState, null, null, null, null, IsComponentAnimation ? MatrixComponentAnimation : Microsoft.Xna.Framework.Matrix.Identity);
                 EffTranslation.Parameters["Progress"].SetValue(textTrasformAnimationProgress);
                 EffTranslation.Parameters["TextureTransform"].SetValue(Rt2DTitleAndDes);
                 EffTranslation.CurrentTechnique.Passes[0].Apply();
                 SBatch.Draw(Rt2DTitleAndDesEff, Rt2DTitleAndDesPos, Microsoft.Xna.Framework.Color.White);
                 SBatch.End();
-                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState);
+                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState, null, null, null, null, IsComponentAnimation ? MatrixComponentAnimation : Microsoft.Xna.Framework.Matrix.Identity);
             }
             else
                 SBatch.Draw(Rt2DTitleAndDes, Rt2DTitleAndDesPos, Microsoft.Xna.Framework.Color.White);
@@ -459,13 +459,13 @@ namespace XnaUI
             if (FAnimationForContent.IsAnimation)
             {
                 SBatch.End();
-                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState);
+                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState, null, null, null, null, IsComponentAnimation ? MatrixComponentAnimation : Microsoft.Xna.Framework.Matrix.Identity);
                 EffTranslation.Parameters["Progress"].SetValue(contentTrasformAnimationProgress);
                 EffTranslation.Parameters["TextureTransform"].SetValue(Text2dHelpImageEff);
                 EffTranslation.CurrentTechnique.Passes[0].Apply();
                 SBatch.Draw(Text2dHelpImage, HelpImagePos, null, Microsoft.Xna.Framework.Color.White, 0, HelpImageOrigin, HelpImageScale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);
                 SBatch.End();
-                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState);
+                SBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Immediate, SharedClasses.PlatformSpec.BlendState, null, null, null, null, IsComponentAnimation ? MatrixComponentAnimation : Microsoft.Xna.Framework.Matrix.Identity);
             }
             else
                 SBatch.Draw(Text2dHelpImage, HelpImagePos, null, Microsoft.Xna.Framework.Color.White, 0, HelpImageOrigin, HelpImageScale, Microsoft.Xna.Framework.Graphics.SpriteEffects.None, 0);

@@ -52,7 +52,7 @@ namespace XnaUI
         UIButtonView BtnPasteFromClipboard;
         UIButtonView BtnClose;
 
-        private float Duralation,
+        private float Duralation = 1f,
                      Delay;
 
         XNAAnimation.FloatAnimation CloseAnimation;
@@ -399,8 +399,8 @@ namespace XnaUI
         }
 
         /// <summary>
-        /// Recomputes ItemsRectf from the given unscaled rectangle and Padding, then scales Rectf
-        /// and ItemsRectf by Scale and recenters. Buttons already created are not moved.
+        /// Takes Rectf and, with Padding, ItemsRectf from the given unscaled rectangle, scales both
+        /// by Scale and recenters. Buttons already created are not moved.
         /// </summary>
         public void ReSize(Rectanglef rectf)
         {
@@ -412,7 +412,7 @@ namespace XnaUI
 
             float PanelHeight = PlatformSpec.PanelHeight;
 
-            Rectf = Rectf.Scale(PlatformSpec.Scale);
+            Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = ItemsRectf.Scale(PlatformSpec.Scale);
             Center = new Vector2(
                 ItemsRectf.X + ItemsRectf.Width / 2,

@@ -331,7 +331,7 @@ namespace XnaUI
             ItemsRectf = new Rectanglef(Padding.Left+rectf.X, Padding.Top + rectf.Y,
                 rectf.Width - (Padding.Left + Padding.Right),
                 rectf.Height - (Padding.Top + Padding.Bottom));
-            Rectf = Rectf.Scale(PlatformSpec.Scale);
+            Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = ItemsRectf.Scale(PlatformSpec.Scale);
             Center = new Vector2(ItemsRectf.X + ItemsRectf.Width / 2, ItemsRectf.Y + (ItemsRectf.Height / 2));
         }
@@ -459,8 +459,9 @@ namespace XnaUI
             SwitchButtonIndex.SetSelectedIndex(ListViewDemoImages.SelectedIndex);
         }
         /// <summary>
-        /// Each choice handler unsubscribes itself first, so a second tap during the slide-out
-        /// cannot restart the close or change CloseMode.
+        /// Each choice handler unsubscribes itself first, and the others return once the close has
+        /// started, so a second tap during the slide-out cannot restart the close or change
+        /// CloseMode.
         /// </summary>
         private void BtnClose_Clicked(object? sender, EventArgs e)
         {
@@ -471,6 +472,7 @@ namespace XnaUI
         }
         private void BtnBuyFullVer_Clicked(object? sender, EventArgs e)
         {
+            if (IsDisposing) return;
             BtnBuyFullVer.Clicked -= BtnBuyFullVer_Clicked;
             CloseMode = CloseModes.BuyFullVer;
 
@@ -478,17 +480,21 @@ namespace XnaUI
         }
         private void BtnTryWithDemoPhoto_Clicked(object? sender, EventArgs e)
         {
+            if (IsDisposing) return;
             BtnTryWithDemoPhoto.Clicked -= BtnTryWithDemoPhoto_Clicked;
             CloseMode = CloseModes.TryWithDemoPhoto;
 
             ComponentCloseAnimation();
         }
         /// <summary>
-        /// A list selection ends the panel in the same way as the try button does.
+        /// A list selection ends the panel in the same way as the try button does, with the picked
+        /// index, since Update no longer syncs it once the close has started.
         /// </summary>
         private void ListViewDemoImages_Clicked(object? sender, EventArgs e)
         {
+            if (IsDisposing) return;
             ListViewDemoImages.SelectionChanged -= ListViewDemoImages_Clicked;
+            SelectedIndex = ListViewDemoImages.SelectedIndex;
             CloseMode = CloseModes.TryWithDemoPhoto;
 
             ComponentCloseAnimation();
@@ -564,7 +570,7 @@ namespace XnaUI
                     if(TryWithDemoClicked is not null)
                     {
                         // Example: "DemoImages/a_thumb.jpg" is reported as "DemoImages/a.jpg".
-                        // SelectedIndex is the list index last synced in Update.
+                        // SelectedIndex is the list index last synced in Update or by the pick.
                         TryWithDemoClicked(this, new PathEventArgs()
                         {Path= DemoImagePaths[SelectedIndex].Replace("_thumb","") });
                     }

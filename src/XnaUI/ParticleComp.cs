@@ -471,7 +471,7 @@ namespace XnaUI
                 ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
             SliderBrushSize.ReSize(sliderBrushRect,false);
 
-            Rectf = Rectf.Scale(PlatformSpec.Scale);
+            Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = ItemsRectf.Scale(PlatformSpec.Scale);
             Center = new Vector2(ItemsRectf.X + ItemsRectf.Width / 2, ItemsRectf.Y + ItemsRectf.Height / 2);
         }

@@ -372,8 +372,7 @@ namespace XnaUI
         }
 
         /// <summary>
-        /// ReSize recomputes ItemsRectf from the given rectangle but rescales the existing Rectf.
-        /// Each call multiplies Rectf by Scale again.
+        /// ReSize takes the given unscaled rectangle for Rectf and ItemsRectf and scales both.
         /// </summary>
         public void ReSize(Rectanglef rectf)
         {
@@ -382,7 +381,7 @@ namespace XnaUI
             float PanelHeight = PlatformSpec.PanelHeight;
 
 
-            Rectf = Rectf.Scale(PlatformSpec.Scale);
+            Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = ItemsRectf.Scale(PlatformSpec.Scale);
         }
 

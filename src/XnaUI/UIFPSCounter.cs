@@ -80,10 +80,10 @@ namespace XnaUI
 
         public override void Draw(GameTime gameTime)
         {
-            // Counts before the Enabled check, so frames are still counted while the overlay is
-            // paused and the rate stays current when it resumes.
-            frameCounter++;
+            // Counts after the Enabled check, as the timer in Update runs only while enabled, so
+            // the first rate after a pause is not inflated.
             if (Enabled == false) return;
+            frameCounter++;
 
             // Divides bytes by 1048576 to get megabytes; passing false reads the heap size without
             // forcing a collection.

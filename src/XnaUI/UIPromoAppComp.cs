@@ -117,9 +117,8 @@ namespace XnaUI
             RT2dItemsBg = XnaHelper.CreateRenderTarget(GraphicsDevice, (int)ItemsRectf.Width, (int)ItemsRectf.Height, RenderTargetUsage.DiscardContents);
 
 
-            // Saved before the first draw because Draw always blits at these saved points. ReSize
-            // later changes Rectf and ItemsRectf but not these, so the two layers keep their
-            // load-time positions.
+            // Saved before the first draw because Draw always blits at these saved points; ReSize
+            // saves them again.
             Rectf_Location = Rectf.Location;
             ItemsRectf_Location = ItemsRectf.Location;
 
@@ -253,8 +252,7 @@ namespace XnaUI
         }
 
         /// <summary>
-        /// Replaces both render targets. The new ones are not redrawn here, and
-        /// RenderTargetUsage.DiscardContents leaves their contents undefined.
+        /// Replaces both render targets, draws them and moves the points Draw blits them at.
         /// </summary>
         public void ReSize(Rectanglef rectf)
         {
@@ -269,6 +267,16 @@ namespace XnaUI
             RT2dItemsBg = null;
             RT2dItemsBg = XnaHelper.CreateRenderTarget(GraphicsDevice, (int)ItemsRectf.Width, (int)ItemsRectf.Height, RenderTargetUsage.DiscardContents);
 
+            Rectf_Location = Rectf.Location;
+            ItemsRectf_Location = ItemsRectf.Location;
+
+            GraphicsDevice.SetRenderTarget(RT2dControl);
+            DrawBg();
+
+            GraphicsDevice.SetRenderTarget(RT2dItemsBg);
+            DrawItemsBg();
+
+            GraphicsDevice.SetRenderTarget(null);
         }
 
         /// <summary>

@@ -111,7 +111,7 @@ namespace XnaUI
                 var tokens = text.Split(' ');
                 foreach (var token in tokens)
                 {
-                    if (FontDesc.MeasureString(wrappedText + token).Length() * textScale > maxWidth)
+                    if (FontDesc.MeasureString(wrappedText + token).X * textScale > maxWidth)
                     {
                         readyText += wrappedText + "\n";
                         wrappedText = string.Empty;
@@ -123,7 +123,7 @@ namespace XnaUI
                 string wrd="";
                 for (int i = 0; i < text.Length; i++) {
                     wrd = text[i].ToString();
-                    if (FontDesc.MeasureString(wrappedText + wrd).Length() * textScale > maxWidth)
+                    if (FontDesc.MeasureString(wrappedText + wrd).X * textScale > maxWidth)
                     {
                         readyText += wrappedText + "\n";
                         wrappedText = string.Empty;
@@ -200,10 +200,9 @@ namespace XnaUI
                     posY = Rectf.Y;
                     break;
                 case AlignmentModes.Center:
-                    // Centers the fitted height on the requested rectangle. Math.Abs means a
-                    // taller content block is shifted by the same amount as a shorter one, and
-                    // always upward.
-                    posY = Rectf.Y - (Math.Abs(Rectf.Height - componentHeight) / 2);
+                    // Centers the fitted height on the requested rectangle: a shorter content
+                    // block moves down into it, a taller one up past its top.
+                    posY = Rectf.Y + (Rectf.Height - componentHeight) / 2;
                     break;
                 case AlignmentModes.Bottom:
                     // Bottom alignment treats the given Y as the lower edge, so the panel sits
@@ -255,8 +254,8 @@ namespace XnaUI
 
         public void ReSize(Rectanglef rectf) {
             // Takes an unscaled rectangle. The padding is then applied in scaled pixels, unlike
-            // LoadComponents, which pads before scaling. The text target and the cached draw
-            // positions are not rebuilt, and the new targets are left uncleared.
+            // LoadComponents, which pads before scaling. The text target is not rebuilt; the
+            // new targets are drawn and the draw positions moved.
             Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = new Rectanglef(Padding.Left + Rectf.X, Padding.Top + Rectf.Y, Rectf.Width - (Padding.Left + Padding.Right), Rectf.Height - (Padding.Top + Padding.Bottom));
 
@@ -266,6 +265,15 @@ namespace XnaUI
             RT2dItemsBg.Dispose();
             RT2dItemsBg = null;
 			RT2dItemsBg = XnaHelper.CreateRenderTarget(GraphicsDevice, (int)ItemsRectf.Width, (int)ItemsRectf.Height);
+            Rectf_Location = Rectf.Location;
+            ItemsRectf_Location = ItemsRectf.Location;
+            RT2dDescPos = new Vector2(ItemsRectf.X, ItemsRectf.Y + PlatformSpec.ItemsMargin * PlatformSpec.Scale);
+
+            GraphicsDevice.SetRenderTarget(RT2dControl);
+            DrawBg();
+            GraphicsDevice.SetRenderTarget(RT2dItemsBg);
+            DrawItemsBg();
+            GraphicsDevice.SetRenderTarget(null);
         }
 
         /// <summary>
@@ -390,7 +398,7 @@ namespace XnaUI
             {
                 SBatch.Begin(SpriteSortMode.Immediate, PlatformSpec.BlendState, null, null, null, null);
             }
-            // Draws at the positions cached in LoadContent, so ReSize does not move what is drawn.
+            // Draws at the positions cached in LoadContent and ReSize.
             SBatch.Draw(RT2dControl, Rectf_Location, Color.White);
             SBatch.Draw(RT2dItemsBg, ItemsRectf_Location, Color.White);
             SBatch.Draw(RT2dDesc, RT2dDescPos, Color.White);

@@ -230,6 +230,14 @@ namespace XnaUI
 			RT2dControl = XnaHelper.CreateRenderTarget(GraphicsDevice, (int)Rectf.Width, (int)Rectf.Height);
 			RT2dItemsBg.Dispose(); RT2dItemsBg = null;
 			RT2dItemsBg = XnaHelper.CreateRenderTarget(GraphicsDevice, (int)ItemsRectf.Width, (int)ItemsRectf.Height);
+			Rectf_Location = Rectf.Location;
+			ItemsRectf_Location = ItemsRectf.Location;
+
+			GraphicsDevice.SetRenderTarget(RT2dControl);
+			DrawBg();
+			GraphicsDevice.SetRenderTarget(RT2dItemsBg);
+			DrawItemsBg();
+			GraphicsDevice.SetRenderTarget(null);
 		}
 		/// <summary>
 		/// Returns the rectangle in unscaled units, the inverse of the scaling applied at load.

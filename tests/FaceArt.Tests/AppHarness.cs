@@ -127,6 +127,27 @@ namespace FaceArt.Tests
 
         public int ScreenWidth => Run(() => Game.GraphicsDevice.PresentationParameters.BackBufferWidth);
 
+        /// <summary>
+        /// ReSizes a loaded panel, once its opening animation is over, to a strip 40 units high clear of where it was, checks
+        /// that GetRectf gives the strip back, draws the panel alone and returns its pixel 3 units in from the strip's right
+        /// end, half way down.
+        /// </summary>
+        public Color DrawnAfterReSize(DrawableGameComponent panel)
+        {
+            Thread.Sleep(1500);
+            dynamic p = panel;
+            Rectanglef strip = Run(() =>
+            {
+                Rectanglef old = p.GetRectf();
+                Rectanglef moved = old.Y > 60 ? new Rectanglef(old.X, old.Y - 50, old.Width, 40) : new Rectanglef(old.X, old.Y + old.Height + 10, old.Width, 40);
+                p.ReSize(moved);
+                return moved;
+            });
+            Assert.Equal(strip, Run(() => (Rectanglef)p.GetRectf()));
+            Color[] screen = Screen(panel);
+            return screen[(int)((strip.Y + strip.Height / 2) * PlatformSpec.Scale) * ScreenWidth + (int)((strip.X + strip.Width - 3) * PlatformSpec.Scale)];
+        }
+
         /// <summary>The main screen's picture: its pixels, read on the game thread.</summary>
         public Color[] Picture() => Pixels(Run(() => Game.Text2DSource));
 

@@ -54,6 +54,18 @@ namespace FaceArt.Tests
             Assert.False(app.Run(() => PlatformSpec.IsPro));
             Assert.False(app.Run(() => App.Field<UIPromoComp>(menu, "uIInAppDialog").IsDisposing));
             Assert.Same(menu, app.Component<FunctionsMenuComp>());
+
+            // The dialog is drawn where ReSize puts it; centred, a shorter one moves down into its rectangle.
+            App.Near(Color.White, app.DrawnAfterReSize(App.Field<UIPromoComp>(menu, "uIInAppDialog")), 2);
+            Rectanglef centred = app.Run(() =>
+            {
+                var dialog = new UIPromoComp(app.Game, new Rectanglef(20, 100, 320, 500)) { AlignmentMode = AlignmentModes.Center, FullText = "1234567890" };
+                app.Game.Components.Add(dialog);
+                dialog.Initialize();
+                return dialog.GetRectf();
+            });
+            Assert.True(centred.Height < 500);
+            Assert.Equal(350, centred.Y + centred.Height / 2, 1f);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input.Touch;
+using SharedClasses;
 using XnaUI;
 using Xunit;
 
@@ -76,6 +77,10 @@ namespace FaceArt.Tests
             // Back keeps the particles into the picture (IsSaveResultAfterBack); Cancel then drops them.
             app.Tap(App.Field<UIButtonView>(tool, "BtnPrevious"));
             Assert.True(WhitePixels(app) > 200, "Back kept the snow");
+            // ReSize to its own rectangle keeps it, however often.
+            Rectanglef rect = app.Run(() => tool.GetRectf());
+            app.Run(() => { tool.ReSize(rect); tool.ReSize(rect); });
+            Assert.Equal(rect, app.Run(() => tool.GetRectf()));
             app.Tap(tool.CancelButton);
             app.WaitForComponent<MainComp>();
             Assert.Equal(0, WhitePixels(app));

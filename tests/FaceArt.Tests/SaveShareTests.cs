@@ -43,6 +43,12 @@ namespace FaceArt.Tests
             var cursor = Android.App.Application.Context.ContentResolver.Query(Android.Net.Uri.Parse(uri), new[] { "_data" }, null, null, null);
             Assert.True(cursor.MoveToFirst(), "no media row for " + uri);
             Assert.Equal(saved, cursor.GetString(0));
+
+            // The saved message is drawn where ReSize puts it; the screen takes the new rectangle, twice alike.
+            App.Near(PlatformSpec.UIItemsBgColor, app.DrawnAfterReSize(App.Field<UISavedMessageComp>(share, "SaveMessageComp")), 2);
+            var rect = new Rectanglef(10, 20, 300, 500);
+            app.Run(() => { share.ReSize(rect); share.ReSize(rect); });
+            Assert.Equal(rect, app.Run(() => share.GetRectf()));
         }
 
         [Fact]
@@ -74,6 +80,7 @@ namespace FaceArt.Tests
                 using var app = new App(Photo());
                 using var printed = new Printed();
                 ShareResultComp share = Save(app, app.OpenPhotoFromLibrary());
+                App.Near(PlatformSpec.UIItemsBgColor, app.DrawnAfterReSize(App.Field<UIPromoAppComp>(share, "PromoAppComp")), 2);
 
                 app.Tap(App.Field<UIButtonView>(App.Field<UIPromoAppComp>(share, "PromoAppComp"), "BtnDownload"));
                 app.WaitFor(() => printed.Text.Contains("action=android.intent.action.VIEW data=market://details?id="), "the promo app's store intent");

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using SharedClasses;
 using XnaUI;
@@ -36,6 +38,43 @@ namespace FaceArt.Tests
             Assert.Equal(new Point(400, 300), app.Run(() => new Point(app.Game.Text2DSource.Width, app.Game.Text2DSource.Height)));
             Color[] pixels = app.Pixels(app.Game.Text2DSource);
             Assert.Equal(new Color(10, 3, 100), pixels[3 * 400 + 10]);
+        }
+
+        [Fact]
+        public void ReSize_TakesTheNewRectangle_OnTheMainMenuAndTheTrialPanel()
+        {
+            using var app = new App();
+            app.WaitForComponent<MainMenuComp>();
+            MainMenuComp menu = app.Component<MainMenuComp>();
+            var rect = new Rectanglef(10, 20, 300, 500);
+            // Twice: a second call must not scale again.
+            app.Run(() => { menu.ReSize(rect); menu.ReSize(rect); });
+            Assert.Equal(rect, app.Run(() => menu.GetRectf()));
+
+            app.Run(() => typeof(Game1).GetMethod("AddTrialImageComp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(app.Game, null));
+            OpenImageTrialComp trial = app.Component<OpenImageTrialComp>();
+            app.Run(() => { trial.ReSize(rect); trial.ReSize(rect); });
+            Assert.Equal(rect, app.Run(() => trial.GetRectf()));
+        }
+
+        [Fact]
+        public void GpuSize_WithoutAGlAnswer_FallsBackTo4040_AndAssetLinesLoseTheirCarriageReturns()
+        {
+            using var app = new App();
+            app.WaitForComponent<MainMenuComp>();
+            // This thread has no GL context, so the query answers nothing.
+            Assert.Equal(4040, PlatformSpec.CheckGpuMaxTextureSize());
+
+            string asset = Path.Combine("Content", "crlf-test.txt");
+            File.WriteAllText(Path.Combine(AppContext.BaseDirectory, asset), "A=1\r\n\r\nB=2\r\n");
+            try
+            {
+                Assert.Equal(new[] { "A=1", "B=2" }, app.Run(() => PlatformSpec.ReadAllLines(asset)));
+            }
+            finally
+            {
+                File.Delete(Path.Combine(AppContext.BaseDirectory, asset));
+            }
         }
     }
 }

@@ -459,6 +459,12 @@ namespace Android.Views.InputMethods
         NotAlways = 2
     }
 
+    [Flags]
+    public enum ShowFlags
+    {
+        Implicit = 1
+    }
+
     /// <summary>
     /// The input method (soft keyboard) service. This machine types on a real keyboard, so no soft keyboard is
     /// ever shown.
@@ -469,6 +475,14 @@ namespace Android.Views.InputMethods
         /// Hides the soft keyboard; false, since none is shown.
         /// </summary>
         public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Asks for the soft keyboard for the view; false, since none is shown here.
+        /// </summary>
+        public bool ShowSoftInput(Android.Views.View view, ShowFlags flags)
         {
             return false;
         }
