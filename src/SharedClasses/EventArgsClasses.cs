@@ -91,7 +91,7 @@ namespace SharedClasses
     }
 
     /// <summary>
-    /// Events of the functions menu. FunctionsMenuComp.6.cs imports it with "using static"; it
+    /// Events of the functions menu. FunctionsMenuComp imports it with "using static"; it
     /// carries no data of its own.
     /// </summary>
     public class FunctionsMenuEventArgs : EventArgs

@@ -1,6 +1,6 @@
 namespace XnaUI
 {
-    // The modes of the XnaUI controls. They live in the XnaUI namespace: FunctionsMenuComp.7.cs
+    // The modes of the XnaUI controls. They live in the XnaUI namespace: FunctionsMenuComp
     // names ButtonContentModes without importing SharedClasses.
 
     /// <summary>
