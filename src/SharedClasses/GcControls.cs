@@ -96,12 +96,12 @@ namespace SharedClasses
                     else if (weakRef.WeakRf.Target is DrawableGameComponent)
                     {
 
-                        var wr = weakRef.WeakRf.Target as DrawableGameComponent;
+                        var gameComponent = weakRef.WeakRf.Target as DrawableGameComponent;
                         name = "DrwablGmCmp " + name + "\n";
 
                         foreach (var prop in propNames)
                         {
-                            var val = GetValueFromProb(wr, prop);
+                            var val = GetValueFromProb(gameComponent, prop);
                             if (val != null)
                             {
                                 if (prop == "IsDisposing" && !(bool)val)

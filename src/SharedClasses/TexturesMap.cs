@@ -27,8 +27,8 @@ namespace SharedClasses {
             get {
                 if (keysSorted == null) {
                     var keysList = Map.Keys.ToList();
-                    using (var n = new NaturalComparer()) {
-                        keysList.Sort(n);
+                    using (var comparer = new NaturalComparer()) {
+                        keysList.Sort(comparer);
                         keysSorted = keysList.ToArray();
                     }
                 }
