@@ -464,12 +464,12 @@ namespace SharedClasses
 
         public static float ScreenInch(float resolutionW, float resolutionH, float rawDpiX, float rawDpiY)
         {
-            // Pixels divided by dots per inch gives inches, despite the variable names.
-            float screenWidthMeter = resolutionW / rawDpiX;
-            float screenHeightMeter = resolutionH / rawDpiY;
+            // Pixels divided by dots per inch gives inches.
+            float screenWidthInch = resolutionW / rawDpiX;
+            float screenHeightInch = resolutionH / rawDpiY;
             // Diagonal in inches, rounded down to one decimal. For example, 1080x1920 at 420 dpi
             // on both axes gives about 5.24, returned as 5.2.
-            return (float)Math.Floor(Math.Sqrt(Math.Pow(screenWidthMeter, 2) + Math.Pow(screenHeightMeter, 2)) * 10) / 10;
+            return (float)Math.Floor(Math.Sqrt(Math.Pow(screenWidthInch, 2) + Math.Pow(screenHeightInch, 2)) * 10) / 10;
         }
 
         public static float ScreenInch(float pixelWidth, float pixelHeight, float logicalDpi)
