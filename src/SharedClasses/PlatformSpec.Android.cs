@@ -715,13 +715,11 @@ namespace SharedClasses
             // panelHeight arrives in layout units and is turned into device pixels so it matches
             // RealResolution.
             panelHeight *= Scale;
-            float imageWidth = (float)imageSize.Width;
-            float imageHeight = (float)imageSize.Height;
+            float imageWidth = imageSize.Width;
+            float imageHeight = imageSize.Height;
 
-            float panelDifZIfHeight = panelHeight;
-
-            float displayWidth = (float)RealResolution.Width;
-            float displayHeight = (float)RealResolution.Height - panelDifZIfHeight;
+            float displayWidth = RealResolution.Width;
+            float displayHeight = RealResolution.Height - panelHeight;
 
             float scale = 0;
 
