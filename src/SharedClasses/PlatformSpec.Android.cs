@@ -1105,7 +1105,7 @@ namespace SharedClasses
                 if (exif != null)
                 {
                     var orientation = exif.GetAttributeInt(ExifInterface.TagOrientation, (int)Android.Media.Orientation.Normal);
-                    switch ((int)orientation)
+                    switch (orientation)
                     {
                         case (int)Android.Media.Orientation.Rotate90:
                             result = 90;
@@ -1667,7 +1667,7 @@ namespace SharedClasses
                 ChoosenUri = null;
             }
             intent.SetFlags(ActivityFlags.SingleTop);
-            (MainActivity as Activity).StartActivityForResult(intent, REQUEST_CAMERA);
+            MainActivity.StartActivityForResult(intent, REQUEST_CAMERA);
         }
 
         public static void LoadImageFromLibrary(bool checkPermissions = true)
@@ -1704,7 +1704,7 @@ namespace SharedClasses
 
             intent.SetAction(Intent.ActionGetContent);
             intent.SetFlags(ActivityFlags.SingleTop);
-            (MainActivity as Activity).StartActivityForResult(Intent.CreateChooser(intent, "Select Picture"), SELECT_FILE);
+            MainActivity.StartActivityForResult(Intent.CreateChooser(intent, "Select Picture"), SELECT_FILE);
         }
 
         public static void GotoAppPermissionPage()
