@@ -390,9 +390,7 @@ namespace SharedClasses
         {
             get
             {
-                float width = MainActivity.ScreenWidth;
-                float height = MainActivity.ScreenHeight;
-                return new Sizef(width, height);
+                return new Sizef(MainActivity.ScreenWidth, MainActivity.ScreenHeight);
             }
         }
 
@@ -400,9 +398,7 @@ namespace SharedClasses
         {
             get
             {
-                float width = MainActivity.ScreenWidth * MainActivity.ScreenScale;
-                float height = MainActivity.ScreenHeight * MainActivity.ScreenScale;
-                return new Sizef(width, height);
+                return new Sizef(MainActivity.ScreenWidth * MainActivity.ScreenScale, MainActivity.ScreenHeight * MainActivity.ScreenScale);
             }
         }
 
@@ -580,8 +576,7 @@ namespace SharedClasses
                     FontPickerView.SetBackgroundColor(Android.Graphics.Color.Argb(180, 255, 255, 255));
                     FontPickerView.SetSelector(Android.Resource.Color.Transparent);
                     FontPickerView.ChoiceMode = ChoiceMode.Single;
-                    var listModel = new ListViewModel(MainActivity, FontList.ToArray(), Scale * AddFitScale);
-                    FontPickerView.Adapter = listModel;
+                    FontPickerView.Adapter = new ListViewModel(MainActivity, FontList.ToArray(), Scale * AddFitScale);
 
                     FontPickerView.ItemClick += FontPickerView_ItemClick;
 
@@ -758,8 +753,7 @@ namespace SharedClasses
         public static void ClipboardSetText(string text)
         {
             var clipboard = (Android.Content.ClipboardManager)MainActivity.GetSystemService(Context.ClipboardService);
-            var clipData = ClipData.NewPlainText("text", text);
-            clipboard.PrimaryClip = clipData;
+            clipboard.PrimaryClip = ClipData.NewPlainText("text", text);
         }
 
         public static int GetRandomImgNumber
@@ -1473,8 +1467,7 @@ namespace SharedClasses
             // the copy.
             buffer.Rewind();
             buffer.Position(0);
-            IntPtr pointer = buffer.GetDirectBufferAddress();
-            return pointer;
+            return buffer.GetDirectBufferAddress();
         }
 
         private static ByteBuffer ByteBufferFromBitmap(Bitmap bitmap)
@@ -1520,8 +1513,7 @@ namespace SharedClasses
         {
             using (var stream = MainActivity.Assets.Open(path))
             {
-                var orginalBitmap = BitmapFactory.DecodeStream(stream, null, new BitmapFactory.Options { InScaled = false, InDither = false, InPurgeable = true, InInputShareable = true, InJustDecodeBounds = false, InPreferredConfig = Bitmap.Config.Argb8888 });
-                return orginalBitmap;
+                return BitmapFactory.DecodeStream(stream, null, new BitmapFactory.Options { InScaled = false, InDither = false, InPurgeable = true, InInputShareable = true, InJustDecodeBounds = false, InPreferredConfig = Bitmap.Config.Argb8888 });
             }
         }
 
