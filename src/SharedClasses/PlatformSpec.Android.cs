@@ -1137,13 +1137,13 @@ namespace SharedClasses
                         var am = MainActivity.GetSystemService(Android.Content.Context.ActivityService) as Android.App.ActivityManager;
                         ActivityManager.MemoryInfo mi = new ActivityManager.MemoryInfo();
                         am.GetMemoryInfo(mi);
-                        // This is total device memory, not available memory, converted to MB
-                        // below.
-                        Int64 availableMegs = mi.TotalMem;
+                        // TotalMem is total device memory in bytes, not available memory, converted
+                        // to MB below.
+                        Int64 totalMem = mi.TotalMem;
 
                         // Devices under 1536 MB of total RAM count as low memory. If the query
                         // fails, the device counts as not low memory.
-                        lowMem = (availableMegs / 1024 / 1024) < 1536;
+                        lowMem = (totalMem / 1024 / 1024) < 1536;
                     }
                     catch
                     {
