@@ -1585,21 +1585,20 @@ namespace SharedClasses
                     return;
                 }
 
-                // These flags are true when the permission is missing, despite the names ending in
-                // "Approved".
-                bool writeStoragePermissionApproved = CheckSelfPermission(PermissionWriteExternalStorage) != Android.Content.PM.Permission.Granted;
-                bool cameraPermissionApproved = CheckSelfPermission(PermissionCamera) != Android.Content.PM.Permission.Granted;
-                if (writeStoragePermissionApproved || cameraPermissionApproved)
+                // These flags are true when the permission is missing.
+                bool isStorageDenied = CheckSelfPermission(PermissionWriteExternalStorage) != Android.Content.PM.Permission.Granted;
+                bool isCameraDenied = CheckSelfPermission(PermissionCamera) != Android.Content.PM.Permission.Granted;
+                if (isStorageDenied || isCameraDenied)
                 {
                     if (ImageSelected != null)
                         ImageSelected(null, new ImageSelectedEventArgs() { Text2d = null });
 
                     string message = "";
-                    if (cameraPermissionApproved && writeStoragePermissionApproved)
+                    if (isCameraDenied && isStorageDenied)
                     {
                         message = GetString_PermissionRequiredExternalStorageAndCamera;
                     }
-                    else if (cameraPermissionApproved)
+                    else if (isCameraDenied)
                     {
                         message = Strings.GetString("PermissionRequiredCamera");
                     }
@@ -1611,10 +1610,10 @@ namespace SharedClasses
                     // As for the library: a permission asked before that shows no rationale was
                     // refused for good. The longer message, with the Permissions hint, is shown
                     // only when both come out true.
-                    bool writeStoragePermissionApprovedDisAsked = GetBoolData("IsAskedForPermissionBefore" + PHOTOLIB_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionWriteExternalStorage);
-                    bool cameraPermissionApprovedDisAsked = GetBoolData("IsAskedForPermissionBefore" + CAMERA_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionCamera);
+                    bool isStorageDeniedForGood = GetBoolData("IsAskedForPermissionBefore" + PHOTOLIB_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionWriteExternalStorage);
+                    bool isCameraDeniedForGood = GetBoolData("IsAskedForPermissionBefore" + CAMERA_PERMISSION) && !ShouldShowRequestPermissionRationale(PermissionCamera);
                     
-                    if (writeStoragePermissionApprovedDisAsked && cameraPermissionApprovedDisAsked)
+                    if (isStorageDeniedForGood && isCameraDeniedForGood)
                     {
                         ShowMessageDialog(Strings.GetString("PermissionRequired"), message + System.Environment.NewLine + Strings.GetString("PermissionToProceed") + System.Environment.NewLine + Strings.GetString("Permissions"), 5f);
                     }
@@ -1629,7 +1628,7 @@ namespace SharedClasses
             var intent = new Intent(Android.Provider.MediaStore.ActionImageCapture);
             if ((int)Build.VERSION.SdkInt >= 29)
             {
-                var _resolver = Android.App.Application.Context.ContentResolver;
+                var resolver = Android.App.Application.Context.ContentResolver;
                 var contentValues = new ContentValues();
                 // On API 29 and later, the camera writes into a MediaStore row created beforehand
                 // under Pictures/AppName, so no storage permission is needed for the capture
@@ -1637,7 +1636,7 @@ namespace SharedClasses
                 contentValues.Put(Android.Provider.MediaStore.IMediaColumns.DisplayName, AppName + "_" + Guid.NewGuid().ToString());
                 contentValues.Put(Android.Provider.MediaStore.IMediaColumns.MimeType, "image/jpeg");
                 contentValues.Put(Android.Provider.MediaStore.IMediaColumns.RelativePath, Android.OS.Environment.DirectoryPictures + "/" + AppName);
-                ChoosenUri = _resolver.Insert(Android.Provider.MediaStore.Images.Media.ExternalContentUri, contentValues);
+                ChoosenUri = resolver.Insert(Android.Provider.MediaStore.Images.Media.ExternalContentUri, contentValues);
 
                 intent.PutExtra(Android.Provider.MediaStore.ExtraOutput, ChoosenUri);
                 // The unused source is cleared so FinishedPickingImage and BitmapFromFile_Android9
