@@ -1785,8 +1785,8 @@ namespace SharedClasses
                     string rendererName = GLES20.GlGetString(GLES20.GlRenderer).ToLower();
                     string vendorName = GLES20.GlGetString(GLES20.GlVendor).ToLower();
 
-                    string str = Android.OS.Build.Board.ToLower() + " - " + Android.OS.Build.Hardware.ToLower() + " - " + vendorName + " - " + rendererName;
-                    SetStringData(rendererInfoKey, str);
+                    string rendererInfo = Android.OS.Build.Board.ToLower() + " - " + Android.OS.Build.Hardware.ToLower() + " - " + vendorName + " - " + rendererName;
+                    SetStringData(rendererInfoKey, rendererInfo);
 
                     // Only Mali and Adreno are classified. Any other GPU keeps profile -1, and the
                     // switch below then leaves the default limits in place.
