@@ -1267,10 +1267,10 @@ namespace SharedClasses
                     {
                         hasToRotate = true;
                     }
-                    Bitmap orginalB = null;
+                    Bitmap resultBitmap = null;
                     if (!hasToRotate)
                     {
-                        orginalB = Bitmap.CreateScaledBitmap(photo, setWidth, setHeight, true);
+                        resultBitmap = Bitmap.CreateScaledBitmap(photo, setWidth, setHeight, true);
                     }
                     else
                     {
@@ -1283,14 +1283,14 @@ namespace SharedClasses
                             matrix.PostScale((float)setWidth / (float)photoWidth, (float)setHeight / (float)photoHeight);
                         }
                         matrix.PostRotate(orientation);
-                        orginalB = Bitmap.CreateBitmap(photo, 0, 0, photoWidth, photoHeight, matrix, true);
+                        resultBitmap = Bitmap.CreateBitmap(photo, 0, 0, photoWidth, photoHeight, matrix, true);
                     }
                     // The source bitmap is recycled only when a new one was made. Otherwise the
                     // decoded bitmap itself is returned.
                     photo.Recycle();
                     photo.Dispose();
                     photo = null;
-                    return orginalB;
+                    return resultBitmap;
                 }
                 return photo;
             }
@@ -1391,10 +1391,10 @@ namespace SharedClasses
                     {
                         hasToRotate = true;
                     }
-                    Bitmap orginalB = null;
+                    Bitmap resultBitmap = null;
                     if (!hasToRotate)
                     {
-                        orginalB = Bitmap.CreateScaledBitmap(photo, setWidth, setHeight, true);
+                        resultBitmap = Bitmap.CreateScaledBitmap(photo, setWidth, setHeight, true);
                     }
                     else
                     {
@@ -1404,12 +1404,12 @@ namespace SharedClasses
                             matrix.PostScale((float)setWidth / (float)photoWidth, (float)setHeight / (float)photoHeight);
                         }
                         matrix.PostRotate(orientation);
-                        orginalB = Bitmap.CreateBitmap(photo, 0, 0, photoWidth, photoHeight, matrix, true);
+                        resultBitmap = Bitmap.CreateBitmap(photo, 0, 0, photoWidth, photoHeight, matrix, true);
                     }
                     photo.Recycle();
                     photo.Dispose();
                     photo = null;
-                    return orginalB;
+                    return resultBitmap;
                 }
                 return photo;
             }
