@@ -1,7 +1,7 @@
 namespace FaceArt
 {
     /// <summary>
-    /// Named by FunctionsMenuComp.6.cs's "using static FaceArt.Background"; the first commit uses none of its members.
+    /// Named by FunctionsMenuComp's "using static FaceArt.Background"; none of its members is used.
     /// </summary>
     public static class Background
     {
