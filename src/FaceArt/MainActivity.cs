@@ -270,8 +270,6 @@ namespace FaceArt
 
         public string GetActualPathFromFile(Android.Net.Uri uri)
         {
-            string result;
-
             try {
                 bool isKitKat = (int)Build.VERSION.SdkInt >= 19;
                 if (isKitKat && DocumentsContract.IsDocumentUri(this, uri)) {
@@ -281,14 +279,12 @@ namespace FaceArt
                         var type = split[0];
 
                         if ("primary".Equals(type, StringComparison.OrdinalIgnoreCase)) {
-                            result = global::Android.OS.Environment.ExternalStorageDirectory + "/" + split[1];
-                            return result;
+                            return global::Android.OS.Environment.ExternalStorageDirectory + "/" + split[1];
                         }
                     } else if (IsDownloadsDocument(uri)) {
                         var id = DocumentsContract.GetDocumentId(uri);
                         var contentUri = ContentUris.WithAppendedId(Android.Net.Uri.Parse("content://downloads/public_downloads"), long.Parse(id));
-                        result = GetDataColumn(this, contentUri, null, null);
-                        return result;
+                        return GetDataColumn(this, contentUri, null, null);
                     } else if (IsMediaDocument(uri)) {
                         var docId = DocumentsContract.GetDocumentId(uri);
                         var split = docId.Split(':');
@@ -303,23 +299,18 @@ namespace FaceArt
                         }
                         var selection = "_id=?";
                         var selectionArgs = new string[] { split[1] };
-                        result = GetDataColumn(this, contentUri, selection, selectionArgs);
-                        return result;
+                        return GetDataColumn(this, contentUri, selection, selectionArgs);
                     }
                 } else if ("content".Equals(uri.Scheme, StringComparison.OrdinalIgnoreCase)) {
                     if (IsGooglePhotosUri(uri)) {
-                        result = uri.LastPathSegment;
-                        return result;
+                        return uri.LastPathSegment;
                     }
-                    result = GetDataColumn(this, uri, null, null);
-                    return result;
+                    return GetDataColumn(this, uri, null, null);
                 } else if ("file".Equals(uri.Scheme, StringComparison.OrdinalIgnoreCase)) {
-                    result = uri.Path;
-                    return result;
+                    return uri.Path;
                 }
             } catch {
-                result = "";
-                return result;
+                return "";
             }
 
             return "";
