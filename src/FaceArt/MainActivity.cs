@@ -52,7 +52,7 @@ namespace FaceArt
             base.OnCreate(bundle);
 
             LayoutRoot = new RelativeLayout(this);
-            LayoutRoot.LayoutParameters = new LinearLayout.LayoutParams(-1, -1);
+            LayoutRoot.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
 
             Window.SetFormat(Android.Graphics.Format.Rgba8888);
             if ((int)Build.VERSION.SdkInt >= 28) {
