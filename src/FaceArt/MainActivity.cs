@@ -56,8 +56,7 @@ namespace FaceArt
 
             Window.SetFormat(Android.Graphics.Format.Rgba8888);
             if ((int)Build.VERSION.SdkInt >= 28) {
-                SystemUiFlags flags = SystemUiFlags.LayoutFullscreen | SystemUiFlags.Fullscreen;
-                Window.DecorView.SystemUiVisibility = flags;
+                Window.DecorView.SystemUiVisibility = SystemUiFlags.LayoutFullscreen | SystemUiFlags.Fullscreen;
                 Window.Attributes.LayoutInDisplayCutoutMode = LayoutInDisplayCutoutMode.ShortEdges;
             }
             
@@ -103,8 +102,7 @@ namespace FaceArt
 
             if ((int)Build.VERSION.SdkInt >= 29) {
                 ConnectivityManager connectivityManager = (ConnectivityManager)GetSystemService(ConnectivityService);
-                NetworkRequest.Builder builder = new NetworkRequest.Builder();
-                connectivityManager.RegisterNetworkCallback(builder.Build(), new AppNetworkCallback());
+                connectivityManager.RegisterNetworkCallback(new NetworkRequest.Builder().Build(), new AppNetworkCallback());
             }
 
             if (Intent.Action == Intent.ActionSend) {
@@ -324,8 +322,7 @@ namespace FaceArt
             try {
                 cursor = context.ContentResolver.Query(uri, projection, selection, selectionArgs, null);
                 if (cursor != null && cursor.MoveToFirst()) {
-                    var index = cursor.GetColumnIndexOrThrow(column);
-                    return cursor.GetString(index);
+                    return cursor.GetString(cursor.GetColumnIndexOrThrow(column));
                 }
             } finally {
                 if (cursor != null)
