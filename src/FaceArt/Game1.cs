@@ -776,10 +776,8 @@ namespace FaceArt
 
         void CreateOrjImageClone()
         {                        
-            Microsoft.Xna.Framework.Graphics.Texture2D src = SharedClasses.LoaddedEffects.Text2DResult;
-            
             Microsoft.Xna.Framework.Graphics.Texture2D text2DSource = null;            
-            XnaHelper.FastClone(src, ref text2DSource, false);
+            XnaHelper.FastClone(SharedClasses.LoaddedEffects.Text2DResult, ref text2DSource, false);
 
             SharedClasses.LoaddedEffects.Text2DOrj = Text2DOrj = text2DSource;
         }
