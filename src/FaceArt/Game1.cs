@@ -776,10 +776,10 @@ namespace FaceArt
 
         void CreateOrjImageClone()
         {                        
-            Microsoft.Xna.Framework.Graphics.Texture2D text2DSource = null;            
-            XnaHelper.FastClone(SharedClasses.LoaddedEffects.Text2DResult, ref text2DSource, false);
+            Microsoft.Xna.Framework.Graphics.Texture2D text2DOrj = null;            
+            XnaHelper.FastClone(SharedClasses.LoaddedEffects.Text2DResult, ref text2DOrj, false);
 
-            SharedClasses.LoaddedEffects.Text2DOrj = Text2DOrj = text2DSource;
+            SharedClasses.LoaddedEffects.Text2DOrj = Text2DOrj = text2DOrj;
         }
 
         void AddMainMenuComp()
