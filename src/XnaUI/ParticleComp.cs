@@ -96,14 +96,14 @@ namespace XnaUI
             float margin = PlatformSpec.ItemsMargin;
             float bottomW = PlatformSpec.GetScaledSizeIfDemo(160);
             float sliderHeight = PlatformSpec.SliderHeight;
-            // X is the top of the bottom button row. It leaves room under the row for one slider
+            // buttonRowY is the top of the bottom button row. It leaves room under the row for one slider
             // and two margins, where the particle-size slider sits. The image view fills the space
-            // from the top down to X minus one margin.
-            float X = ItemsRectf.Y + (ItemsRectf.Height - ((PlatformSpec.PanelHeight + sliderHeight + (margin * 2))));
+            // from the top down to buttonRowY minus one margin.
+            float buttonRowY = ItemsRectf.Y + (ItemsRectf.Height - ((PlatformSpec.PanelHeight + sliderHeight + (margin * 2))));
 
 
             Rectanglef sliderRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
-                X + buttonWidth + margin, bottomW, sliderHeight);
+                buttonRowY + buttonWidth + margin, bottomW, sliderHeight);
             // The particle-size slider sits under the button row. Its range comes from the public
             // ParticleMinScale and ParticleMaxScale, so those must be set before LoadContent runs.
             SliderParticleScale = new UISliderView(Game, sliderRect, ParticleMinScale, ParticleMaxScale, ParticleScaleValue)
@@ -130,7 +130,7 @@ namespace XnaUI
 
 
             Rectanglef imgRect = new Rectanglef(ItemsRectf.X, ItemsRectf.Y, ItemsRectf.Width,
-                   X - ItemsRectf.Y - margin);
+                   buttonRowY - ItemsRectf.Y - margin);
             // Particles must hold at least one name before LoadContent. Index LastSelectedIndex,
             // which starts at 0, picks the first effect, and each name is also a folder under
             // Content/LiveBrushes for its thumbnail.
@@ -161,7 +161,7 @@ namespace XnaUI
             // Previous shares this rectangle with Cancel and replaces it when the user moves to
             // the second stage.
             Rectanglef backButtonRect = new Rectanglef(ItemsRectf.X + (-buttonWidth / 2) * CornerRadius,
-              X, buttonWidth, buttonWidth);
+              buttonRowY, buttonWidth, buttonWidth);
             CancelButton = new UIButtonView(Game, backButtonRect, SwitchModes.IconOnly, "Content/ComponentIcons/Cancel.png", null,
                 ButtonContentModes.IconContent, "")
             {
@@ -206,7 +206,7 @@ namespace XnaUI
             // Ok shares its rectangle with Next in the same way. Next is visible in the first
             // stage and Ok in the second.
             Rectanglef okButtonRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width - buttonWidth,
-               X, buttonWidth, buttonWidth);
+               buttonRowY, buttonWidth, buttonWidth);
             OkButton = new UIButtonView(Game, okButtonRect, SwitchModes.IconOnly, "Content/ComponentIcons/Ok.png", null,
                 ButtonContentModes.IconContent, "")
             {
@@ -261,7 +261,7 @@ namespace XnaUI
             // The function bar is one button wide per label and is centred over the image area.
             float bottomWidth = labelsText.Count * buttonWidth;
             Rectanglef switchButtonsRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomWidth / 2,
-                X, bottomWidth, buttonWidth);
+                buttonRowY, bottomWidth, buttonWidth);
             SwitchFuncButtons = new UISwitchView(Game, switchButtonsRect, labelsText, labelsIcon, 1)
             {
                 BorderThickness = 1 * PlatformSpec.Scale,
@@ -295,14 +295,14 @@ namespace XnaUI
             float switchThumbButtonsWidth = labels.Count * buttonWidth + (labels.Count - 1) * margin;
             float r = okButtonRect.X - (backButtonRect.X + backButtonRect.Width + margin * 2);
             float switchThumbButtonsX = ItemsRectf.X + ItemsRectf.Width / 2 - switchThumbButtonsWidth / 2;
-            float switchThumbButtonsY = X;
+            float switchThumbButtonsY = buttonRowY;
             float thumbLength = buttonWidth;
             if (switchThumbButtonsWidth > r)
             {
                 switchThumbButtonsWidth = r;
                 thumbLength = r / labels.Count;
                 switchThumbButtonsX = backButtonRect.X + backButtonRect.Width + margin;
-                switchThumbButtonsY = X + ((buttonWidth - thumbLength) / 2);
+                switchThumbButtonsY = buttonRowY + ((buttonWidth - thumbLength) / 2);
             }
 
             Rectanglef switchThumbButtonsRect = new Rectanglef(switchThumbButtonsX, switchThumbButtonsY,
@@ -338,7 +338,7 @@ namespace XnaUI
             // that order.
             margin = PlatformSpec.ItemsMargin;
             Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
-                X - sliderHeight - margin, bottomW, sliderHeight);
+                buttonRowY - sliderHeight - margin, bottomW, sliderHeight);
             SliderBrushAlpha = new UISliderView(Game, sliderBrushSizeRect, 1, 100, BrushAlphaValue)
             {
                 FloatingPoint = true,
@@ -364,7 +364,7 @@ namespace XnaUI
 
             margin += PlatformSpec.ItemsMargin + sliderHeight;
             Rectanglef sliderHardnessRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
-                X - sliderHeight - margin, bottomW, sliderHeight);
+                buttonRowY - sliderHeight - margin, bottomW, sliderHeight);
             SliderHardness = new UISliderView(Game, sliderHardnessRect, 0, 1, HardnessValue)
             {
                 FloatingPoint = true,
@@ -390,7 +390,7 @@ namespace XnaUI
 
             margin += PlatformSpec.ItemsMargin + sliderHeight;
             Rectanglef sliderBrushRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
-                X - sliderHeight - margin, bottomW, sliderHeight);
+                buttonRowY - sliderHeight - margin, bottomW, sliderHeight);
             SliderBrushSize = new UISliderView(Game, sliderBrushRect, SliderMinBrushSize, 1, BrushSizeValue)
             {
                 FloatingPoint = true,
