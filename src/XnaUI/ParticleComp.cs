@@ -289,18 +289,18 @@ namespace XnaUI
             }
             // The brush thumbs are laid out one button wide each, with a margin between them. When
             // they do not fit between the left and right buttons, the row is clamped to the free
-            // width r. The thumbs then shrink to r / count and are centred vertically in the
-            // button row. For example, with 6 particles, r = 300 and a button width of 60, each
+            // width freeWidth. The thumbs then shrink to freeWidth / count and are centred vertically in the
+            // button row. For example, with 6 particles, freeWidth = 300 and a button width of 60, each
             // thumb becomes 50.
             float switchThumbButtonsWidth = labels.Count * buttonWidth + (labels.Count - 1) * margin;
-            float r = okButtonRect.X - (backButtonRect.X + backButtonRect.Width + margin * 2);
+            float freeWidth = okButtonRect.X - (backButtonRect.X + backButtonRect.Width + margin * 2);
             float switchThumbButtonsX = ItemsRectf.X + ItemsRectf.Width / 2 - switchThumbButtonsWidth / 2;
             float switchThumbButtonsY = buttonRowY;
             float thumbLength = buttonWidth;
-            if (switchThumbButtonsWidth > r)
+            if (switchThumbButtonsWidth > freeWidth)
             {
-                switchThumbButtonsWidth = r;
-                thumbLength = r / labels.Count;
+                switchThumbButtonsWidth = freeWidth;
+                thumbLength = freeWidth / labels.Count;
                 switchThumbButtonsX = backButtonRect.X + backButtonRect.Width + margin;
                 switchThumbButtonsY = buttonRowY + ((buttonWidth - thumbLength) / 2);
             }
