@@ -337,9 +337,9 @@ namespace XnaUI
             // stacks Opacity, Hardness and Brush Size upward from just above the button row, in
             // that order.
             margin = PlatformSpec.ItemsMargin;
-            Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
+            Rectanglef sliderBrushAlphaRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
                 buttonRowY - sliderHeight - margin, bottomW, sliderHeight);
-            SliderBrushAlpha = new UISliderView(Game, sliderBrushSizeRect, 1, 100, BrushAlphaValue)
+            SliderBrushAlpha = new UISliderView(Game, sliderBrushAlphaRect, 1, 100, BrushAlphaValue)
             {
                 FloatingPoint = true,
                 IsCalcValueInAnimation = true,
@@ -389,9 +389,9 @@ namespace XnaUI
             SliderHardness.TouchCaptureFinished += Slider_TouchCaptureFinished;
 
             margin += PlatformSpec.ItemsMargin + sliderHeight;
-            Rectanglef sliderBrushRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
+            Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomW / 2,
                 buttonRowY - sliderHeight - margin, bottomW, sliderHeight);
-            SliderBrushSize = new UISliderView(Game, sliderBrushRect, SliderMinBrushSize, 1, BrushSizeValue)
+            SliderBrushSize = new UISliderView(Game, sliderBrushSizeRect, SliderMinBrushSize, 1, BrushSizeValue)
             {
                 FloatingPoint = true,
                 IsCalcValueInAnimation = true,
@@ -459,17 +459,17 @@ namespace XnaUI
             float wdth = bottomWidth;
             float sliderHeight = PlatformSpec.SliderHeight;
             float margin = PlatformSpec.ItemsMargin;
-            Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
+            Rectanglef sliderBrushAlphaRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
                 ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
-            SliderBrushAlpha.ReSize(sliderBrushSizeRect,false);
+            SliderBrushAlpha.ReSize(sliderBrushAlphaRect,false);
             margin += PlatformSpec.ItemsMargin + sliderHeight;
             Rectanglef sliderHardnessRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
                 ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
             SliderHardness.ReSize(sliderHardnessRect,false);
             margin += PlatformSpec.ItemsMargin + sliderHeight;
-            Rectanglef sliderBrushRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
+            Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
                 ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
-            SliderBrushSize.ReSize(sliderBrushRect,false);
+            SliderBrushSize.ReSize(sliderBrushSizeRect,false);
 
             Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = ItemsRectf.Scale(PlatformSpec.Scale);
