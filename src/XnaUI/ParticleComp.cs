@@ -843,12 +843,12 @@ namespace XnaUI
         }
         private void SwitchBrushButtons_ItemSelected(object sender, ItemSelectedEventArgs e)
         {
-            var x = e.Index;
+            var index = e.Index;
             // Selecting the brush that is already active does not reload the particle effect.
-            if (x != LastSelectedIndex)
+            if (index != LastSelectedIndex)
             {
-                LastSelectedIndex = x;
-                ImageParticleMaskView.ChangeParticleEffect(Particles[x]);
+                LastSelectedIndex = index;
+                ImageParticleMaskView.ChangeParticleEffect(Particles[index]);
             }
         }
 
