@@ -21,7 +21,7 @@ namespace XnaUI
             {
                 // Frame 0 has no touches; frame 1 moves touch 10000 from a pressed state; frame 2
                 // releases touch 0 at (114.5, 135.5) and touch 10000.
-                var vv = new[]
+                return new[]
                 {
                     new TouchCollection(new TouchLocation[0]),
                     new TouchCollection(new TouchLocation[]
@@ -36,7 +36,6 @@ namespace XnaUI
                             , TouchLocationState.Pressed, new Vector2(0,0))
                     })
                 };
-                return vv;
             }
         }
     }
@@ -55,7 +54,7 @@ namespace XnaUI
         {
             get 
             {
-                var vv = new[]
+                return new[]
                 {
                     new TouchCollection(new TouchLocation[0]),
                     new TouchCollection(new TouchLocation[]
@@ -70,7 +69,6 @@ namespace XnaUI
                             , TouchLocationState.Pressed, new Vector2(0,0))
                     })
                 };
-                return vv;
             }
         }
     }
