@@ -149,8 +149,8 @@ namespace XnaUI
             int ItemsCount = IsMoreAppsAvailable ? 6 : 5;
             // Holds only when the app is not yet rated and share is built in or unsupported. It
             // decides both the row count and whether the rate button is created.
-            bool FUCK = !PlatformSpec.IsRated && (PlatformSpec.IsBuiltInShare || !PlatformSpec.IsShareSupported);
-            ItemsCount = FUCK ? ItemsCount : ItemsCount - 1;
+            bool IsRateShown = !PlatformSpec.IsRated && (PlatformSpec.IsBuiltInShare || !PlatformSpec.IsShareSupported);
+            ItemsCount = IsRateShown ? ItemsCount : ItemsCount - 1;
             ItemsCount = PlatformSpec.IsCameraAvailable ? ItemsCount : ItemsCount - 1;
             ItemsCount = PlatformSpec.IsShowFeedBack ? ItemsCount : ItemsCount - 1;
 
@@ -264,7 +264,7 @@ namespace XnaUI
                 Game.Components.Add(BtnCloseImage);
                 BtnCloseImage.Clicked += new EventHandler(BtnCloseImage_Clicked);
 
-                if (FUCK)
+                if (IsRateShown)
                 {
                     BtnRectfY += BtnWidth + Spacing;
 
