@@ -237,10 +237,10 @@ namespace XnaUI
             {
                 BtnRectfY += BtnWidth + Spacing;
 
-                Rectanglef btnSaveRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
+                Rectanglef BtnCloseImageRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
                     BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
 
-                BtnCloseImage = new UIButtonView(Game, btnSaveRectf, SwitchModes.OneTime,
+                BtnCloseImage = new UIButtonView(Game, BtnCloseImageRectf, SwitchModes.OneTime,
 								 "Content/ComponentIcons/Cancel.png", null, ButtonContentModes.IconOnLeft,
                                  Strings.GetString("CloseThisImage"))
                 {
