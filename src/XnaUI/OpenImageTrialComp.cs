@@ -178,12 +178,12 @@ namespace XnaUI
             // to get the full-size image path.
             DemoImagePaths = PlatformSpec.GetFiles("Content/Textures/DemoImages", "*_thumb*.jpg", true);
             // One empty caption per thumbnail, so the list shows images only.
-            string[] G2Strings = new string[DemoImagePaths.Length];
-            for (int i = 0; i < G2Strings.Length; i++)
+            string[] EmptyTitles = new string[DemoImagePaths.Length];
+            for (int i = 0; i < EmptyTitles.Length; i++)
             {
-                G2Strings[i] = "";
+                EmptyTitles[i] = "";
             }
-            ListViewDemoImages = new UIListView_TextureList(Game, LineListViewPos, G2Strings, DemoImagePaths, 1)
+            ListViewDemoImages = new UIListView_TextureList(Game, LineListViewPos, EmptyTitles, DemoImagePaths, 1)
             {
                 FullText = " ",
                 AnimationBlurEffect = false,
