@@ -216,16 +216,16 @@ namespace XnaUI
             y = BtnBuyFullVerY + Margin;
             // One empty label per demo image, so the switch has exactly one position per
             // thumbnail.
-            List<string> CloseMessages = new List<string>();
+            List<string> SwitchTexts = new List<string>();
             for (int i = 0; i < DemoImagePaths.Length; i++)
             {
-                CloseMessages.Add("");
+                SwitchTexts.Add("");
             }
-            List<string> CloseImagePaths = new List<string>();
+            List<string> SwitchIconPaths = new List<string>();
 
             Rectanglef SwitchButtonRectf = new Rectanglef(ItemsRectf.X +
                 ItemsRectf.Width / 2 - BtnFreepos.Width / 2 , y, BtnFreepos.Width, BtnFreepos.Height);
-            SwitchButtonIndex = new UISwitchButtonView(Game, SwitchButtonRectf, CloseMessages, CloseImagePaths, SelectedIndex)
+            SwitchButtonIndex = new UISwitchButtonView(Game, SwitchButtonRectf, SwitchTexts, SwitchIconPaths, SelectedIndex)
             {
                 UnselectItemAfterMouseCaptureFinished = false,
                 BorderThickness = 1 * PlatformSpec.Scale,
