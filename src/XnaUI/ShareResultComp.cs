@@ -304,7 +304,7 @@ namespace XnaUI
             // button widths left of centre and Share's is 1 width right of it, which leaves a
             // 2-width gap between them.
             Rectanglef RBHome = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - ExecBtnSz * 2, PlayBottomBtnY, ExecBtnSz, ExecBtnSz);
-            Rectanglef RBDup = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 + ExecBtnSz , PlayBottomBtnY, ExecBtnSz, ExecBtnSz);
+            Rectanglef RBShare = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 + ExecBtnSz , PlayBottomBtnY, ExecBtnSz, ExecBtnSz);
 
 
             BtnHome = new UIButtonView(Game, RBHome, SwitchModes.Enable, "Content/ComponentIcons/Home.png", null, 
@@ -334,7 +334,7 @@ namespace XnaUI
 
 
 
-            BtnShare = new UIButtonView(Game, RBDup, SwitchModes.Enable, "Content/ComponentIcons/Share.png", null, 
+            BtnShare = new UIButtonView(Game, RBShare, SwitchModes.Enable, "Content/ComponentIcons/Share.png", null, 
                 ButtonContentModes.IconWithText, "")
             {
 
