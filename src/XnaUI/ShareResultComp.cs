@@ -112,7 +112,7 @@ namespace XnaUI
             float RGap = (ExecBtnSz - BtnSz) / 2;
             // The buttons sit on the bottom row, one margin above the inner bottom edge. Every
             // message rectangle below ends relative to this Y.
-            float PlayBottomBtnY = ItemsRectf.Y + ItemsRectf.Height - (ExecBtnSz + PlatformSpec.ItemsMargin);
+            float BottomBtnY = ItemsRectf.Y + ItemsRectf.Height - (ExecBtnSz + PlatformSpec.ItemsMargin);
 
             Rectanglef MessageRect = Rectanglef.Empty;
 
@@ -133,7 +133,7 @@ namespace XnaUI
                 // With no promo and no rate panel, the message fills all space above the buttons
                 // and is drawn without the full frame.
                 IsFullMessageFrame = false;
-                MessageRect = new Rectanglef(ItemsRectf.X, ItemsRectf.Y, ItemsRectf.Width, PlayBottomBtnY - ItemsRectf.Y - PlatformSpec.ItemsMargin);
+                MessageRect = new Rectanglef(ItemsRectf.X, ItemsRectf.Y, ItemsRectf.Width, BottomBtnY - ItemsRectf.Y - PlatformSpec.ItemsMargin);
             }
 
 
@@ -166,7 +166,7 @@ namespace XnaUI
 
                 float PMessageY = RRateCompRect.Y + RRateCompRect.Height + TopFreeMargin;
 
-                MessageRect = new Rectanglef(ItemsRectf.X, PMessageY, ItemsRectf.Width, PlayBottomBtnY - PMessageY - TopFreeMargin);
+                MessageRect = new Rectanglef(ItemsRectf.X, PMessageY, ItemsRectf.Width, BottomBtnY - PMessageY - TopFreeMargin);
 
 
 
@@ -201,7 +201,7 @@ namespace XnaUI
 
 
                 float PMessageY = RPromoCompRect.Y + RPromoCompRect.Height + TopFreeMargin;
-                MessageRect = new Rectanglef(this.ItemsRectf.X, PMessageY, this.ItemsRectf.Width, PlayBottomBtnY - PMessageY - TopFreeMargin);
+                MessageRect = new Rectanglef(this.ItemsRectf.X, PMessageY, this.ItemsRectf.Width, BottomBtnY - PMessageY - TopFreeMargin);
 
             }
             //both message
@@ -262,7 +262,7 @@ namespace XnaUI
                 // The space left for the message runs from the bottom of the rate panel to the top
                 // of the buttons, minus two gaps. The rate panel starts with zero height, so its
                 // measured rectangle from GetRectf is used here.
-                float RefHeight = PlayBottomBtnY - (RRateCompRect.Y + RRateCompRect.Height + TopFreeMargin*2);
+                float RefHeight = BottomBtnY - (RRateCompRect.Y + RRateCompRect.Height + TopFreeMargin*2);
                 // The result picture is shown only when the space holds at least twice the
                 // message's minimum height. For example, a minimum of 100 needs more than 200.
                 if (RefHeight > MessageMinHeight*2)
@@ -303,8 +303,8 @@ namespace XnaUI
             // The two buttons are mirrored around the horizontal centre. Home's left edge is 2
             // button widths left of centre and Share's is 1 width right of it, which leaves a
             // 2-width gap between them.
-            Rectanglef RBHome = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - ExecBtnSz * 2, PlayBottomBtnY, ExecBtnSz, ExecBtnSz);
-            Rectanglef RBShare = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 + ExecBtnSz , PlayBottomBtnY, ExecBtnSz, ExecBtnSz);
+            Rectanglef RBHome = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - ExecBtnSz * 2, BottomBtnY, ExecBtnSz, ExecBtnSz);
+            Rectanglef RBShare = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 + ExecBtnSz , BottomBtnY, ExecBtnSz, ExecBtnSz);
 
 
             BtnHome = new UIButtonView(Game, RBHome, SwitchModes.Enable, "Content/ComponentIcons/Home.png", null, 
