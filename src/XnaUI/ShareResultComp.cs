@@ -86,9 +86,7 @@ namespace XnaUI
         {
             // This reverses the scaling done at the end of LoadContent. With Scale 2 and a stored
             // width of 800, it returns 400.
-            Rectanglef ConvRectf = new Rectanglef((Rectf.X / PlatformSpec.Scale), (Rectf.Y / PlatformSpec.Scale), (Rectf.Width / PlatformSpec.Scale), (Rectf.Height / PlatformSpec.Scale));
-
-            return ConvRectf;
+            return new Rectanglef((Rectf.X / PlatformSpec.Scale), (Rectf.Y / PlatformSpec.Scale), (Rectf.Width / PlatformSpec.Scale), (Rectf.Height / PlatformSpec.Scale));
         }
 
         #region Content Load Method Region
