@@ -156,7 +156,7 @@ namespace XnaUI
 
                 RateComp.Initialize();
                 RateComp.DrawOrder = 100;
-                this.Game.Components.Add((IGameComponent)RateComp);
+                this.Game.Components.Add(RateComp);
 
                 // The rate panel was created with zero height and sizes itself, so the message is
                 // placed below the size it reports.
@@ -195,7 +195,7 @@ namespace XnaUI
 
                 PromoAppComp.Initialize();
                 PromoAppComp.DrawOrder = 100;
-                this.Game.Components.Add((IGameComponent)PromoAppComp);
+                this.Game.Components.Add(PromoAppComp);
 
 
                 float PMessageY = RPromoCompRect.Y + RPromoCompRect.Height + TopFreeMargin;
@@ -225,7 +225,7 @@ namespace XnaUI
 
                 PromoAppComp.Initialize();
                 PromoAppComp.DrawOrder = 100;
-                this.Game.Components.Add((IGameComponent)PromoAppComp);
+                this.Game.Components.Add(PromoAppComp);
 
                 //                rate button
                 CurHeight += RPromoCompRect.Height + TopFreeMargin;
@@ -246,7 +246,7 @@ namespace XnaUI
 
                 RateComp.Initialize();
                 RateComp.DrawOrder = 100;
-                this.Game.Components.Add((IGameComponent)RateComp);
+                this.Game.Components.Add(RateComp);
 
                 RRateCompRect = RateComp.GetRectf();
                 // CurHeight now marks the message top, which is the same point RefHeight measures
@@ -295,7 +295,7 @@ namespace XnaUI
 
             SaveMessageComp.Initialize();
             SaveMessageComp.DrawOrder = 100;
-            this.Game.Components.Add((IGameComponent)SaveMessageComp);
+            this.Game.Components.Add(SaveMessageComp);
 
 
             // The two buttons are mirrored around the horizontal centre. Home's left edge is 2
@@ -326,7 +326,7 @@ namespace XnaUI
                 ThumbColor = PlatformSpec.UIThumbColor,
             };
             BtnHome.Initialize();
-            this.Game.Components.Add((IGameComponent)BtnHome);
+            this.Game.Components.Add(BtnHome);
             BtnHome.Clicked += BtnHome_Clicked;
 
 
@@ -354,7 +354,7 @@ namespace XnaUI
 
             };
             BtnShare.Initialize();
-            this.Game.Components.Add((IGameComponent)BtnShare);
+            this.Game.Components.Add(BtnShare);
             BtnShare.Clicked += BtnShare_Clicked;
 
 
