@@ -146,14 +146,14 @@ namespace XnaUI
             var _ItemsMargin = PlatformSpec.ItemsMargin;
             var _LineHeight = PlatformSpec.LineHeight;
 
-            var Pnty = ItemsRectf.Y + _ItemsMargin;
+            var posY = ItemsRectf.Y + _ItemsMargin;
 
             // The image gets whatever height is left after five margins, the title row, the
             // underline and the button row. For example, 600 - (5*10 + 2 + 60 + 60) = 428. If
             // ItemsRectf is too small, this goes negative.
             var ImgRectHeight = ItemsRectf.Height - ((_ItemsMargin * 5) + _LineHeight + _SliderHeight + _SliderHeight);
 
-            var textRect = new Rectanglef(ItemsRectf.X, Pnty, ItemsRectf.Width, _SliderHeight);
+            var textRect = new Rectanglef(ItemsRectf.X, posY, ItemsRectf.Width, _SliderHeight);
 
             TextViewTitle = new UIText(Game, textRect, SwitchModes.Text, null, ButtonContentModes.Horizontal, PlatformSpec.PromoAppName)
             {
@@ -173,12 +173,12 @@ namespace XnaUI
 
             Game.Components.Add(TextViewTitle);
 
-            Pnty += textRect.Height;
+            posY += textRect.Height;
 
             // Dividing by Scale cancels the later device scaling, so the underline inset matches
             // the border thickness in pixels.
             var lnThickness = BorderThickness / PlatformSpec.Scale;
-            var lineRect = new Rectanglef(ItemsRectf.X + lnThickness, Pnty, ItemsRectf.Width - (lnThickness * 2), _LineHeight);
+            var lineRect = new Rectanglef(ItemsRectf.X + lnThickness, posY, ItemsRectf.Width - (lnThickness * 2), _LineHeight);
 
             LineBottomTitle = new UILine(Game, lineRect)
             {
@@ -193,13 +193,13 @@ namespace XnaUI
 
             Game.Components.Add(LineBottomTitle);
 
-            Pnty += lineRect.Height + _ItemsMargin;
+            posY += lineRect.Height + _ItemsMargin;
 
 
             Texture2D img_Promo_normal = null;
             XnaHelper.LoadTexture(out img_Promo_normal, @"Content/ComponentIcons/Promo.png", true, false, false, false, true, false);
 
-            var imgRect = new Rectanglef(ItemsRectf.X, Pnty, ItemsRectf.Width, ImgRectHeight);
+            var imgRect = new Rectanglef(ItemsRectf.X, posY, ItemsRectf.Width, ImgRectHeight);
 
             ImgPromo = new UIImageView(Game, imgRect, ref img_Promo_normal, ref img_Promo_normal);
             ImgPromo.IsDisposeSourceAfterUnload = true;
@@ -214,12 +214,12 @@ namespace XnaUI
 
             Game.Components.Add(ImgPromo);
 
-            Pnty += imgRect.Height + _ItemsMargin;
+            posY += imgRect.Height + _ItemsMargin;
 
 
             // The button is centred: its width is 3 panel heights, and it starts 1.5 panel heights
             // left of the centre line.
-            var btnDownloadRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - _PanelHeight * 1.5f, Pnty, _PanelHeight * 3, _SliderHeight);
+            var btnDownloadRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - _PanelHeight * 1.5f, posY, _PanelHeight * 3, _SliderHeight);
 
             BtnDownload = new UIButtonView(Game, btnDownloadRect, SwitchModes.None, "", null, ButtonContentModes.Horizontal, Strings.GetString("Download"))
             {
