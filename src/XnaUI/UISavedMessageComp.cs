@@ -134,13 +134,13 @@ namespace XnaUI
 			var y = ItemsRectf.Y + (ItemsRectf.Height - minHeight) / 2;
 			// Height left for the result preview after four margins and two rows. With height 300,
 			// margin 10 and rows of 40, this leaves 180.
-			var txtH = ItemsRectf.Height - (itemsMargin * 4 + rectHeight * 2);
+			var resultH = ItemsRectf.Height - (itemsMargin * 4 + rectHeight * 2);
 			if (IsShowResult)
 			{
 				// With a preview shown, the preview sits one margin below the top and the icon and
 				// text block follows it after two more margins.
 				y = ItemsRectf.Y + itemsMargin;
-				var resultRectf = new Rectanglef(ItemsRectf.X, y, ItemsRectf.Width, txtH);
+				var resultRectf = new Rectanglef(ItemsRectf.X, y, ItemsRectf.Width, resultH);
 				ImgResult = new UIImageView(Game, resultRectf, ref Text2dResult, ref Text2dResult)
 				{
 					IsInitWithFadeAnimation = true,
