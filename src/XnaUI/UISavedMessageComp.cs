@@ -149,7 +149,7 @@ namespace XnaUI
 					MaxScale = 1f,
 					FadeAnimDuralation = 1
 				};
-				((IGameComponent)ImgResult).Initialize();
+				ImgResult.Initialize();
 				// Draw orders 101 to 104 layer the preview, check mark, title and location text in
 				// that order.
 				ImgResult.DrawOrder = 101;
@@ -175,7 +175,7 @@ namespace XnaUI
 				MaxScale = 0.7f,
 				FadeAnimDuralation = 1
 			};
-			((IGameComponent)ImgCheck).Initialize();
+			ImgCheck.Initialize();
 			ImgCheck.DrawOrder = 102;
 			Game.Components.Add(ImgCheck);
 			var txtRectf = new Rectanglef(txtX, y, txtW, rectHeight);
@@ -192,7 +192,7 @@ namespace XnaUI
 				ItemsBgColor = Color.Transparent,
 				BorderColor = Color.Transparent
 			};
-			((IGameComponent)TextViewSaveTitle).Initialize();
+			TextViewSaveTitle.Initialize();
 			TextViewSaveTitle.DrawOrder = 103;
 			Game.Components.Add(TextViewSaveTitle);
 			y += txtRectf.Height;
@@ -209,7 +209,7 @@ namespace XnaUI
 				ItemsBgColor = Color.Transparent,
 				BorderColor = Color.Transparent
 			};
-			((IGameComponent)TextViewSave).Initialize();
+			TextViewSave.Initialize();
 			TextViewSave.DrawOrder = 104;
 			Game.Components.Add(TextViewSave);
 
