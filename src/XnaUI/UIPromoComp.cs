@@ -290,20 +290,18 @@ namespace XnaUI
 
         private void ComponentOpenAnimation()
         {
-            var realRes = PlatformSpec.RealResolution;
             // Slides up from below the screen while the scale grows from 0 to 1.
             SetMatrixAnimation(Elastic.EaseOut, Elastic.EaseOut,
-                                    0, 1, new Vector2(0, realRes.Height - Rectf.Y), Vector2.Zero, Duralation, Delay);
+                                    0, 1, new Vector2(0, PlatformSpec.RealResolution.Height - Rectf.Y), Vector2.Zero, Duralation, Delay);
         }
 
         public void ComponentCloseAnimation()
         {
-            var realRes = PlatformSpec.RealResolution;
             float closeDuralation = 0.4f;
             // The close animation flags both hide and dispose, so Unload runs when it finishes and
             // later animation requests are ignored.
             SetMatrixAnimation(Elastic.EaseOut, Elastic.EaseIn,
-                                    1, 0.9f, Vector2.Zero, new Vector2(0, realRes.Height - Rectf.Y), closeDuralation, Delay, true, true);
+                                    1, 0.9f, Vector2.Zero, new Vector2(0, PlatformSpec.RealResolution.Height - Rectf.Y), closeDuralation, Delay, true, true);
         }
 
         public void SetMatrixAnimation(AnimationFunction sAnimFunc, AnimationFunction tAnimFunc, float sFrom, float sTo, Vector2 tFrom, Vector2 tTo, float duralation, float delay, bool isHide = false, bool isDispose = false)
@@ -342,8 +340,7 @@ namespace XnaUI
                 }
                 else
                 {
-                    var trans = TransformAnimation.Update(gameTime);
-                    MatrixComponentAnimation = Matrix.CreateTranslation(new Vector3(trans, 1));
+                    MatrixComponentAnimation = Matrix.CreateTranslation(new Vector3(TransformAnimation.Update(gameTime), 1));
                 }
             }
             else
