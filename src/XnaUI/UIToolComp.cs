@@ -171,7 +171,7 @@ namespace XnaUI
             return new Rectanglef(Rectf.X + margin, ControlsTop, Rectf.Width - margin * 2, height);
         }
 
-        /// <summary>Adds a slider row in the first commit's look; the tool reads its Value.</summary>
+        /// <summary>Adds a slider row; the tool reads its Value.</summary>
         protected UISliderView AddSlider(string text, float min, float max, float value, bool floatingPoint = true)
         {
             UISliderView slider = new UISliderView(Game, NextRow(PlatformSpec.SliderHeight), min, max, value)
