@@ -44,7 +44,7 @@ namespace XnaUI
         protected override void LoadContent()
         {
             base.LoadContent();
-            int n = (int)Math.Min(BlurSize, Side);
+            int n = Math.Min(BlurSize, Side);
             Blurred = XnaHelper.CreateRenderTarget(GraphicsDevice, n, n);
             RenderTarget2D pass = XnaHelper.CreateRenderTarget(GraphicsDevice, n, n);
             float scale = n / (float)Math.Min(Text2DSource.Width, Text2DSource.Height);
