@@ -8,7 +8,7 @@ using Xunit;
 
 namespace FaceArt.Tests
 {
-    /// <summary>The tools of FunctionsMenuComp.4.cs, opened as the menu opens them, on 200x100 photos.</summary>
+    /// <summary>The tools of FunctionsMenuComp.RetouchAndColorTools.cs, opened as the menu opens them, on 200x100 photos.</summary>
     public class AdjustToolsTests
     {
         const int W = 200, H = 100;

@@ -12,7 +12,7 @@ using Xunit;
 namespace FaceArt.Tests
 {
     /// <summary>
-    /// The tools of FunctionsMenuComp.5.cs (Colors and Brushes: lighting, filters, levels, hue,
+    /// The tools of FunctionsMenuComp.ColorAndBrushTools.cs (Colors and Brushes: lighting, filters, levels, hue,
     /// brightness/contrast, signature, paint brushes; Overlays: blender), each opened by its Start
     /// method on a photo of the gallery, worked by touch, and OK'd back to the main screen.
     /// </summary>

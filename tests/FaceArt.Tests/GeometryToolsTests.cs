@@ -7,7 +7,7 @@ using Xunit;
 namespace FaceArt.Tests
 {
     /// <summary>
-    /// The Transform group's tools (FunctionsMenuComp.2.cs), each opened by its Start method on a
+    /// The Transform group's tools (FunctionsMenuComp.TransformTools.cs), each opened by its Start method on a
     /// photo of the gallery, worked by touch, and OK'd back to the main screen.
     /// </summary>
     public class GeometryToolsTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace FaceArt.Tests
 {
     /// <summary>
-    /// The Overlays group's tools (FunctionsMenuComp.6.cs), each opened as the menu opens it
+    /// The Overlays group's tools (FunctionsMenuComp.OverlayTools.cs), each opened as the menu opens it
     /// (StartComponent), worked by touch and OK'd back to the main screen. The placeholder content
     /// they lay on is made by build/Overlays/make_overlays.py: shape n is the n-th of disc, square,
     /// diamond, star, heart, ring, in colour n of its palette. Photos are 200 pixels wide, which the

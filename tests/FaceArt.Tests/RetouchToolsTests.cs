@@ -8,7 +8,7 @@ using Xunit;
 namespace FaceArt.Tests
 {
     /// <summary>
-    /// The Retouch group's tools (FunctionsMenuComp.3.cs), each opened by its Start method on a
+    /// The Retouch group's tools (FunctionsMenuComp.RetouchTools.cs), each opened by its Start method on a
     /// 200x200 photo (the app enlarges smaller ones), worked by touch, and OK'd back to the main screen.
     /// </summary>
     public class RetouchToolsTests

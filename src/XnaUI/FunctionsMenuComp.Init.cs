@@ -87,7 +87,7 @@ namespace XnaUI
         #endregion
 
         #region Tool fields (each tool issue adds its tools' fields in its own region)
-        #region FunctionsMenuComp.2.cs
+        #region Transform
         StretchComp stretchComp;
         FluidComp fluidComp;
         CropComp cropComp;
@@ -98,7 +98,7 @@ namespace XnaUI
         StraightenComp straightenComp;
         SquareFitComp squareFitComp;
         #endregion
-        #region FunctionsMenuComp.3.cs
+        #region Retouch
         PixellateComp pixellateComp;
         SmoothComp smoothComp;
         WhitenComp whitenComp;
@@ -109,7 +109,7 @@ namespace XnaUI
         BodyCurvesComp bodyCurvesComp;
         TattooComp tattooComp;
         #endregion
-        #region FunctionsMenuComp.4.cs
+        #region Retouch and Colors
         DodgeBurnComp dodgeBurnComp;
         DefocusComp defocusComp;
         ReShapeComp reShapeComp;
@@ -121,7 +121,7 @@ namespace XnaUI
         HighlightsShadowsComp highlightsShadowsComp;
         VibranceComp vibranceComp;
         #endregion
-        #region FunctionsMenuComp.5.cs
+        #region Colors and Brushes
         LightingComp lightingComp;
         LookUpsComp lookUpsComp;
         LevelsComp levelsComp;
@@ -154,8 +154,8 @@ namespace XnaUI
         };
         static readonly Dictionary<string, string[]> GlowBrushes = new Dictionary<string, string[]> { { "Glow", new[] { "Content/Brushes/GlowLine/Glow.png" } } };
         #endregion
-        #region FunctionsMenuComp.6.cs
-        /// <summary>The blender tool, made by StartBlenderComp (.5.cs); its OK and Cancel handlers are in .6.cs.</summary>
+        #region Overlays
+        /// <summary>The blender tool, made by StartBlenderComp (FunctionsMenuComp.ColorAndBrushTools.cs); its OK and Cancel handlers are in FunctionsMenuComp.OverlayTools.cs.</summary>
         BlenderComp blendComp;
         TextureBlendComp textureBlendComp;
         VignetteComp vignetteComp;
@@ -598,8 +598,8 @@ namespace XnaUI
         {
             switch (funcString)
             {
-                // Each group's functions, opened by the Start methods of its FunctionsMenuComp.N.cs.
-                #region FunctionsMenuComp.2.cs
+                // Each group's functions, opened by the Start methods of its FunctionsMenuComp.*Tools.cs piece.
+                #region Transform
                 case "Stretch": StartStretchComp(helpImage, macroName); break;
                 case "Fluid": StartFluidComp(helpImage, macroName); break;
                 case "Crop": StartCropComp(helpImage, macroName); break;
@@ -610,7 +610,7 @@ namespace XnaUI
                 case "Straighten": StartStraightenComp(helpImage, macroName); break;
                 case "SquareFit": StartSquareFitComp(helpImage, macroName); break;
                 #endregion
-                #region FunctionsMenuComp.3.cs
+                #region Retouch
                 case "Mozaic": StartMozaicComp(helpImage, macroName); break;
                 case "Smooth": StartSmoothComponent(helpImage, macroName); break;
                 case "Whiten": StartWhitenComponent(helpImage, macroName); break;
@@ -621,7 +621,7 @@ namespace XnaUI
                 case "BodyCurves": StartBodyCurvesComp(helpImage, macroName); break;
                 case "Tattoo": StartTattooComp(helpImage, macroName); break;
                 #endregion
-                #region FunctionsMenuComp.4.cs
+                #region Retouch and Colors
                 case "DodgeBurn": StartDodgeBurnComp(helpImage, macroName); break;
                 case "Defocus": StartDefocusComp(helpImage, macroName); break;
                 case "ReShape": StartReShapeComp(helpImage, macroName); break;
@@ -633,7 +633,7 @@ namespace XnaUI
                 case "HighLightShadows": StartHighLightShadowsComp(helpImage, macroName); break;
                 case "Vibrance": StartVibranceComponent(helpImage, macroName); break;
                 #endregion
-                #region FunctionsMenuComp.5.cs
+                #region Colors and Brushes, and the Overlays' Blender
                 case "Lighting": StarLightingComp(helpImage, macroName); break;
                 case "Filters": StartLookUpsComp(helpImage, macroName); break;
                 case "Levels": StartLevelsComp(helpImage, macroName); break;
@@ -650,7 +650,7 @@ namespace XnaUI
                     StartParticleComp(particleFunc.Ratios[0], particleFunc.Ratios[1], particleFunc.Ratios[2], particleFunc.Ratios[3], particleFunc.Particles, helpImage, macroName);
                     break;
                 #endregion
-                #region FunctionsMenuComp.6.cs
+                #region Overlays
                 case "LensFlare": StartLensFlareComp(helpImage, macroName); break;
                 case "Gradient": StartGradientComp(helpImage, macroName); break;
                 case "Grunge": StartGrungeComp(helpImage, macroName); break;
