@@ -86,7 +86,7 @@ namespace XnaUI
 
         #endregion
 
-        #region Tool fields (each tool issue adds its tools' fields in its own region)
+        #region Tool fields
         #region Transform
         StretchComp stretchComp;
         FluidComp fluidComp;
