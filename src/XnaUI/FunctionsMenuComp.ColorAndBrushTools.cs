@@ -127,8 +127,7 @@ namespace XnaUI
             // in demo mode.
             if (IsDemo)
             {
-                var cleanAction = new Action(lightingComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, lightingComp.CancelButton);
+                AddTouchMacroComp(lightingComp.Clean, macroName, renderRect, scale, lightingComp.CancelButton);
             }
         }
 
@@ -224,8 +223,7 @@ namespace XnaUI
             ((GameComponent)lookUpsComp).Initialize();
             if (IsDemo)
             {
-                var cleanAction = new Action(lookUpsComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, lookUpsComp.CancelButton);
+                AddTouchMacroComp(lookUpsComp.Clean, macroName, renderRect, scale, lookUpsComp.CancelButton);
             }
         }
         /// <summary>
@@ -318,8 +316,7 @@ namespace XnaUI
             ((GameComponent)levelsComp).Initialize();
             if (IsDemo)
             {
-                var cleanAction = new Action(levelsComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, levelsComp.CancelButton);
+                AddTouchMacroComp(levelsComp.Clean, macroName, renderRect, scale, levelsComp.CancelButton);
             }
         }
         /// <summary>
@@ -410,8 +407,7 @@ namespace XnaUI
             ((GameComponent)reColorComp).Initialize();
             if (IsDemo)
             {
-                var cleanAction = new Action(reColorComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, reColorComp.CancelButton);
+                AddTouchMacroComp(reColorComp.Clean, macroName, renderRect, scale, reColorComp.CancelButton);
             }
         }
 
@@ -505,8 +501,7 @@ namespace XnaUI
             ((GameComponent)brightnessContrastComp).Initialize();
             if (IsDemo)
             {
-                var cleanAction = new Action(brightnessContrastComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, brightnessContrastComp.CancelButton);
+                AddTouchMacroComp(brightnessContrastComp.Clean, macroName, renderRect, scale, brightnessContrastComp.CancelButton);
             }
         }
         /// <summary>
@@ -613,8 +608,7 @@ namespace XnaUI
             ((GameComponent)signatureComp).Initialize();
             if (IsDemo)
             {
-                var cleanAction = new Action(signatureComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, signatureComp.CancelButton);
+                AddTouchMacroComp(signatureComp.Clean, macroName, renderRect, scale, signatureComp.CancelButton);
             }
         }
         /// <summary>
@@ -729,8 +723,7 @@ namespace XnaUI
             ((GameComponent)paintBrushComp).Initialize();
             if (IsDemo)
             {
-                var cleanAction = new Action(paintBrushComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, paintBrushComp.CancelButton);
+                AddTouchMacroComp(paintBrushComp.Clean, macroName, renderRect, scale, paintBrushComp.CancelButton);
             }
         }
         /// <summary>
@@ -853,8 +846,7 @@ namespace XnaUI
             particleComp.CancelButton.Clicked += ParticleCompCancelButton_Clicked;
             if (IsDemo)
             {
-                var cleanAction = new Action(particleComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, particleComp.CancelButton);
+                AddTouchMacroComp(particleComp.Clean, macroName, renderRect, scale, particleComp.CancelButton);
             }
         }
         /// <summary>
@@ -962,8 +954,7 @@ namespace XnaUI
             Game.Components.Add(blendComp);
             if (IsDemo)
             {
-                var cleanAction = new Action(blendComp.Clean);
-                AddTouchMacroComp(cleanAction, macroName, renderRect, scale, blendComp.CancelButton);
+                AddTouchMacroComp(blendComp.Clean, macroName, renderRect, scale, blendComp.CancelButton);
             }
         }
     }

@@ -148,9 +148,7 @@ namespace XnaUI
 			{
 				// The walkthrough receives the tool's Clean and its Cancel button, so it can close
 				// the tool it is demonstrating.
-				Action macroCloseAction = textureBlendComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect,width,  textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect,width,  textureBlendComp.CancelButton);
 			}
 		}
 		void StartGradientComp(Texture2D helpImage = null, string macroName = "")
@@ -204,9 +202,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = textureBlendComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect, width, textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect, width, textureBlendComp.CancelButton);
 			}
 		}
 		void StartGrungeComp(Texture2D helpImage = null, string macroName = "")
@@ -260,9 +256,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = textureBlendComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect, width, textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect, width, textureBlendComp.CancelButton);
 			}
 		}
 		void StartLightLeaksComp(Texture2D helpImage = null, string macroName = "")
@@ -316,9 +310,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = textureBlendComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect,width,textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect,width,textureBlendComp.CancelButton);
 			}
 		}
 
@@ -429,9 +421,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = vignetteComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect, width, vignetteComp.CancelButton);
+				AddTouchMacroComp(vignetteComp.Clean, macroName, realRect, width, vignetteComp.CancelButton);
 			}
 		}
         void VignetteCompOkButton_Clicked(object sender, EventArgs e)
@@ -540,9 +530,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = maskComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect,width, maskComp.CancelButton);
+				AddTouchMacroComp(maskComp.Clean, macroName, realRect,width, maskComp.CancelButton);
 			}
 		}
         void MaskCompOkButton_Clicked(object sender, EventArgs e)
@@ -646,9 +634,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = framesComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect, width, framesComp.CancelButton);
+				AddTouchMacroComp(framesComp.Clean, macroName, realRect, width, framesComp.CancelButton);
 			}
 		}
         void FramesCompOkButton_Clicked(object sender, EventArgs e)
@@ -750,9 +736,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = bordersComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect, width, bordersComp.CancelButton);
+				AddTouchMacroComp(bordersComp.Clean, macroName, realRect, width, bordersComp.CancelButton);
 			}
 		}
         void BordersCompOkButton_Clicked(object sender, EventArgs e)
@@ -860,9 +844,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				Action macroCloseAction = doddleComicComp.Clean;
-
-				AddTouchMacroComp(macroCloseAction, macroName, realRect, width, doddleComicComp.CancelButton);
+				AddTouchMacroComp(doddleComicComp.Clean, macroName, realRect, width, doddleComicComp.CancelButton);
 			}
 		}
         void DoddleComicCompOkButton_Clicked(object sender, EventArgs e)

@@ -65,10 +65,9 @@ namespace XnaUI
             dodgeBurnComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = dodgeBurnComp.Clean;
                 // In demo mode this call has to run, because both handlers call
                 // macro.FadeCloseAnimation and need macro to be set by then.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, dodgeBurnComp.CancelButton);
+                AddTouchMacroComp(dodgeBurnComp.Clean, macroName, compRect, scale, dodgeBurnComp.CancelButton);
             }
         }
         /// <summary>
@@ -198,9 +197,8 @@ namespace XnaUI
             defocusComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = defocusComp.Clean;
                 // Sets macro, which both handlers below rely on in demo mode.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, defocusComp.CancelButton);
+                AddTouchMacroComp(defocusComp.Clean, macroName, compRect, scale, defocusComp.CancelButton);
             }
         }
         /// <summary>
@@ -317,8 +315,7 @@ namespace XnaUI
             // Sets macro, which the reshape handlers need in demo mode.
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = reShapeComp.Clean;
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, reShapeComp.CancelButton);
+                AddTouchMacroComp(reShapeComp.Clean, macroName, compRect, scale, reShapeComp.CancelButton);
             }
         }
         /// <summary>
@@ -422,9 +419,8 @@ namespace XnaUI
             colorSplashComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = colorSplashComp.Clean;
                 // Sets macro for the demo path of the handlers below.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, colorSplashComp.CancelButton);
+                AddTouchMacroComp(colorSplashComp.Clean, macroName, compRect, scale, colorSplashComp.CancelButton);
             }
         }
         /// <summary>
@@ -529,9 +525,8 @@ namespace XnaUI
             redEyeComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = redEyeComp.Clean;
                 // Sets macro for the demo path of the handlers below.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, redEyeComp.CancelButton);
+                AddTouchMacroComp(redEyeComp.Clean, macroName, compRect, scale, redEyeComp.CancelButton);
             }
         }
         /// <summary>
@@ -634,9 +629,8 @@ namespace XnaUI
             channelMixerComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = channelMixerComp.Clean;
                 // Sets macro for the demo path of the handlers below.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, channelMixerComp.CancelButton);
+                AddTouchMacroComp(channelMixerComp.Clean, macroName, compRect, scale, channelMixerComp.CancelButton);
             }
         }
         /// <summary>
@@ -742,9 +736,8 @@ namespace XnaUI
             sharpenComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = sharpenComp.Clean;
                 // Sets macro for the demo path of the handlers below.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, sharpenComp.CancelButton);
+                AddTouchMacroComp(sharpenComp.Clean, macroName, compRect, scale, sharpenComp.CancelButton);
             }
         }
         /// <summary>
@@ -847,9 +840,8 @@ namespace XnaUI
             hdrComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = hdrComp.Clean;
                 // Sets macro for the demo path of the handlers below.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, hdrComp.CancelButton);
+                AddTouchMacroComp(hdrComp.Clean, macroName, compRect, scale, hdrComp.CancelButton);
             }
         }
         /// <summary>
@@ -952,9 +944,8 @@ namespace XnaUI
             highlightsShadowsComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = highlightsShadowsComp.Clean;
                 // Sets macro for the demo path of the handlers below.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, highlightsShadowsComp.CancelButton);
+                AddTouchMacroComp(highlightsShadowsComp.Clean, macroName, compRect, scale, highlightsShadowsComp.CancelButton);
             }
         }
         /// <summary>
@@ -1060,9 +1051,8 @@ namespace XnaUI
             vibranceComp.Initialize();
             if (IsDemo)//当前是演示视频播放界面,然后添加手指操作动画
             {
-                Action cleanAction = vibranceComp.Clean;
                 // Sets macro, which the handlers' demo path uses when the tool closes.
-                AddTouchMacroComp(cleanAction, macroName, compRect, scale, vibranceComp.CancelButton);
+                AddTouchMacroComp(vibranceComp.Clean, macroName, compRect, scale, vibranceComp.CancelButton);
             }
         } 
         #endregion

@@ -64,8 +64,7 @@ namespace XnaUI
             {
                 // The demo gets the tool's Clean method as an Action, along with the tool's Cancel
                 // button and the demo rect and scale from GetDemoRect.
-                Action del = new Action(this.pixellateComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, pixellateComp.CancelButton);
+                AddTouchMacroComp(this.pixellateComp.Clean, macroName, rect, scale, pixellateComp.CancelButton);
             }
         }
 
@@ -193,8 +192,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.smoothComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, smoothComp.CancelButton);
+                AddTouchMacroComp(this.smoothComp.Clean, macroName, rect, scale, smoothComp.CancelButton);
             }
         }
 
@@ -302,8 +300,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.whitenComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, whitenComp.CancelButton);
+                AddTouchMacroComp(this.whitenComp.Clean, macroName, rect, scale, whitenComp.CancelButton);
             }
         }
 
@@ -406,8 +403,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.detailComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, detailComp.CancelButton);
+                AddTouchMacroComp(this.detailComp.Clean, macroName, rect, scale, detailComp.CancelButton);
             }
         }
 
@@ -510,8 +506,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.makeUpComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, makeUpComp.CancelButton);
+                AddTouchMacroComp(this.makeUpComp.Clean, macroName, rect, scale, makeUpComp.CancelButton);
             }
         }
 
@@ -626,8 +621,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.cloneComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, cloneComp.CancelButton);
+                AddTouchMacroComp(this.cloneComp.Clean, macroName, rect, scale, cloneComp.CancelButton);
             }
         }
 
@@ -745,8 +739,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.bodyComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, bodyComp.CancelButton);
+                AddTouchMacroComp(this.bodyComp.Clean, macroName, rect, scale, bodyComp.CancelButton);
             }
         }
 
@@ -863,8 +856,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.bodyCurvesComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, this.bodyCurvesComp.CancelButton);
+                AddTouchMacroComp(this.bodyCurvesComp.Clean, macroName, rect, scale, this.bodyCurvesComp.CancelButton);
             }
         }
 
@@ -980,8 +972,7 @@ namespace XnaUI
 
             if (IsDemo)
             {
-                Action del = new Action(this.tattooComp.Clean);
-                AddTouchMacroComp(del, macroName, rect, scale, tattooComp.CancelButton);
+                AddTouchMacroComp(this.tattooComp.Clean, macroName, rect, scale, tattooComp.CancelButton);
             }
         }
 

@@ -78,8 +78,7 @@ namespace XnaUI
             {
                 // Clean is passed as a delegate so the macro component can call back into this
                 // tool.
-                Action cleanComp = stretchComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, stretchComp.CancelButton);
+                AddTouchMacroComp(stretchComp.Clean, macroName, compRect, demoScale, stretchComp.CancelButton);
             }
         }
 
@@ -190,8 +189,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = fluidComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, fluidComp.CancelButton);
+                AddTouchMacroComp(fluidComp.Clean, macroName, compRect, demoScale, fluidComp.CancelButton);
             }
         }
 
@@ -295,8 +293,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = cropComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, cropComp.CancelButton);
+                AddTouchMacroComp(cropComp.Clean, macroName, compRect, demoScale, cropComp.CancelButton);
             }
         }
 
@@ -400,8 +397,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = perspectiveComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, perspectiveComp.CancelButton);
+                AddTouchMacroComp(perspectiveComp.Clean, macroName, compRect, demoScale, perspectiveComp.CancelButton);
             }
         }
 
@@ -511,8 +507,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = rotateComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, rotateComp.CancelButton);
+                AddTouchMacroComp(rotateComp.Clean, macroName, compRect, demoScale, rotateComp.CancelButton);
             }
         }
 
@@ -614,8 +609,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = polarCoordComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, polarCoordComp.CancelButton);
+                AddTouchMacroComp(polarCoordComp.Clean, macroName, compRect, demoScale, polarCoordComp.CancelButton);
             }
         }
 
@@ -717,8 +711,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = kaleidoscopeComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, kaleidoscopeComp.CancelButton);
+                AddTouchMacroComp(kaleidoscopeComp.Clean, macroName, compRect, demoScale, kaleidoscopeComp.CancelButton);
             }
         }
 
@@ -819,8 +812,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = straightenComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, straightenComp.CancelButton);
+                AddTouchMacroComp(straightenComp.Clean, macroName, compRect, demoScale, straightenComp.CancelButton);
             }
         }
 
@@ -922,8 +914,7 @@ namespace XnaUI
             // Tutorial Macro
             if (IsDemo)
             {
-                Action cleanComp = squareFitComp.Clean;
-                AddTouchMacroComp(cleanComp, macroName, compRect, demoScale, squareFitComp.CancelButton);
+                AddTouchMacroComp(squareFitComp.Clean, macroName, compRect, demoScale, squareFitComp.CancelButton);
             }
         }
 

@@ -25,10 +25,9 @@ namespace XnaUI {
 
                 for (int i = 0; i < LstFuncs[SelectedGroup].Value.Length; i++)
                 {
-                    string tempPath = LstFuncs[SelectedGroup].Value[i];
                     // Spaces are removed so the names match the content paths, which LoadHelpImage
                     // builds the same way.
-                    TexturesPath.Add((tempPath.Replace(" ", "")));                    
+                    TexturesPath.Add(LstFuncs[SelectedGroup].Value[i].Replace(" ", ""));                    
                 }
                 for (int i = 0; i < LstFuncs[SelectedGroup].Value.Length; i++)
                     TexturesString.Add(SharedClasses.Strings.GetString(LstFuncs[SelectedGroup].Value[i]));
