@@ -122,7 +122,7 @@ namespace XnaUI
             // handlers.
             lightingComp.OkButton.Clicked += LightingCompOkButton_Clicked;
             lightingComp.CancelButton.Clicked += LightingCompCancelButton_Clicked;
-            ((GameComponent)lightingComp).Initialize();
+            lightingComp.Initialize();
             // The tool's Clean action and its CancelButton go to the touch demo, which exists only
             // in demo mode.
             if (IsDemo)
@@ -220,7 +220,7 @@ namespace XnaUI
 
             lookUpsComp.OkButton.Clicked += LookUpsCompOkButton_Clicked;
             lookUpsComp.CancelButton.Clicked += LookUpsCompCancelButton_Clicked;
-            ((GameComponent)lookUpsComp).Initialize();
+            lookUpsComp.Initialize();
             if (IsDemo)
             {
                 AddTouchMacroComp(lookUpsComp.Clean, macroName, renderRect, scale, lookUpsComp.CancelButton);
@@ -313,7 +313,7 @@ namespace XnaUI
 
             levelsComp.OkButton.Clicked += LevelsCompOkButton_Clicked;
             levelsComp.CancelButton.Clicked += LevelsCompCancelButton_Clicked;
-            ((GameComponent)levelsComp).Initialize();
+            levelsComp.Initialize();
             if (IsDemo)
             {
                 AddTouchMacroComp(levelsComp.Clean, macroName, renderRect, scale, levelsComp.CancelButton);
@@ -404,7 +404,7 @@ namespace XnaUI
             Game.Components.Add(reColorComp);
             reColorComp.OkButton.Clicked += ReColorCompCompOkButton_Clicked;
             reColorComp.CancelButton.Clicked += ReColorCompCancelButton_Clicked;
-            ((GameComponent)reColorComp).Initialize();
+            reColorComp.Initialize();
             if (IsDemo)
             {
                 AddTouchMacroComp(reColorComp.Clean, macroName, renderRect, scale, reColorComp.CancelButton);
@@ -498,7 +498,7 @@ namespace XnaUI
 
             brightnessContrastComp.OkButton.Clicked += BrightnessContrastCompOkButton_Clicked;
             brightnessContrastComp.CancelButton.Clicked += BrightnessContrastCompCancelButton_Clicked;
-            ((GameComponent)brightnessContrastComp).Initialize();
+            brightnessContrastComp.Initialize();
             if (IsDemo)
             {
                 AddTouchMacroComp(brightnessContrastComp.Clean, macroName, renderRect, scale, brightnessContrastComp.CancelButton);
@@ -605,7 +605,7 @@ namespace XnaUI
 
             signatureComp.OkButton.Clicked += SignatureCompOkButton_Clicked;
             signatureComp.CancelButton.Clicked += SignatureCompCancelButton_Clicked;
-            ((GameComponent)signatureComp).Initialize();
+            signatureComp.Initialize();
             if (IsDemo)
             {
                 AddTouchMacroComp(signatureComp.Clean, macroName, renderRect, scale, signatureComp.CancelButton);
@@ -720,7 +720,7 @@ namespace XnaUI
 
             paintBrushComp.OkButton.Clicked += PaintBrushCompOkButton_Clicked;
             paintBrushComp.CancelButton.Clicked += PaintBrushCompCancelButton_Clicked;
-            ((GameComponent)paintBrushComp).Initialize();
+            paintBrushComp.Initialize();
             if (IsDemo)
             {
                 AddTouchMacroComp(paintBrushComp.Clean, macroName, renderRect, scale, paintBrushComp.CancelButton);
@@ -806,7 +806,7 @@ namespace XnaUI
             }
             // Using the shorter side keeps particle size in the same proportion to portrait and
             // landscape pictures. For example, 1200x800 gives 800.
-            float min = (float)Math.Min((double)source.Width, (double)source.Height);
+            float min = Math.Min(source.Width, source.Height);
             // Each ratio is a divisor, so a larger ratio gives a smaller scale. With min 800,
             // maxScaleRatio 4 gives 200 and minScaleRatio 40 gives 20. A ratio of 0 gives infinity
             // rather than an exception.
@@ -840,7 +840,7 @@ namespace XnaUI
                  ParticleScaleValue = particleScaleValue
             };
             Game.Components.Add(particleComp);
-            ((GameComponent)particleComp).Initialize();
+            particleComp.Initialize();
 
             particleComp.OkButton.Clicked += ParticleCompOkButton_Clicked;
             particleComp.CancelButton.Clicked += ParticleCompCancelButton_Clicked;
@@ -945,7 +945,7 @@ namespace XnaUI
                 MaxScale = PlatformSpec.MaxScale,
                 FadeAnimDuralation = 1
             };
-            ((GameComponent)blendComp).Initialize();
+            blendComp.Initialize();
 
             // Unlike the other Start methods, Initialize has already run at this point, before the
             // handlers are attached and before the component joins Game.Components.
