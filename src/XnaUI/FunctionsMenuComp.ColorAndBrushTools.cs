@@ -104,9 +104,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // The dispose-after-unload flag follows IsDemo, so it is set for the demo sample and
@@ -210,9 +210,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             lookUpsComp = new LookUpsComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f, LookUpsPath = "Content/Filters" };
@@ -303,9 +303,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             levelsComp = new LevelsComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
@@ -396,9 +396,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             reColorComp = new ReColorComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
             Game.Components.Add(reColorComp);
@@ -488,9 +488,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             brightnessContrastComp = new BrightnessContrastComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
@@ -581,9 +581,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // The frame gap scales with PlatformSpec.Scale: 15 units at scale 1, 30 at scale 2.
@@ -697,9 +697,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             paintBrushComp = new PaintBrushComp(Game,
@@ -821,9 +821,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             particleComp = new ParticleComp(Game,
@@ -925,9 +925,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                var val = GetDemoRect();
-                renderRect = val.Item1;
-                scale = val.Item2;
+                var tuple = GetDemoRect();
+                renderRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             blendComp = new BlenderComp(Game, renderRect, ref source)
             {

@@ -108,15 +108,15 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}
 
-			// The non-demo case keeps width at 1 and uses the full PlatformSpec.CompRect. In demo
+			// The non-demo case keeps scale at 1 and uses the full PlatformSpec.CompRect. In demo
 			// mode both values come from GetDemoRect.
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 
             // The tool disposes its source after unload only in demo mode. That means the demo
@@ -148,7 +148,7 @@ namespace XnaUI
 			{
 				// The walkthrough receives the tool's Clean and its Cancel button, so it can close
 				// the tool it is demonstrating.
-				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect,width,  textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect,scale,  textureBlendComp.CancelButton);
 			}
 		}
 		void StartGradientComp(Texture2D helpImage = null, string macroName = "")
@@ -170,13 +170,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}	
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 
             textureBlendComp = new TextureBlendComp(Game, realRect, ref tex)
@@ -202,7 +202,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect, width, textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect, scale, textureBlendComp.CancelButton);
 			}
 		}
 		void StartGrungeComp(Texture2D helpImage = null, string macroName = "")
@@ -224,13 +224,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}	
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 
             textureBlendComp = new TextureBlendComp(Game, realRect, ref tex)
@@ -256,7 +256,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect, width, textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect, scale, textureBlendComp.CancelButton);
 			}
 		}
 		void StartLightLeaksComp(Texture2D helpImage = null, string macroName = "")
@@ -278,13 +278,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}		
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 
             textureBlendComp = new TextureBlendComp(Game, realRect, ref tex)
@@ -310,7 +310,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect,width,textureBlendComp.CancelButton);
+				AddTouchMacroComp(textureBlendComp.Clean, macroName, realRect,scale,textureBlendComp.CancelButton);
 			}
 		}
 
@@ -389,13 +389,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}		
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 
 			// The vignette, mask, frames, borders and doodle tools fade in over one second. Their
@@ -421,7 +421,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(vignetteComp.Clean, macroName, realRect, width, vignetteComp.CancelButton);
+				AddTouchMacroComp(vignetteComp.Clean, macroName, realRect, scale, vignetteComp.CancelButton);
 			}
 		}
         void VignetteCompOkButton_Clicked(object sender, EventArgs e)
@@ -494,13 +494,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}		
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 
             maskComp = new MaskComp(Game, realRect, ref tex)
@@ -530,7 +530,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(maskComp.Clean, macroName, realRect,width, maskComp.CancelButton);
+				AddTouchMacroComp(maskComp.Clean, macroName, realRect,scale, maskComp.CancelButton);
 			}
 		}
         void MaskCompOkButton_Clicked(object sender, EventArgs e)
@@ -603,13 +603,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}		
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 			framesComp = new FramesComp(Game, realRect, ref tex)
 			{
@@ -634,7 +634,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(framesComp.Clean, macroName, realRect, width, framesComp.CancelButton);
+				AddTouchMacroComp(framesComp.Clean, macroName, realRect, scale, framesComp.CancelButton);
 			}
 		}
         void FramesCompOkButton_Clicked(object sender, EventArgs e)
@@ -706,13 +706,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}		
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 			bordersComp = new BordersComp(Game, realRect, ref tex)
 			{
@@ -736,7 +736,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(bordersComp.Clean, macroName, realRect, width, bordersComp.CancelButton);
+				AddTouchMacroComp(bordersComp.Clean, macroName, realRect, scale, bordersComp.CancelButton);
 			}
 		}
         void BordersCompOkButton_Clicked(object sender, EventArgs e)
@@ -809,13 +809,13 @@ namespace XnaUI
 				tex = Text2DSource;			
 			}		
 
-			float width = 1;
+			float scale = 1;
 
 			if (IsDemo)
 			{
-				var dt = GetDemoRect();
-				realRect = dt.Item1;
-				width = dt.Item2;
+				var tuple = GetDemoRect();
+				realRect = tuple.Item1;
+				scale = tuple.Item2;
 			}
 			doddleComicComp = new DoddleComicComp(Game, realRect, ref tex)
 			{
@@ -844,7 +844,7 @@ namespace XnaUI
 
 			if(IsDemo)
 			{
-				AddTouchMacroComp(doddleComicComp.Clean, macroName, realRect, width, doddleComicComp.CancelButton);
+				AddTouchMacroComp(doddleComicComp.Clean, macroName, realRect, scale, doddleComicComp.CancelButton);
 			}
 		}
         void DoddleComicCompOkButton_Clicked(object sender, EventArgs e)
