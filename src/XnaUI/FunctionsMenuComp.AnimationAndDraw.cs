@@ -324,28 +324,28 @@ namespace XnaUI
         /// </summary>
         private void AddQuickMenuComp()
         {
-            SharedClasses.Rectanglef rectf = SwitchFuncButtons.GetRectf();
-            SharedClasses.Rectanglef rect2 = BtnClose.GetRectf();
+            SharedClasses.Rectanglef switchRectf = SwitchFuncButtons.GetRectf();
+            SharedClasses.Rectanglef btnCloseRectf = BtnClose.GetRectf();
 
-            float w = rectf.Width;
+            float w = switchRectf.Width;
             // This is the free height between the close button and the switch, less a margin on
             // each side.
-            float h = rectf.Y - rect2.Y - SharedClasses.PlatformSpec.ItemsMargin * 2;
+            float h = switchRectf.Y - btnCloseRectf.Y - SharedClasses.PlatformSpec.ItemsMargin * 2;
 
             float itemMargin = 0 * SharedClasses.PlatformSpec.Scale;
-            float itemHeight = 14;
-            // The height is split into 14 item slots. itemMargin is zero, so h2 = h / 14.
-            float h2 = h / itemHeight - itemMargin * 2;
+            float slotCount = 14;
+            // The height is split into 14 item slots. itemMargin is zero, so slotHeight = h / 14.
+            float slotHeight = h / slotCount - itemMargin * 2;
             // The switch width is split into five columns, one per group, matching the five
             // entries of SelectedFunc.
-            w /= 5;
+            w /= LstFuncs.Count;
 
             for (int i = 0; i < LstFuncs.Count; i++)
             {
                 // Columns are bottom aligned. A column with n items starts (14 - n) slots down.
-                // For example, with h = 1400 (so h2 = 100) and 4 items, the top is rect2.Y +
-                // margin + 1000 and the height is 400, ending 1400 below rect2.Y + margin.
-                SharedClasses.Rectanglef rect = new SharedClasses.Rectanglef(rectf.X + w * i, (int)(itemHeight - LstFuncs[i].Value.Length) * h2 + rect2.Y + SharedClasses.PlatformSpec.ItemsMargin, w, LstFuncs[i].Value.Length * h2);
+                // For example, with h = 1400 (so slotHeight = 100) and 4 items, the top is btnCloseRectf.Y +
+                // margin + 1000 and the height is 400, ending 1400 below btnCloseRectf.Y + margin.
+                SharedClasses.Rectanglef rect = new SharedClasses.Rectanglef(switchRectf.X + w * i, (int)(slotCount - LstFuncs[i].Value.Length) * slotHeight + btnCloseRectf.Y + SharedClasses.PlatformSpec.ItemsMargin, w, LstFuncs[i].Value.Length * slotHeight);
                 // The titles are cloned because AddQuickMenu overwrites them with localized text,
                 // while LstFuncs must keep the raw keys for the click handler.
                 AddQuickMenu(TextureMapQuickMenu, i, LstFuncs[i].Value.Clone() as string[], LstPro[i].Value, rect, itemMargin);
