@@ -215,7 +215,7 @@ namespace XnaUI
                 scale = tuple.Item2;
             }
 
-            lookUpsComp = new LookUpsComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f, LookUpsPath = "Content/Filters" };
+            lookUpsComp = new LookUpsComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius, LookUpsPath = "Content/Filters" };
             Game.Components.Add(lookUpsComp);
 
             lookUpsComp.OkButton.Clicked += LookUpsCompOkButton_Clicked;
@@ -308,7 +308,7 @@ namespace XnaUI
                 scale = tuple.Item2;
             }
 
-            levelsComp = new LevelsComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            levelsComp = new LevelsComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
             Game.Components.Add(levelsComp);
 
             levelsComp.OkButton.Clicked += LevelsCompOkButton_Clicked;
@@ -400,7 +400,7 @@ namespace XnaUI
                 renderRect = tuple.Item1;
                 scale = tuple.Item2;
             }
-            reColorComp = new ReColorComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            reColorComp = new ReColorComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
             Game.Components.Add(reColorComp);
             reColorComp.OkButton.Clicked += ReColorCompCompOkButton_Clicked;
             reColorComp.CancelButton.Clicked += ReColorCompCancelButton_Clicked;
@@ -493,7 +493,7 @@ namespace XnaUI
                 scale = tuple.Item2;
             }
 
-            brightnessContrastComp = new BrightnessContrastComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            brightnessContrastComp = new BrightnessContrastComp(Game, renderRect, ref source) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
             Game.Components.Add(brightnessContrastComp);
 
             brightnessContrastComp.OkButton.Clicked += BrightnessContrastCompOkButton_Clicked;
@@ -831,7 +831,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f,
+                CornerRadius = PlatformSpec.ItemsCornerRadius,
                 IsSaveResultAfterBack = true,
                 IsSaveParticleTouchUp = false,
                 Particles = particles,

@@ -127,7 +127,7 @@ namespace XnaUI
 				IsDisposeSourceAfterUnload = IsDemo,
 
 				SelectMenuIcon = "Content/ComponentIcons/LensFlareMenu.png",
-				CornerRadius = 0.6f,
+				CornerRadius = PlatformSpec.ItemsCornerRadius,
 
 				ListItemName = "LF",
 				TexturesPath = "Content/Textures/LensFlare",
@@ -185,7 +185,7 @@ namespace XnaUI
 				IsDisposeSourceAfterUnload = IsDemo,
 
 				SelectMenuIcon = "Content/ComponentIcons/GradientMenu.png",
-				CornerRadius = 0.6f,
+				CornerRadius = PlatformSpec.ItemsCornerRadius,
 
 				ListItemName = "GR",
 				TexturesPath = "Content/Textures/Gradient",
@@ -239,7 +239,7 @@ namespace XnaUI
 				IsDisposeSourceAfterUnload = IsDemo,
 
 				SelectMenuIcon = "Content/ComponentIcons/GrungeMenu.png",
-				CornerRadius = 0.6f,
+				CornerRadius = PlatformSpec.ItemsCornerRadius,
 
 				ListItemName = "GG",
 				TexturesPath = "Content/Textures/Grunge",
@@ -293,7 +293,7 @@ namespace XnaUI
 				IsDisposeSourceAfterUnload = IsDemo,
 
 				SelectMenuIcon = "Content/ComponentIcons/LightLeaksMenu.png",
-				CornerRadius = 0.6f,
+				CornerRadius = PlatformSpec.ItemsCornerRadius,
 
 				ListItemName = "LL",
 				TexturesPath = "Content/Textures/LightLeaks",

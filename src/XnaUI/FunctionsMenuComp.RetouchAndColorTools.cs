@@ -55,7 +55,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             // OkButton and CancelButton are read right after construction and before Initialize,
             // so the tool must create them in its constructor.
@@ -411,7 +411,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(colorSplashComp);
             colorSplashComp.OkButton.Clicked += ColorSplashCompOkButton_Clicked;
@@ -517,7 +517,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(redEyeComp);
             redEyeComp.OkButton.Clicked += RedEyeCompOkButton_Clicked;
@@ -621,7 +621,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(channelMixerComp);
             channelMixerComp.OkButton.Clicked += ChannelMixerCompOkButton_Clicked;
@@ -726,7 +726,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(sharpenComp);
             // The handler names here must match the ones removed in both handlers below, or the
@@ -832,7 +832,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(hdrComp);
             hdrComp.OkButton.Clicked += HdrCompCompOkButton_Clicked;
@@ -936,7 +936,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(highlightsShadowsComp);
             highlightsShadowsComp.OkButton.Clicked += HighlightsShadowsCompOkButton_Clicked;
@@ -1043,7 +1043,7 @@ namespace XnaUI
             {
                 IsDemo = IsDemo,
                 IsDisposeSourceAfterUnload = IsDemo,
-                CornerRadius = 0.6f
+                CornerRadius = PlatformSpec.ItemsCornerRadius
             };
             Game.Components.Add(vibranceComp);
             vibranceComp.OkButton.Clicked += VibranceCompOkButton_Clicked;

@@ -47,9 +47,9 @@ namespace XnaUI
 
             // IsDisposeSourceAfterUnload follows IsDemo, so only the demo image is flagged for
             // disposal. Text2DSource, the user's picture, is never flagged here and stays with the
-            // menu. CornerRadius 0.6f is set only on the pixelate, smooth, whiten and detail
+            // menu. CornerRadius (PlatformSpec.ItemsCornerRadius) is set only on the pixelate, smooth, whiten and detail
             // tools.
-            pixellateComp = new PixellateComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            pixellateComp = new PixellateComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
             // Adding the tool to Game.Components lets the game loop update and draw it.
             this.Game.Components.Add(pixellateComp);
 
@@ -181,7 +181,7 @@ namespace XnaUI
                 scale = t.Item2;
             }
 
-            smoothComp = new SmoothComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            smoothComp = new SmoothComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
 
             this.Game.Components.Add(smoothComp);
 
@@ -289,7 +289,7 @@ namespace XnaUI
                 scale = t.Item2;
             }
 
-            whitenComp = new WhitenComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            whitenComp = new WhitenComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
 
             this.Game.Components.Add(whitenComp);
 
@@ -392,7 +392,7 @@ namespace XnaUI
                 scale = t.Item2;
             }
 
-            detailComp = new DetailComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = 0.6f };
+            detailComp = new DetailComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
 
             this.Game.Components.Add(detailComp);
 
