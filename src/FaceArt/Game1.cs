@@ -932,7 +932,6 @@ namespace FaceArt
             Rectanglef bgRect = PlatformSpec.CompRect;
 
             Microsoft.Xna.Framework.Graphics.Texture2D text2dResult = SharedClasses.LoaddedEffects.Text2DResult;
-            Microsoft.Xna.Framework.Graphics.Texture2D text2dOrj = SharedClasses.LoaddedEffects.Text2DOrj;
 
             shareResultComp = new ShareResultComp(this, bgRect, ref text2dResult) { Padding = new Margin(0, 0, 0, 0, PlatformSpec.Scale) };
             Components.Add(shareResultComp);
