@@ -1139,11 +1139,9 @@ namespace SharedClasses
                         am.GetMemoryInfo(mi);
                         // TotalMem is total device memory in bytes, not available memory, converted
                         // to MB below.
-                        Int64 totalMem = mi.TotalMem;
-
                         // Devices under 1536 MB of total RAM count as low memory. If the query
                         // fails, the device counts as not low memory.
-                        lowMem = (totalMem / 1024 / 1024) < 1536;
+                        lowMem = (mi.TotalMem / 1024 / 1024) < 1536;
                     }
                     catch
                     {
