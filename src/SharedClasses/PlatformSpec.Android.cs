@@ -2263,7 +2263,7 @@ namespace SharedClasses
             }
         }
 
-        private static void SaveToStoragePermission(int resultCode)
+        private static void SaveToStoragePermission(int requestCode)
         {
             if ((int)Build.VERSION.SdkInt >= 23)
             {
@@ -2276,7 +2276,7 @@ namespace SharedClasses
                     new AlertDialog.Builder(MainActivity, AlertDialogStyle)
                         .SetPositiveButton("OK", (sender, args) =>
                         {
-                            AndroidX.Core.App.ActivityCompat.RequestPermissions(MainActivity, requiredPermissions, resultCode);
+                            AndroidX.Core.App.ActivityCompat.RequestPermissions(MainActivity, requiredPermissions, requestCode);
                         })
                         .SetTitle(Strings.GetString("PermissionRequired"))
                         .SetMessage(Strings.GetString("PermissionToProceed"))
@@ -2287,7 +2287,7 @@ namespace SharedClasses
 
                 if (!GetBoolData("IsAskedForPermissionBefore" + PHOTOLIB_PERMISSION))
                 {
-                    AndroidX.Core.App.ActivityCompat.RequestPermissions(MainActivity, requiredPermissions, resultCode);
+                    AndroidX.Core.App.ActivityCompat.RequestPermissions(MainActivity, requiredPermissions, requestCode);
                     return;
                 }
 
