@@ -1840,8 +1840,7 @@ namespace SharedClasses
 
         static bool CheckStringMultiContains(string contain, params string[] values)
         {
-            int len = values.Length;
-            for (int i = 0; i < len; i++)
+            for (int i = 0; i < values.Length; i++)
             {
                 if (contain.Contains(values[i]))
                 {
