@@ -172,8 +172,8 @@ namespace XnaUI
             // The list height is divided by 1.33 for the first ItemSize value, and the full height
             // is used for the second. Example: a height of 133 gives 100 and 133, both multiplied
             // by Scale below.
-            float ItemHeight = LineListViewPos.Height / 1.33f;
-            float ItemWidth = LineListViewPos.Height;
+            float ItemWidth = LineListViewPos.Height / 1.33f;
+            float ItemHeight = LineListViewPos.Height;
             // Only thumbnails whose names contain "_thumb" are listed. Unload removes that marker
             // to get the full-size image path.
             DemoImagePaths = PlatformSpec.GetFiles("Content/Textures/DemoImages", "*_thumb*.jpg", true);
@@ -195,7 +195,7 @@ namespace XnaUI
                 ItemsCornerRadius = 0,
                 MaxDuralation = 0.5f,
                 ItemLeftMargin = 10 * PlatformSpec.Scale,
-                ItemSize = new Sizef(ItemHeight * PlatformSpec.Scale, ItemWidth * PlatformSpec.Scale),
+                ItemSize = new Sizef(ItemWidth * PlatformSpec.Scale, ItemHeight * PlatformSpec.Scale),
                 ItemBorderMode = ItemBorderModes.Item,
                 SliderSelectMode = SliderSelectModes.Near,
                 SliderTransformMode = SliderTransformModes.Center,
