@@ -138,7 +138,7 @@ namespace XnaUI
 
             float BtnHeight = PlatformSpec.BeforeAfterButtonSize;
 
-            float BtnWidth = BtnHeight;
+            float RowHeight = BtnHeight;
             float BorderThickness = 1f * PlatformSpec.Scale;
             float PanelHeight = PlatformSpec.PanelHeight;
             float Spacing = PlatformSpec.ItemsMargin;
@@ -158,7 +158,7 @@ namespace XnaUI
             // height is the rows plus the square close button plus 7 margins. Example: 5 rows,
             // button size 60, margin 10 gives a stack of 5*60 + 60 + 70 = 430, so Y = bottom -
             // 430.
-            float BtnRectfY = ItemsRectf.Y + ItemsRectf.Height - (BtnWidth * ItemsCount + BtnHeight + PlatformSpec.ItemsMargin * 7f);
+            float BtnRectfY = ItemsRectf.Y + ItemsRectf.Height - (RowHeight * ItemsCount + BtnHeight + PlatformSpec.ItemsMargin * 7f);
 
             float RightIconMargin = PanelHeight * 1.5f;
             float TextScaleHeightRatio = 0.4f;
@@ -170,7 +170,7 @@ namespace XnaUI
                 // and right borders fall just outside ItemsRectf, so only the top and bottom lines
                 // show between rows.
                 Rectanglef BtnCameraRectf = new Rectanglef(ItemsRectf.X -
-                    BorderThickness, BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
+                    BorderThickness, BtnRectfY, ItemsRectf.Width + BorderThickness * 2, RowHeight);
 
                 BtnCamera = new UIButtonView(Game, BtnCameraRectf, SwitchModes.OneTime,
                  "Content/ComponentIcons/Camera.png", null, ButtonContentModes.IconOnLeft,
@@ -198,11 +198,11 @@ namespace XnaUI
 
                 // Rows advance by one button height plus Spacing. The same step comes before each
                 // later row.
-                BtnRectfY += BtnWidth + Spacing;
+                BtnRectfY += RowHeight + Spacing;
             }
 
             Rectanglef BtnLibraryRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
-                BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
+                BtnRectfY, ItemsRectf.Width + BorderThickness * 2, RowHeight);
 
             string PhotoLibraryString = Strings.GetString("PhotoLibrary");
 
@@ -235,10 +235,10 @@ namespace XnaUI
             // image is open. Otherwise the menu shows just camera and library.
             if (IsImageOpenned)
             {
-                BtnRectfY += BtnWidth + Spacing;
+                BtnRectfY += RowHeight + Spacing;
 
                 Rectanglef BtnCloseImageRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
-                    BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
+                    BtnRectfY, ItemsRectf.Width + BorderThickness * 2, RowHeight);
 
                 BtnCloseImage = new UIButtonView(Game, BtnCloseImageRectf, SwitchModes.OneTime,
 								 "Content/ComponentIcons/Cancel.png", null, ButtonContentModes.IconOnLeft,
@@ -266,10 +266,10 @@ namespace XnaUI
 
                 if (IsRateShown)
                 {
-                    BtnRectfY += BtnWidth + Spacing;
+                    BtnRectfY += RowHeight + Spacing;
 
                     Rectanglef BtnRateRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
-                        BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
+                        BtnRectfY, ItemsRectf.Width + BorderThickness * 2, RowHeight);
 
                     BtnRate = new UIButtonView(Game, BtnRateRectf, SwitchModes.OneTime,
 								 "Content/ComponentIcons/Rate.png", null, ButtonContentModes.IconOnLeft,
@@ -298,10 +298,10 @@ namespace XnaUI
 
                 if (PlatformSpec.IsShowFeedBack)
                 {
-                    BtnRectfY += BtnWidth + Spacing;
+                    BtnRectfY += RowHeight + Spacing;
 
                     Rectanglef BtnFeedBackRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
-                        BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
+                        BtnRectfY, ItemsRectf.Width + BorderThickness * 2, RowHeight);
                     BtnFeedBack = new UIButtonView(Game, BtnFeedBackRectf, SwitchModes.OneTime,
                          "Content/ComponentIcons/FeedBack.png", null, ButtonContentModes.IconOnLeft,
                          Strings.GetString("FeedBack"))
@@ -329,10 +329,10 @@ namespace XnaUI
 
                 if (IsMoreAppsAvailable)
                 {
-                    BtnRectfY += BtnWidth + Spacing;
+                    BtnRectfY += RowHeight + Spacing;
 
                     Rectanglef BtnMoreAppsRectf = new Rectanglef(ItemsRectf.X - BorderThickness,
-                        BtnRectfY, ItemsRectf.Width + BorderThickness * 2, BtnWidth);
+                        BtnRectfY, ItemsRectf.Width + BorderThickness * 2, RowHeight);
                     BtnMoreApps = new UIButtonView(Game, BtnMoreAppsRectf, SwitchModes.OneTime,
                          "Content/ComponentIcons/MoreApps.png", null, ButtonContentModes.IconOnLeft,
                          Strings.GetString("MoreApps"))
@@ -358,7 +358,7 @@ namespace XnaUI
                     BtnMoreApps.Clicked += new EventHandler(BtnMoreApps_Clicked);
                 }
 
-                BtnRectfY += BtnWidth + Spacing;
+                BtnRectfY += RowHeight + Spacing;
 
                 // A square button at the left of the items area, inset by Spacing, placed after
                 // the last row.
