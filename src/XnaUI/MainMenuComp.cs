@@ -410,8 +410,6 @@ namespace XnaUI
                 rectf.Width - (Padding.Left + Padding.Right),
                 rectf.Height - (Padding.Top + Padding.Bottom));
 
-            float PanelHeight = PlatformSpec.PanelHeight;
-
             Rectf = rectf.Scale(PlatformSpec.Scale);
             ItemsRectf = ItemsRectf.Scale(PlatformSpec.Scale);
             Center = new Vector2(
