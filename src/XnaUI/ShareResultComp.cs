@@ -105,9 +105,6 @@ namespace XnaUI
 
             float BtnSz = PlatformSpec.BeforeAfterButtonSize;
             float ExecBtnSz = BtnSz * 1.3f;
-            // This is half the difference between the larger action button and the base button
-            // size.
-            float RGap = (ExecBtnSz - BtnSz) / 2;
             // The buttons sit on the bottom row, one margin above the inner bottom edge. Every
             // message rectangle below ends relative to this Y.
             float BottomBtnY = ItemsRectf.Y + ItemsRectf.Height - (ExecBtnSz + PlatformSpec.ItemsMargin);
@@ -375,8 +372,6 @@ namespace XnaUI
         public void ReSize(Rectanglef rectf)
         {
             ItemsRectf = new Rectanglef(Padding.Left + rectf.X, Padding.Top + rectf.Y, rectf.Width - (Padding.Left + Padding.Right), rectf.Height - (Padding.Top + Padding.Bottom));
-
-            float PanelHeight = PlatformSpec.PanelHeight;
 
 
             Rectf = rectf.Scale(PlatformSpec.Scale);
