@@ -156,10 +156,7 @@ namespace XnaUI
         }
 
         private Rectanglef CalcRectSize() {
-            float panelHeight = PlatformSpec.PanelHeight;
-            float sliderHeight = PlatformSpec.SliderHeight;
             float itemsMargin = PlatformSpec.ItemsMargin;
-            float lineHeight = PlatformSpec.LineHeight;
 
             float DescFontHeightPrepared = DescFontHeight * PlatformSpec.Scale;
             FontDesc = LoaddedEffects.GetFont(DescFontHeightPrepared);
@@ -219,11 +216,7 @@ namespace XnaUI
             Rectf = CalcRectSize();
             ItemsRectf = new Rectanglef(Padding.Left + Rectf.X, Padding.Top + Rectf.Y, Rectf.Width - (Padding.Left + Padding.Right), Rectf.Height - (Padding.Top + Padding.Bottom));
 
-            float panelHeight = PlatformSpec.PanelHeight;
-            float sliderHeight = PlatformSpec.SliderHeight;
             float itemsMargin = PlatformSpec.ItemsMargin;
-            float lineHeight = PlatformSpec.LineHeight;
-            Color testColor = PlatformSpec.TestColor;
             float posY = ItemsRectf.Y + itemsMargin;
             RT2dDescPos = new Vector2(ItemsRectf.X, posY) * PlatformSpec.Scale;
             posY = posY + (DescSize.Y / PlatformSpec.Scale) + itemsMargin;
