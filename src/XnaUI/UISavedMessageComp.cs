@@ -123,10 +123,8 @@ namespace XnaUI
 		{
 			ItemsRectf = new Rectanglef(Padding.Left + Rectf.X, Padding.Top + Rectf.Y, Rectf.Width - (Padding.Left + Padding.Right), Rectf.Height - (Padding.Top + Padding.Bottom));
 
-			var rectFull = PlatformSpec.PanelHeight;
 			var rectHeight = PlatformSpec.SliderHeight;
 			var itemsMargin = PlatformSpec.ItemsMargin;
-			var lineHeight = PlatformSpec.LineHeight;
 			var txtW = ItemsRectf.Width * 0.65f;
 			var minHeight = GetMinHeight();
 			// Centres the icon and text block vertically. With an items height of 300 and a
