@@ -303,14 +303,14 @@ namespace XnaUI
 				// is applied.
 				if (scale != 0)
 				{
-					var T = TransformAnimation.Update(gameTime);
+					var translate = TransformAnimation.Update(gameTime);
 					// Scales around the top centre of the panel: move that point to the origin,
 					// scale, move it back, then add the slide offset.
 					MatrixComponentAnimation =
 						Matrix.CreateTranslation(new Vector3(-(Rectf.X + Rectf.Width / 2), -Rectf.Y, 0)) *
 						Matrix.CreateScale(new Vector3(scale, scale, 1)) *
 						Matrix.CreateTranslation(new Vector3((Rectf.X + Rectf.Width / 2), (Rectf.Y), 0)) *
-						Matrix.CreateTranslation(new Vector3(T.X, T.Y, 0));
+						Matrix.CreateTranslation(new Vector3(translate.X, translate.Y, 0));
 				}
 				else
 				{
