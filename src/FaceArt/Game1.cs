@@ -626,19 +626,19 @@ namespace FaceArt
 
                 string[] lines = message.Split(new char[] { '\n' });
                 int lineCount = lines.Length;
-                float w = 0;
+                float textWidth = 0;
 
                 foreach (string line in lines)
                 {                    
-                    float f = spriteFont.MeasureString(line).X;
-                    if (f > w)
-                        w = f;
+                    float lineWidth = spriteFont.MeasureString(line).X;
+                    if (lineWidth > textWidth)
+                        textWidth = lineWidth;
                 }                
 
-                if (w > Width - PlatformSpec.ItemsMargin * 3.0f)
-                    w = Width - PlatformSpec.ItemsMargin * 3.0f;
+                if (textWidth > Width - PlatformSpec.ItemsMargin * 3.0f)
+                    textWidth = Width - PlatformSpec.ItemsMargin * 3.0f;
                 
-                Rectanglef rect = new Rectanglef(Width / 2f - w / 2f, Height / 4f, w, FontSize * lineCount);
+                Rectanglef rect = new Rectanglef(Width / 2f - textWidth / 2f, Height / 4f, textWidth, FontSize * lineCount);
             
                 MessageBox = new UIMessageBox(this, rect) { Text = message, Delay = e.Duralation, DuralationShow = 1f, DuralationHide = 0.2f, BorderThickness = 1f * PlatformSpec.Scale, CornerRadius = 0f, BgColor = Color.Black, BorderColor = PlatformSpec.UIBorderColor, TextColor = Color.White };
                 MessageBox.Initialize();
