@@ -292,11 +292,10 @@ namespace XnaUI
             BtnPlay = AddPlayButton(btnPlayRectf, Strings.GetString("Tutorial"));
             BtnPlay.Clicked += BtnPlay_Clicked;
 
-            Rectanglef btnPlayDemo_2Rectf = btnPlayRectf;
             Rectanglef btnPlayDemo_1Rectf = new Rectanglef(btnPlayRectf.X - margin - playWidth, y, playWidth, panelHeight);
             BtnPlayDemo_1 = AddPlayButton(btnPlayDemo_1Rectf, Strings.GetString("Tutorial1"));
             BtnPlayDemo_1.Clicked += BtnPlayDemo_1_Clicked;
-            BtnPlayDemo_2 = AddPlayButton(btnPlayDemo_2Rectf, Strings.GetString("Tutorial2"));
+            BtnPlayDemo_2 = AddPlayButton(btnPlayRectf, Strings.GetString("Tutorial2"));
             BtnPlayDemo_2.Clicked += BtnPlayDemo_2_Clicked;
             y += panelHeight + margin;
             #endregion
