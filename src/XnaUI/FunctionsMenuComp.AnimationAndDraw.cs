@@ -78,8 +78,8 @@ namespace XnaUI
         {
             XNAAnimation.AnimationFunction easingFunc = new XNAAnimation.AnimationFunction(XNAAnimation.Circular.EaseOut);
             XNAAnimation.AnimationFunction easingType = new XNAAnimation.AnimationFunction(XNAAnimation.Circular.EaseOut);
-            // The close runs faster than Duralation. For example, Duralation 1.3 gives d = 0.5 s.
-            float d = Duralation / 2.6f;
+            // The close runs faster than Duralation. For example, Duralation 1.3 gives duration = 0.5 s.
+            float duration = Duralation / 2.6f;
 
             // While the quick menu is open, the play, slider and quick menu buttons are already
             // off screen, so they are only unloaded here and only the quick menu columns animate
@@ -120,7 +120,7 @@ namespace XnaUI
                 // Bottom parts move by Height - (Y - 2H), which ends them at Height + 2H, below
                 // the screen. For example, Height 1920, Y 1700 and H 100 give an offset of 420 and
                 // an end at 2120.
-                BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (BtnQuickMenu.Rectf.Y - BtnQuickMenu.Rectf.Height * 2)), d, Delay, true, isDispose);
+                BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (BtnQuickMenu.Rectf.Y - BtnQuickMenu.Rectf.Height * 2)), duration, Delay, true, isDispose);
                 // Only the play variant currently on screen slides out. The hidden variant is
                 // unloaded without animating.
                 if (IsPlayButtonEnabled)
@@ -129,7 +129,7 @@ namespace XnaUI
                     {
                         // Top parts move by -(Y + 2H), which ends them at -2H, above the screen.
                         // For example, Y 40 and H 60 give an offset of -160 and an end at -120.
-                        BtnPlay.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlay.Rectf.Y + BtnPlay.Rectf.Height * 2)), d, Delay, true, isDispose);
+                        BtnPlay.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlay.Rectf.Y + BtnPlay.Rectf.Height * 2)), duration, Delay, true, isDispose);
                         if (isDispose)
                         {
                             BtnPlayDemo_1.Unload();
@@ -138,8 +138,8 @@ namespace XnaUI
                     }
                     else
                     {
-                        BtnPlayDemo_1.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_1.Rectf.Y + BtnPlayDemo_1.Rectf.Height * 2)), d, Delay, true, isDispose);
-                        BtnPlayDemo_2.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_2.Rectf.Y + BtnPlayDemo_2.Rectf.Height * 2)), d, Delay, true, isDispose);
+                        BtnPlayDemo_1.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_1.Rectf.Y + BtnPlayDemo_1.Rectf.Height * 2)), duration, Delay, true, isDispose);
+                        BtnPlayDemo_2.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_2.Rectf.Y + BtnPlayDemo_2.Rectf.Height * 2)), duration, Delay, true, isDispose);
                         if (isDispose)
                             BtnPlay.Unload();
                     }
@@ -153,22 +153,22 @@ namespace XnaUI
                         BtnPlayDemo_2.Unload();
                     }
                 }
-                SliderMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (SliderMenu.Rectf.Y - SliderMenu.Rectf.Height * 2)), d, Delay, true, isDispose);
-                TransformAnimationText2dHelpImage.Init(HelpImagePosBackup, new Microsoft.Xna.Framework.Vector2(HelpImagePosBackup.X, -(HelpImagePosBackup.Y + HelpImageScaledSize.Height * 2)), new XNAAnimation.AnimationFunction(XNAAnimation.Back.EaseInOut), d, false, false, Delay);
-                TransformAnimationRt2DTitleAndDes.Init(Rt2DTitleAndDesPosBackup, new Microsoft.Xna.Framework.Vector2(Rt2DTitleAndDesPosBackup.X, -(Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height * 2)), new XNAAnimation.AnimationFunction(XNAAnimation.Back.EaseInOut), d, false, false, Delay);
+                SliderMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (SliderMenu.Rectf.Y - SliderMenu.Rectf.Height * 2)), duration, Delay, true, isDispose);
+                TransformAnimationText2dHelpImage.Init(HelpImagePosBackup, new Microsoft.Xna.Framework.Vector2(HelpImagePosBackup.X, -(HelpImagePosBackup.Y + HelpImageScaledSize.Height * 2)), new XNAAnimation.AnimationFunction(XNAAnimation.Back.EaseInOut), duration, false, false, Delay);
+                TransformAnimationRt2DTitleAndDes.Init(Rt2DTitleAndDesPosBackup, new Microsoft.Xna.Framework.Vector2(Rt2DTitleAndDesPosBackup.X, -(Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height * 2)), new XNAAnimation.AnimationFunction(XNAAnimation.Back.EaseInOut), duration, false, false, Delay);
             }
             StartFromHereAnimationForMenu.Stop();
             TextViewForMenu.Visible = false;
             TextViewForMenu.Enabled = false;
             if (isDispose)
                 TextViewForMenu.Unload();
-            BtnClose.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnClose.Rectf.Y + BtnClose.Rectf.Height * 2)), d, Delay, true, isDispose);
-            SwitchFuncButtons.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (SwitchFuncButtons.Rectf.Y - SwitchFuncButtons.Rectf.Height * 2)), d, Delay, true, isDispose);
+            BtnClose.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnClose.Rectf.Y + BtnClose.Rectf.Height * 2)), duration, Delay, true, isDispose);
+            SwitchFuncButtons.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (SwitchFuncButtons.Rectf.Y - SwitchFuncButtons.Rectf.Height * 2)), duration, Delay, true, isDispose);
 
             // This uses the same duration and delay as the slides, so its Finished handler, which
             // calls Unload, fires only when every slide has ended.
             if (isDispose)
-                FAnimationForUnload.Init(0, 1, new XNAAnimation.AnimationFunction(XNAAnimation.Back.EaseInOut), d, false, false, Delay);
+                FAnimationForUnload.Init(0, 1, new XNAAnimation.AnimationFunction(XNAAnimation.Back.EaseInOut), duration, false, false, Delay);
 
             // This is set last. From here on, Update only advances animations and no longer syncs
             // the selection.
@@ -185,7 +185,7 @@ namespace XnaUI
         {
             XNAAnimation.AnimationFunction easingFunc = new XNAAnimation.AnimationFunction(XNAAnimation.Circular.EaseOut);
             XNAAnimation.AnimationFunction easingType = new XNAAnimation.AnimationFunction(XNAAnimation.Circular.EaseOut);
-            float d = 0.25f;
+            float duration = 0.25f;
             for (int i = 0; i < LstQuickMenu.Count; i++)
             {
                 LstQuickMenu[i].Visible = true;
@@ -196,21 +196,21 @@ namespace XnaUI
             {
                 if (!Is2Demo)
                 {
-                    BtnPlay.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlay.Rectf.Y + BtnPlay.Rectf.Height * 2)), d, Delay, true, false);
+                    BtnPlay.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlay.Rectf.Y + BtnPlay.Rectf.Height * 2)), duration, Delay, true, false);
                 }
                 else
                 {
-                    BtnPlayDemo_1.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_1.Rectf.Y + BtnPlayDemo_1.Rectf.Height * 2)), d, Delay, true, false);
-                    BtnPlayDemo_2.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_2.Rectf.Y + BtnPlayDemo_2.Rectf.Height * 2)), d, Delay, true, false);
+                    BtnPlayDemo_1.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_1.Rectf.Y + BtnPlayDemo_1.Rectf.Height * 2)), duration, Delay, true, false);
+                    BtnPlayDemo_2.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, -(BtnPlayDemo_2.Rectf.Y + BtnPlayDemo_2.Rectf.Height * 2)), duration, Delay, true, false);
                 }
             }
             StartFromHereAnimationForMenu.Stop();
             TextViewForMenu.Visible = false;
             TextViewForMenu.Enabled = false;
-            BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (BtnQuickMenu.Rectf.Y - BtnQuickMenu.Rectf.Height * 2)), d, Delay, true, false);
-            SliderMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (SliderMenu.Rectf.Y - SliderMenu.Rectf.Height * 2)), d, Delay, true, false);
-            TransformAnimationText2dHelpImage.Init(HelpImagePosBackup, new Microsoft.Xna.Framework.Vector2(HelpImagePosBackup.X, -(HelpImagePosBackup.Y + HelpImageScaledSize.Height * 2)), easingFunc, d, false, false, Delay);
-            TransformAnimationRt2DTitleAndDes.Init(Rt2DTitleAndDesPosBackup, new Microsoft.Xna.Framework.Vector2(Rt2DTitleAndDesPosBackup.X, -(Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height * 2)), easingFunc, d, false, false, Delay);
+            BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (BtnQuickMenu.Rectf.Y - BtnQuickMenu.Rectf.Height * 2)), duration, Delay, true, false);
+            SliderMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, Microsoft.Xna.Framework.Vector2.Zero, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - (SliderMenu.Rectf.Y - SliderMenu.Rectf.Height * 2)), duration, Delay, true, false);
+            TransformAnimationText2dHelpImage.Init(HelpImagePosBackup, new Microsoft.Xna.Framework.Vector2(HelpImagePosBackup.X, -(HelpImagePosBackup.Y + HelpImageScaledSize.Height * 2)), easingFunc, duration, false, false, Delay);
+            TransformAnimationRt2DTitleAndDes.Init(Rt2DTitleAndDesPosBackup, new Microsoft.Xna.Framework.Vector2(Rt2DTitleAndDesPosBackup.X, -(Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height * 2)), easingFunc, duration, false, false, Delay);
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace XnaUI
         {
             XNAAnimation.AnimationFunction easingFunc = new XNAAnimation.AnimationFunction(XNAAnimation.Circular.EaseOut);
             XNAAnimation.AnimationFunction easingType = new XNAAnimation.AnimationFunction(XNAAnimation.Circular.EaseOut);
-            float d = 0.25f;
+            float duration = 0.25f;
             SliderMenu.StartLoadAnimation();
             if (IsPlayButtonEnabled)
             {
@@ -229,25 +229,25 @@ namespace XnaUI
                 {
                     BtnPlay.Visible = true;
                     BtnPlay.Enabled = true;
-                    BtnPlay.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnPlay.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, d, Delay, false, false);
+                    BtnPlay.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnPlay.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, duration, Delay, false, false);
                 }
                 else
                 {
                     BtnPlayDemo_1.Visible = true;
                     BtnPlayDemo_1.Enabled = true;
-                    BtnPlayDemo_1.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnPlayDemo_1.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, d, Delay, false, false);
+                    BtnPlayDemo_1.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnPlayDemo_1.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, duration, Delay, false, false);
                     BtnPlayDemo_2.Visible = true;
                     BtnPlayDemo_2.Enabled = true;
-                    BtnPlayDemo_2.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnPlayDemo_2.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, d, Delay, false, false);
+                    BtnPlayDemo_2.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnPlayDemo_2.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, duration, Delay, false, false);
                 }
             }
             SliderMenu.Visible = true;
             SliderMenu.Enabled = true;
-            SliderMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - SliderMenu.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, d, Delay, false, false);
+            SliderMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - SliderMenu.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, duration, Delay, false, false);
             BtnQuickMenu.Visible = true;
             BtnQuickMenu.Enabled = true;
-            BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnQuickMenu.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, d, Delay, false, false);
-            BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnQuickMenu.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, d, Delay, false, false);
+            BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnQuickMenu.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, duration, Delay, false, false);
+            BtnQuickMenu.SetMatrixAnimation(easingFunc, easingType, 0, 1, new Microsoft.Xna.Framework.Vector2(0, SharedClasses.PlatformSpec.RealResolution.Height - BtnQuickMenu.Rectf.Y), Microsoft.Xna.Framework.Vector2.Zero, duration, Delay, false, false);
             for (int i = 0; i < LstQuickMenu.Count; i++)
             {
                 LstQuickMenu[i].ComponentCloseAnimation(false);
@@ -255,8 +255,8 @@ namespace XnaUI
 
             // The help image and the title texture rise from below the screen back to their saved
             // positions.
-            TransformAnimationText2dHelpImage.Init(new Microsoft.Xna.Framework.Vector2(HelpImagePosBackup.X, SharedClasses.PlatformSpec.RealResolution.Height + HelpImagePosBackup.Y + HelpImageScaledSize.Height), HelpImagePosBackup, easingFunc, d, false, false, Delay);
-            TransformAnimationRt2DTitleAndDes.Init(new Microsoft.Xna.Framework.Vector2(Rt2DTitleAndDesPosBackup.X, SharedClasses.PlatformSpec.RealResolution.Height + Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height), Rt2DTitleAndDesPosBackup, easingFunc, d, false, false, Delay);
+            TransformAnimationText2dHelpImage.Init(new Microsoft.Xna.Framework.Vector2(HelpImagePosBackup.X, SharedClasses.PlatformSpec.RealResolution.Height + HelpImagePosBackup.Y + HelpImageScaledSize.Height), HelpImagePosBackup, easingFunc, duration, false, false, Delay);
+            TransformAnimationRt2DTitleAndDes.Init(new Microsoft.Xna.Framework.Vector2(Rt2DTitleAndDesPosBackup.X, SharedClasses.PlatformSpec.RealResolution.Height + Rt2DTitleAndDesPosBackup.Y + Rt2DTitleAndDes.Height), Rt2DTitleAndDesPosBackup, easingFunc, duration, false, false, Delay);
         }
 
         /// <summary>
