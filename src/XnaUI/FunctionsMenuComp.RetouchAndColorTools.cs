@@ -45,9 +45,9 @@ namespace XnaUI
             {
                 // Item1 replaces the tool's area for the demo, and Item2 is the scale handed to
                 // the touch macro together with that area.
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             // The dispose flag follows IsDemo. The help image is handed over with it on, while the
             // user's photo is always handed over with it off.
@@ -170,9 +170,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             // The ref argument is again a local copy, so Text2DSource keeps its reference whatever
             // the constructor assigns.
@@ -289,9 +289,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             // The dispose flag is on only for the demo image, as in every tool here.
             reShapeComp = new ReShapeComp(Game, compRect, ref texture2d)
@@ -402,9 +402,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             // The local copy passed by ref keeps Text2DSource's reference unchanged.
             colorSplashComp = new ColorSplashComp(Game, compRect, ref texture2d)
@@ -509,9 +509,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             redEyeComp = new RedEyeComp(Game, compRect, ref texture2d)
             {
@@ -613,9 +613,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             channelMixerComp = new ChannelMixerComp(Game, compRect, ref texture2d)
             {
@@ -718,9 +718,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             sharpenComp = new SharpenCompModMix(Game, compRect, ref texture2d)
             {
@@ -824,9 +824,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             hdrComp = new HdrComp(Game, compRect, ref texture2d)
             {
@@ -928,9 +928,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             highlightsShadowsComp = new HighlightsShadowsComp(Game, compRect, ref texture2d)
             {
@@ -1033,9 +1033,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                compRect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                compRect = tuple.Item1;
+                scale = tuple.Item2;
             }
             // The dispose flag is on only for the demo image, and the user's photo goes in through
             // a local copy.

@@ -40,9 +40,9 @@ namespace XnaUI
             {
                 // GetDemoRect replaces both the area and the scale, so in demo mode
                 // PlatformSpec.CompRect is not used at all.
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // IsDisposeSourceAfterUnload follows IsDemo, so only the demo image is flagged for
@@ -176,9 +176,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             smoothComp = new SmoothComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
@@ -284,9 +284,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             whitenComp = new WhitenComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
@@ -387,9 +387,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             detailComp = new DetailComp(this.Game, rect, ref texture) { IsDemo = IsDemo, IsDisposeSourceAfterUnload = IsDemo, CornerRadius = PlatformSpec.ItemsCornerRadius };
@@ -489,9 +489,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // Unlike the four tools above, MakeUpComp gets no CornerRadius, so it keeps the
@@ -592,9 +592,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // Clone, body, curves and tattoo all start with a fade-in and transparent backgrounds,
@@ -707,9 +707,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // FrameDistance grows with PlatformSpec.Scale: at Scale 2 it is 10 * 2 = 20. The
@@ -825,9 +825,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // Curves allow half the zoom of the other tools: with PlatformSpec.MaxScale 4 the
@@ -940,9 +940,9 @@ namespace XnaUI
             float scale = 1;
             if (IsDemo)
             {
-                Tuple<Rectanglef, float> t = GetDemoRect();
-                rect = t.Item1;
-                scale = t.Item2;
+                Tuple<Rectanglef, float> tuple = GetDemoRect();
+                rect = tuple.Item1;
+                scale = tuple.Item2;
             }
 
             // FrameDistance is 15 * PlatformSpec.Scale, e.g. 30 at Scale 2, wider than the body
