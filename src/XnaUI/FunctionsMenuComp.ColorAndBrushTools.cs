@@ -810,7 +810,7 @@ namespace XnaUI
             // Each ratio is a divisor, so a larger ratio gives a smaller scale. With min 800,
             // maxScaleRatio 4 gives 200 and minScaleRatio 40 gives 20. A ratio of 0 gives infinity
             // rather than an exception.
-            float poarticleMaxScale = min / maxScaleRatio;
+            float particleMaxScale = min / maxScaleRatio;
             float particleMinScale = min / minScaleRatio;
             float particleScaleValue = min / scaleRatio;
             // This is set through the type, so it affects every emitter until the next particle
@@ -835,7 +835,7 @@ namespace XnaUI
                 IsSaveResultAfterBack = true,
                 IsSaveParticleTouchUp = false,
                 Particles = particles,
-                 ParticleMaxScale= poarticleMaxScale,
+                 ParticleMaxScale= particleMaxScale,
                   ParticleMinScale = particleMinScale,
                  ParticleScaleValue = particleScaleValue
             };
