@@ -528,7 +528,7 @@ namespace XnaUI
         /// <summary>
         /// Plays the chosen function's tutorial (demo 1 or 2): its tool opens on the demo picture
         /// (Content/HelpImages/Demo-Name.jpg), which the tool disposes, with the macro Name, or
-        /// Name_2 for the second demo. A function whose tool is not in the build keeps the menu.
+        /// Name_2 for the second demo. A function without a tool keeps the menu.
         /// </summary>
         void PlayDemo(int demoIndex)
         {
