@@ -456,19 +456,18 @@ namespace XnaUI
                 ItemsRectf.Y, bottomWidth, buttonWidth);
             SwitchFuncButtons.ReSize(switchButtonsRect);
 
-            float wdth = bottomWidth;
             float sliderHeight = PlatformSpec.SliderHeight;
             float margin = PlatformSpec.ItemsMargin;
-            Rectanglef sliderBrushAlphaRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
-                ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
+            Rectanglef sliderBrushAlphaRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomWidth / 2,
+                ItemsRectf.Y - sliderHeight - margin, bottomWidth, sliderHeight);
             SliderBrushAlpha.ReSize(sliderBrushAlphaRect,false);
             margin += PlatformSpec.ItemsMargin + sliderHeight;
-            Rectanglef sliderHardnessRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
-                ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
+            Rectanglef sliderHardnessRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomWidth / 2,
+                ItemsRectf.Y - sliderHeight - margin, bottomWidth, sliderHeight);
             SliderHardness.ReSize(sliderHardnessRect,false);
             margin += PlatformSpec.ItemsMargin + sliderHeight;
-            Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - wdth / 2,
-                ItemsRectf.Y - sliderHeight - margin, wdth, sliderHeight);
+            Rectanglef sliderBrushSizeRect = new Rectanglef(ItemsRectf.X + ItemsRectf.Width / 2 - bottomWidth / 2,
+                ItemsRectf.Y - sliderHeight - margin, bottomWidth, sliderHeight);
             SliderBrushSize.ReSize(sliderBrushSizeRect,false);
 
             Rectf = rectf.Scale(PlatformSpec.Scale);
